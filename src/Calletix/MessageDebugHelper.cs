@@ -1,0 +1,19 @@
+using UnityEngine;
+using com.ootii.Messages;
+
+namespace Calletix
+{
+    public class MessageDebugHelper : MonoBehaviour
+    {
+        private void Awake()
+        {
+            // The listener is added on Awake and never removed in this class.
+            MessageDispatcher.AddListener("OnMateBoxIdleChanged", OnMateBoxIdleChanged, true);
+        }
+
+        private void OnMateBoxIdleChanged(IMessage rmessage)
+        {
+            Debug.Log("MateBoxIdleChanged");
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using ModelShark;
+using TMPro;
+using UnityEngine;
+
+namespace Calletix
+{
+    public class MoneyUnitHelper : MonoBehaviour
+    {
+        /// <summary>
+        /// Polled every frame, so the tooltip follows whatever value is currently shown in this
+        /// text.
+        /// </summary>
+        [SerializeField] private TextMeshProUGUI moneyText;
+        [SerializeField] private TextMeshProUGUI tooltipText;
+        [SerializeField] private TooltipTrigger tooltipTrigger;
+
+        private void Update()
+        {
+            string text = NumberFormatter.GetExplanation(moneyText.text);
+            // An empty explanation means no short suffix was found in the text, so the tooltip is
+            // switched off.
+            if (text == "")
+            {
+                tooltipTrigger.enabled = false;
+                return;
+            }
+
+            tooltipText.text = text;
+            tooltipTrigger.enabled = true;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System.Linq;
+using UnityEngine;
+
+namespace Calletix
+{
+    /// <summary>
+    /// True once the active box holds at least `number` adults of one id that are not single
+    /// colour.
+    /// </summary>
+    public class TutorialConditionCanMate : TutorialCondition
+    {
+        [SerializeField]
+        private int number = 2;
+
+        public override bool CheckCondition()
+        {
+            var idleObjects = DataManager.instance.GetActiveBox().GetIdleObjects();
+            if (idleObjects == null || idleObjects.Count == 0)
+            {
+                return false;
+            }
+
+            foreach (var idle in idleObjects)
+            {
+                // The count covers every object with that id, whatever its stage or colour; only
+                // the object being looped over has to meet the stage and colour test.
+                if (idle.growthStage == GrowthStage.成虫 && !idle.isSingleColor && idleObjects.Count(x => x.id == idle.id) >= number)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}

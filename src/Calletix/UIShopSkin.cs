@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Calletix
+{
+    /// <summary>
+    /// Empty component; it has no fields or behaviour.
+    /// </summary>
+    public class UIShopSkin : MonoBehaviour
+    {
+    }
+}
