@@ -1,0 +1,106 @@
+// Small helpers the start uses to build scene objects in code, as the scene and its prefabs would hold them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Play
+{
+    public static class Build
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        public static GameObject Object(string name, Transform parent = null, Vector3? position = null)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            if (position.HasValue) go.transform.position = position.Value;
+            return go;
+        }
+
+        /// <summary>A new object under parent carrying component T.</summary>
+        public static T Add<T>(string name, Transform parent = null) where T : Component
+        {
+            var go = Object(name, parent);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        /// <summary>Sets a field (private ones too, searched up the class chain), as the inspector would.</summary>
+        public static void Set(object target, string field, object value)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, Fields);
+                if (info == null) continue;
+                info.SetValue(target, value);
+                return;
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        public static object Get(object target, string field)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, Fields);
+                if (info != null) return info.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        static bool IsSerialized(FieldInfo f) =>
+            !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) &&
+            (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+
+        static bool IsGameType(Type t) => t.Assembly == typeof(LineMover).Assembly;
+
+        /// <summary>
+        /// Fills the serialized references the scene left empty under root: an existing scene component of a game type
+        /// where there is one, else a new child object named after the field carrying the field's component.
+        /// Prefabs, lists and values are set by hand.
+        /// </summary>
+        public static void FillEmptyReferences(GameObject root, int depth = 4)
+        {
+            if (depth == 0) return;
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true).ToList())
+            {
+                if (component == null || !IsGameType(component.GetType())) continue;
+                for (var type = component.GetType(); type != null && IsGameType(type); type = type.BaseType)
+                {
+                    foreach (var field in type.GetFields(Fields).Where(IsSerialized))
+                    {
+                        if (!typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || field.FieldType.IsAbstract) continue;
+                        if (field.GetValue(component) is UnityEngine.Object current && current != null) continue;
+                        var made = Make(field.FieldType, field.Name, component.transform, depth);
+                        if (made != null) field.SetValue(component, made);
+                    }
+                }
+            }
+        }
+
+        static UnityEngine.Object Make(Type type, string name, Transform parent, int depth)
+        {
+            if (type == typeof(GameObject)) return Object(name, parent);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (IsGameType(type))
+                {
+                    var existing = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true).FirstOrDefault(type.IsInstanceOfType);
+                    if (existing != null) return existing;
+                }
+                var go = Object(name, parent);
+                var component = type == typeof(Transform) ? go.transform : (go.GetComponent(type) ?? go.AddComponent(type));
+                if (IsGameType(type)) FillEmptyReferences(go, depth - 1);
+                return component;
+            }
+            if (type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var asset = (UnityEngine.Object)Activator.CreateInstance(type);
+                asset.name = name;
+                return asset;
+            }
+            return null;
+        }
+    }
+}

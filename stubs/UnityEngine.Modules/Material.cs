@@ -1,0 +1,57 @@
+// Stand-in for the Unity engine (UnityEngine.Material, Shader): named shaders with their property names; materials store property values; nothing renders.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Shader : Object
+    {
+        private static readonly Dictionary<string, string[]> s_BuiltIn = new Dictionary<string, string[]>
+        {
+            ["UI/Default"] = new[] { "_MainTex", "_Color", "_StencilComp", "_Stencil", "_StencilOp", "_StencilWriteMask", "_StencilReadMask", "_ColorMask", "_UseUIAlphaClip", "_ClipRect" },
+            ["Sprites/Default"] = new[] { "_MainTex", "_Color", "_RendererColor", "_Flip", "_AlphaTex", "_EnableExternalAlpha", "PixelSnap" },
+        };
+        private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+        private readonly HashSet<string> m_Properties = new HashSet<string>();
+
+        private Shader(string shaderName, IEnumerable<string> properties) { name = shaderName; m_Properties.UnionWith(properties); }
+
+        /// <summary>The shader of that name (one instance per name); built-in UI/Default and Sprites/Default know their properties, others start with none.</summary>
+        public static Shader Find(string name)
+        {
+            if (name == null) return null;
+            if (!s_Shaders.TryGetValue(name, out var s) || s == null)
+                s_Shaders[name] = s = new Shader(name, s_BuiltIn.TryGetValue(name, out var p) ? p : new string[0]);
+            return s;
+        }
+
+        public static int PropertyToID(string name) => Animator.StringToHash(name);
+        internal bool Declares(string property) => m_Properties.Contains(property);
+    }
+
+    public class Material : Object
+    {
+        private Shader m_Shader;
+        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+
+        public Material(Shader shader) { m_Shader = shader; name = shader != null ? shader.name : "Material"; }
+        public Material(Material source)
+        {
+            m_Shader = source.m_Shader; name = source.name;
+            foreach (var kv in source.m_Floats) m_Floats[kv.Key] = kv.Value;
+            foreach (var kv in source.m_Colors) m_Colors[kv.Key] = kv.Value;
+        }
+
+        public Shader shader { get => m_Shader; set => m_Shader = value; }
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+
+        /// <summary>True when the shader declares the property or a value has been set on this material.</summary>
+        public bool HasProperty(string name) =>
+            name != null && ((m_Shader != null && m_Shader.Declares(name)) || m_Floats.ContainsKey(name) || m_Colors.ContainsKey(name));
+
+        public void SetFloat(string name, float value) => m_Floats[name] = value;
+        public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
+        public void SetColor(string name, Color value) => m_Colors[name] = value;
+        public Color GetColor(string name) => m_Colors.TryGetValue(name, out var v) ? v : (name == "_Color" ? Color.white : default);
+    }
+}

@@ -1,0 +1,77 @@
+// Stand-in for Unity UI (UnityEngine.UI.Graphic, MaskableGraphic, Image, Text): stores color, material, sprite and text; draws nothing.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        private static Material s_DefaultUI;
+        /// <summary>Unity's "Default UI Material"; a material is never null.</summary>
+        public static Material defaultGraphicMaterial
+        {
+            get
+            {
+                if (s_DefaultUI == null) s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
+                return s_DefaultUI;
+            }
+        }
+
+        [SerializeField] protected Material m_Material;
+        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private bool m_RaycastTarget = true;
+
+        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
+        public virtual Material defaultMaterial => defaultGraphicMaterial;
+        public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
+        public virtual Material materialForRendering => material;
+        public RectTransform rectTransform => GetComponent<RectTransform>();
+        public Canvas canvas => GetComponentInParent<Canvas>();
+        public virtual void SetNativeSize() { }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        [SerializeField] private bool m_Maskable = true;
+        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+
+        [SerializeField] private Sprite m_Sprite;
+        [SerializeField] private Type m_Type = Type.Simple;
+        [SerializeField] private bool m_PreserveAspect;
+        [SerializeField] private float m_FillAmount = 1f;
+        [System.NonSerialized] private Sprite m_OverrideSprite;
+
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : sprite; set => m_OverrideSprite = value; }
+        public Type type { get => m_Type; set => m_Type = value; }
+        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = value < 0f ? 0f : value > 1f ? 1f : value; }
+
+        /// <summary>Sizes the RectTransform to the sprite's pixel size (scaled by sprite and canvas pixels per unit), as Unity does.</summary>
+        public override void SetNativeSize()
+        {
+            var s = overrideSprite;
+            var rt = rectTransform;
+            if (s == null || rt == null) return;
+            var c = canvas;
+            var ppu = s.pixelsPerUnit / (c != null ? c.referencePixelsPerUnit : 100f);
+            if (ppu <= 0f) ppu = 1f;
+            rt.anchorMax = rt.anchorMin;
+            rt.sizeDelta = new Vector2(s.rect.width / ppu, s.rect.height / ppu);
+        }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] private string m_Text = "";
+        [SerializeField] private int m_FontSize = 14;
+        public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
+        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
+    }
+}

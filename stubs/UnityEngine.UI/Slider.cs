@@ -1,0 +1,47 @@
+// Stand-in for Unity UI (UnityEngine.UI.Slider): value clamped to [minValue, maxValue] (rounded when wholeNumbers), onValueChanged only on a change.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+
+        [SerializeField] private float m_MinValue;
+        [SerializeField] private float m_MaxValue = 1f;
+        [SerializeField] private bool m_WholeNumbers;
+        [SerializeField] protected float m_Value;
+        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged { get => m_OnValueChanged ?? (m_OnValueChanged = new SliderEvent()); set => m_OnValueChanged = value; }
+        public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
+        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
+        public virtual float value { get => m_WholeNumbers ? (float)Math.Round(m_Value, MidpointRounding.ToEven) : m_Value; set => Set(value); }
+
+        public float normalizedValue
+        {
+            get => Math.Abs(m_MaxValue - m_MinValue) < 1e-6f ? 0f : Clamp01((value - m_MinValue) / (m_MaxValue - m_MinValue));
+            set => this.value = m_MinValue + (m_MaxValue - m_MinValue) * Clamp01(value);
+        }
+
+        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
+
+        protected virtual void Set(float input, bool sendCallback = true)
+        {
+            var newValue = ClampValue(input);
+            if (m_Value == newValue) return;
+            m_Value = newValue;
+            if (sendCallback) onValueChanged.Invoke(newValue);
+        }
+
+        private float ClampValue(float input)
+        {
+            var v = input < m_MinValue ? m_MinValue : input > m_MaxValue ? m_MaxValue : input;
+            return m_WholeNumbers ? (float)Math.Round(v, MidpointRounding.ToEven) : v;
+        }
+
+        private static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
+    }
+}
