@@ -10,6 +10,5 @@ namespace UnityEngine.Audio
         public bool SetFloat(string name, float value) { if (name == null) return false; m_Floats[name] = value; return true; }
         /// <summary>False (value 0) for a parameter never set.</summary>
         public bool GetFloat(string name, out float value) { value = 0f; return name != null && m_Floats.TryGetValue(name, out value); }
-        public bool ClearFloat(string name) => name != null && m_Floats.Remove(name);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Animator): stores parameter values (bools, triggers, floats, ints) by name hash; plays nothing.
+// Stand-in for the Unity engine (UnityEngine.Animator): stores parameter values (bools, triggers, floats) by name hash; plays nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,10 +7,8 @@ namespace UnityEngine
     {
         private Dictionary<int, bool> m_Bools;
         private Dictionary<int, float> m_Floats;
-        private Dictionary<int, int> m_Ints;
         private Dictionary<int, bool> Bools => m_Bools ?? (m_Bools = new Dictionary<int, bool>());
         private Dictionary<int, float> Floats => m_Floats ?? (m_Floats = new Dictionary<int, float>());
-        private Dictionary<int, int> Ints => m_Ints ?? (m_Ints = new Dictionary<int, int>());
 
         /// <summary>Deterministic 32-bit FNV-1a hash of the UTF-16 code units.</summary>
         public static int StringToHash(string name)
@@ -39,9 +37,5 @@ namespace UnityEngine
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => Floats.TryGetValue(id, out var v) ? v : 0f;
 
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public void SetInteger(int id, int value) => Ints[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => Ints.TryGetValue(id, out var v) ? v : 0;
     }
 }

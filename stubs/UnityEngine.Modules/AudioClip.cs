@@ -7,9 +7,6 @@ namespace UnityEngine
 
         private AudioClip() { }
 
-        public int samples => m_Samples;
-        public int channels => m_Channels;
-        public int frequency => m_Frequency;
         /// <summary>Seconds: samples / frequency.</summary>
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 

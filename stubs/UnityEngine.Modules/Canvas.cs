@@ -9,14 +9,12 @@ namespace UnityEngine
         [SerializeField] private float m_ScaleFactor = 1f;
         [SerializeField] private float m_ReferencePixelsPerUnit = 100f;
         [SerializeField] private int m_SortingOrder;
-        [SerializeField] private bool m_OverrideSorting;
         [SerializeField] private Camera m_WorldCamera;
 
         public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
         public float scaleFactor { get => m_ScaleFactor; set => m_ScaleFactor = value; }
         public float referencePixelsPerUnit { get => m_ReferencePixelsPerUnit; set => m_ReferencePixelsPerUnit = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
         public Camera worldCamera { get => m_WorldCamera; set => m_WorldCamera = value; }
     }
 
@@ -24,12 +22,10 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
         [SerializeField] private bool m_IgnoreParentGroups;
 
         public float alpha { get => m_Alpha; set => m_Alpha = value < 0f ? 0f : value > 1f ? 1f : value; }
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
         public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
     }
 }

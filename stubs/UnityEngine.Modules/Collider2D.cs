@@ -45,8 +45,6 @@ namespace UnityEngine
             return count;
         }
 
-        public bool OverlapPoint(Vector2 point) => Physics2D.Participates(this) && GetShape().Contains(point);
-
         internal abstract Shape2D GetShape();
 
         /// <summary>World-space AABB of local points (offset applied) through the transform.</summary>

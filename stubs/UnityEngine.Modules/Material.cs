@@ -24,7 +24,6 @@ namespace UnityEngine
             return s;
         }
 
-        public static int PropertyToID(string name) => Animator.StringToHash(name);
         internal bool Declares(string property) => m_Properties.Contains(property);
     }
 
@@ -32,26 +31,20 @@ namespace UnityEngine
     {
         private Shader m_Shader;
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 
         public Material(Shader shader) { m_Shader = shader; name = shader != null ? shader.name : "Material"; }
         public Material(Material source)
         {
             m_Shader = source.m_Shader; name = source.name;
             foreach (var kv in source.m_Floats) m_Floats[kv.Key] = kv.Value;
-            foreach (var kv in source.m_Colors) m_Colors[kv.Key] = kv.Value;
         }
 
         public Shader shader { get => m_Shader; set => m_Shader = value; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-
         /// <summary>True when the shader declares the property or a value has been set on this material.</summary>
         public bool HasProperty(string name) =>
-            name != null && ((m_Shader != null && m_Shader.Declares(name)) || m_Floats.ContainsKey(name) || m_Colors.ContainsKey(name));
+            name != null && ((m_Shader != null && m_Shader.Declares(name)) || m_Floats.ContainsKey(name));
 
         public void SetFloat(string name, float value) => m_Floats[name] = value;
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
-        public void SetColor(string name, Color value) => m_Colors[name] = value;
-        public Color GetColor(string name) => m_Colors.TryGetValue(name, out var v) ? v : (name == "_Color" ? Color.white : default);
     }
 }

@@ -109,12 +109,6 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            var all = OverlapPointAll(point, layerMask);
-            return all.Length > 0 ? all[0] : null;
-        }
-
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<Collider2D>();
@@ -135,7 +129,6 @@ namespace UnityEngine
         public LayerMask layerMask;
 
         public bool useTriggers { get => !m_IgnoreTriggers; set => m_IgnoreTriggers = !value; }
-        public bool isFiltering => m_IgnoreTriggers || useLayerMask;
 
         /// <summary>Like Unity, resets this filter to no filtering and returns it.</summary>
         public ContactFilter2D NoFilter()
@@ -147,7 +140,6 @@ namespace UnityEngine
         }
 
         public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
-        public void ClearLayerMask() => useLayerMask = false;
         public bool IsFilteringTrigger(Collider2D collider) => m_IgnoreTriggers && collider.isTrigger;
         public bool IsFilteringLayerMask(GameObject obj) => useLayerMask && (layerMask & (1 << obj.layer)) == 0;
     }

@@ -11,14 +11,12 @@ namespace UnityEngine
         [SerializeField] private int m_SortingOrder;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
         /// <summary>Never null: a renderer without one gets Unity's "Sprites-Default" material.</summary>
         public Material material
         {
             get { if (m_Material == null) m_Material = new Material(Shader.Find("Sprites/Default")) { name = "Sprites-Default" }; return m_Material; }
             set => m_Material = value;
         }
-        public Material sharedMaterial { get => material; set => m_Material = value; }
         public int sortingLayerID { get => m_SortingLayerID; set => m_SortingLayerID = SortingLayer.IsValid(value) ? value : 0; }
         public string sortingLayerName { get => SortingLayer.IDToName(m_SortingLayerID); set => m_SortingLayerID = SortingLayer.NameToID(value); }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
@@ -40,14 +38,10 @@ namespace UnityEngine
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_FlipX;
-        [SerializeField] private bool m_FlipY;
         [SerializeField] private SpriteMaskInteraction m_MaskInteraction;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
-        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
         public SpriteMaskInteraction maskInteraction { get => m_MaskInteraction; set => m_MaskInteraction = value; }
         /// <summary>The sprite's box (its bounds in units, around its pivot) through the transform.</summary>
         public override Bounds bounds => m_Sprite == null ? base.bounds : WorldBounds(m_Sprite.bounds);

@@ -13,11 +13,9 @@ namespace UnityEngine
         public Rigidbody2D() { Physics2D.Hook(); }
 
         public RigidbodyType2D bodyType { get => m_BodyType; set { m_BodyType = value; if (value == RigidbodyType2D.Static) m_Velocity = Vector2.zero; } }
-        public bool isKinematic { get => m_BodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
         public bool simulated { get => m_Simulated; set => m_Simulated = value; }
         public Vector2 velocity { get => m_Velocity; set { if (m_BodyType != RigidbodyType2D.Static) m_Velocity = value; } }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
 
         /// <summary>Dynamic: velocity += gravity * gravityScale * dt; dynamic and kinematic: position += velocity * dt.</summary>
         internal void Integrate(float dt)

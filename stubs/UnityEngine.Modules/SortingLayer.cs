@@ -8,25 +8,10 @@ namespace UnityEngine
         // Back to front. The ids are the table indices; Default is 0 as in Unity.
         private static readonly string[] s_Names = { "Default", "Back", "Insect Back", "Middle", "Insect Middle", "Front", "Insect Front", "Insect", "UI" };
 
-        public int id { get; private set; }
-        public string name => IDToName(id);
-        public int value => GetLayerValueFromID(id);
-
-        public static SortingLayer[] layers
-        {
-            get
-            {
-                var result = new SortingLayer[s_Names.Length];
-                for (var i = 0; i < result.Length; i++) result[i] = new SortingLayer { id = i };
-                return result;
-            }
-        }
-
         /// <summary>0 (Default) for an unknown name, as Unity returns.</summary>
         public static int NameToID(string name) => Math.Max(0, Array.IndexOf(s_Names, name));
         public static string IDToName(int id) => IsValid(id) ? s_Names[id] : "<unknown layer>";
         public static bool IsValid(int id) => id >= 0 && id < s_Names.Length;
         public static int GetLayerValueFromID(int id) => IsValid(id) ? id : 0;
-        public static int GetLayerValueFromName(string name) => NameToID(name);
     }
 }

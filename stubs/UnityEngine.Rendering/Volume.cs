@@ -7,7 +7,6 @@ namespace UnityEngine.Rendering
     public class VolumeComponent : ScriptableObject
     {
         public bool active = true;
-        public string displayName { get; protected set; } = "";
     }
 
     public sealed class VolumeProfile : ScriptableObject
@@ -37,9 +36,6 @@ namespace UnityEngine.Rendering
 
     public class Volume : MonoBehaviour
     {
-        public bool isGlobal = true;
-        public float priority;
-        public float weight = 1f;
         public VolumeProfile sharedProfile;
         [NonSerialized] private VolumeProfile m_InternalProfile;
 

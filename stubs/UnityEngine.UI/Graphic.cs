@@ -25,7 +25,6 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
-        public virtual Material materialForRendering => material;
         public RectTransform rectTransform => GetComponent<RectTransform>();
         public Canvas canvas => GetComponentInParent<Canvas>();
         public virtual void SetNativeSize() { }
@@ -43,20 +42,16 @@ namespace UnityEngine.UI
 
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Type m_Type = Type.Simple;
-        [SerializeField] private bool m_PreserveAspect;
         [SerializeField] private float m_FillAmount = 1f;
-        [System.NonSerialized] private Sprite m_OverrideSprite;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : sprite; set => m_OverrideSprite = value; }
         public Type type { get => m_Type; set => m_Type = value; }
-        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = value < 0f ? 0f : value > 1f ? 1f : value; }
 
         /// <summary>Sizes the RectTransform to the sprite's pixel size (scaled by sprite and canvas pixels per unit), as Unity does.</summary>
         public override void SetNativeSize()
         {
-            var s = overrideSprite;
+            var s = m_Sprite;
             var rt = rectTransform;
             if (s == null || rt == null) return;
             var c = canvas;
@@ -70,8 +65,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] private string m_Text = "";
-        [SerializeField] private int m_FontSize = 14;
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
     }
 }

@@ -4,21 +4,16 @@ namespace UnityEngine.UI
     public class ScrollRect : EventSystems.UIBehaviour
     {
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private bool m_Horizontal = true;
-        [SerializeField] private bool m_Vertical = true;
         [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
         private Vector2 m_Velocity;
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
         public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
         /// <summary>(0, 0) is the bottom left, (0, 1) the top left.</summary>
         public Vector2 normalizedPosition { get => m_NormalizedPosition; set => m_NormalizedPosition = value; }
         public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => m_NormalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
         public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => m_NormalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-        public void StopMovement() => m_Velocity = Vector2.zero;
     }
 }

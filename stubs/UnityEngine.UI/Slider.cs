@@ -20,12 +20,6 @@ namespace UnityEngine.UI
         public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get => m_WholeNumbers ? (float)Math.Round(m_Value, MidpointRounding.ToEven) : m_Value; set => Set(value); }
 
-        public float normalizedValue
-        {
-            get => Math.Abs(m_MaxValue - m_MinValue) < 1e-6f ? 0f : Clamp01((value - m_MinValue) / (m_MaxValue - m_MinValue));
-            set => this.value = m_MinValue + (m_MaxValue - m_MinValue) * Clamp01(value);
-        }
-
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
         protected virtual void Set(float input, bool sendCallback = true)
@@ -41,7 +35,5 @@ namespace UnityEngine.UI
             var v = input < m_MinValue ? m_MinValue : input > m_MaxValue ? m_MaxValue : input;
             return m_WholeNumbers ? (float)Math.Round(v, MidpointRounding.ToEven) : v;
         }
-
-        private static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
     }
 }

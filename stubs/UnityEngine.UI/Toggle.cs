@@ -100,14 +100,5 @@ namespace UnityEngine.UI
         public bool AnyTogglesOn() => Toggles.Find(t => t != null && t.isOn) != null;
         public IEnumerable<Toggle> ActiveToggles() => Toggles.Where(t => t != null && t.isOn);
         public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            var old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in Toggles.ToArray())
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            m_AllowSwitchOff = old;
-        }
     }
 }

@@ -107,6 +107,20 @@ namespace UnityEngine
             return copy;
         }
 
+        // What Unity's deserialization leaves in a new script or asset: no serialized string, list, array or [Serializable] class is null.
+        internal static void FillDefaults(object obj, Type stopAt, int depth = 0)
+        {
+            if (depth > MaxDepth) return;
+            foreach (FieldInfo f in SerializedFields(obj.GetType(), stopAt))
+            {
+                Type t = f.FieldType;
+                if (t.IsValueType || typeof(Object).IsAssignableFrom(t) || f.GetValue(obj) != null) continue;
+                object v = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : NewInstance(t);
+                f.SetValue(obj, v);
+                if (IsSerializableComposite(t) && !t.IsGenericType) FillDefaults(v, typeof(object), depth + 1);
+            }
+        }
+
         // ---- serialized fields (Unity's rules: public or [SerializeField], not static/readonly/[NonSerialized], of a serializable type) ----
 
         static void CopyFields(object src, object dst, Type type, Type stopAt, Dictionary<Object, Object> map, int depth)

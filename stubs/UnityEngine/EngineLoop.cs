@@ -148,7 +148,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { s_Constructing = prev; }
             c.m_GameObject = go;
-            if (c is MonoBehaviour mb) AddScript(mb);
+            if (c is MonoBehaviour mb) { Cloner.FillDefaults(mb, typeof(MonoBehaviour)); AddScript(mb); }
             return c;
         }
 

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
+        protected ScriptableObject() => Cloner.FillDefaults(this, typeof(ScriptableObject));
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(System.Type type)
         {

@@ -1,0 +1,74 @@
+// Stand-in for Sonity (SoundEvent, SoundManager): no sound device, so playing records what was played, where and when.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Sonity
+{
+    /// <summary>A sound asset. Play(owner) hands it to the SoundManager.</summary>
+    public class SoundEvent : ScriptableObject
+    {
+        [SerializeField] private float volume = 1f;
+
+        public float Volume { get => volume; set => volume = value; }
+
+        public void Play(Transform owner) => SoundManager.Instance.Play(this, owner);
+    }
+
+    /// <summary>One recorded play.</summary>
+    public struct PlayedSoundEvent
+    {
+        public SoundEvent SoundEvent;
+        public string Name;
+        public Transform Owner;
+        public Vector3 Position;
+        public float Time;
+        public float Volume;
+    }
+
+    /// <summary>The scene's sound manager (one is made on first use if the scene has none). Records every play in History.</summary>
+    public class SoundManager : MonoBehaviour
+    {
+        private static SoundManager instance;
+        public static readonly List<PlayedSoundEvent> History = new List<PlayedSoundEvent>();
+
+        [SerializeField] private float globalVolume = 1f;
+        [SerializeField] private bool mute;
+
+        static SoundManager()
+        {
+            EngineLoop.OnReset += () => { History.Clear(); instance = null; };
+        }
+
+        public static SoundManager Instance
+        {
+            get
+            {
+                if (instance == null) instance = new GameObject("Sonity SoundManager").AddComponent<SoundManager>();
+                return instance;
+            }
+        }
+
+        public float GlobalVolume { get => globalVolume; set => globalVolume = Mathf.Clamp01(value); }
+        public bool Mute { get => mute; set => mute = value; }
+
+        private void Awake()
+        {
+            if (instance == null) instance = this;
+        }
+
+        /// <summary>Plays soundEvent at owner's position (records it with the volume it would have); a null event plays nothing.</summary>
+        public void Play(SoundEvent soundEvent, Transform owner)
+        {
+            if (soundEvent == null) return;
+            History.Add(new PlayedSoundEvent
+            {
+                SoundEvent = soundEvent,
+                Name = soundEvent.name,
+                Owner = owner,
+                Position = owner != null ? owner.position : Vector3.zero,
+                Time = UnityEngine.Time.time,
+                Volume = mute ? 0f : soundEvent.Volume * globalVolume,
+            });
+        }
+    }
+}
