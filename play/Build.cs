@@ -55,10 +55,20 @@ namespace Play
 
         static bool IsGameType(Type t) => t.Assembly == typeof(LineMover).Assembly;
 
+        static readonly Dictionary<Component, HashSet<string>> leftEmpty = new Dictionary<Component, HashSet<string>>();
+
+        /// <summary>Marks serialized references the scene leaves None on purpose, so FillEmptyReferences keeps them empty.</summary>
+        public static void LeaveEmpty(Component component, params string[] fields)
+        {
+            if (!leftEmpty.TryGetValue(component, out var set)) leftEmpty[component] = set = new HashSet<string>();
+            set.UnionWith(fields);
+        }
+
         /// <summary>
         /// Fills the serialized references the scene left empty under root: an existing scene component of a game type
         /// where there is one, else a new child object named after the field carrying the field's component.
-        /// Prefabs, lists and values are set by hand.
+        /// Serialized lists, arrays, strings and plain serializable classes left null become empty, as Unity's loader makes them.
+        /// Prefabs (objects under an inactive root) are never taken as scene references. Prefab contents and values are set by hand.
         /// </summary>
         public static void FillEmptyReferences(GameObject root, int depth = 4)
         {
@@ -66,17 +76,51 @@ namespace Play
             foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true).ToList())
             {
                 if (component == null || !IsGameType(component.GetType())) continue;
+                FillEmptyCollections(component);
+                leftEmpty.TryGetValue(component, out var keep);
                 for (var type = component.GetType(); type != null && IsGameType(type); type = type.BaseType)
                 {
                     foreach (var field in type.GetFields(Fields).Where(IsSerialized))
                     {
                         if (!typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || field.FieldType.IsAbstract) continue;
+                        if (keep != null && keep.Contains(field.Name)) continue;
                         if (field.GetValue(component) is UnityEngine.Object current && current != null) continue;
                         var made = Make(field.FieldType, field.Name, component.transform, depth);
                         if (made != null) field.SetValue(component, made);
                     }
                 }
             }
+        }
+
+        /// <summary>Serialized lists, arrays, strings and [Serializable] plain classes left null on the game's components under root become empty.</summary>
+        public static void FillEmptyCollections(GameObject root)
+        {
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
+                if (component != null && IsGameType(component.GetType())) FillEmptyCollections(component);
+        }
+
+        static void FillEmptyCollections(object target)
+        {
+            for (var type = target.GetType(); type != null && IsGameType(type); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(Fields).Where(IsSerialized))
+                {
+                    var t = field.FieldType;
+                    if (field.GetValue(target) != null || typeof(UnityEngine.Object).IsAssignableFrom(t)) continue;
+                    if (t == typeof(string)) field.SetValue(target, "");
+                    else if (t.IsArray) field.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                    else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(target, Activator.CreateInstance(t));
+                    else if (t.IsClass && t.IsSerializable && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                        field.SetValue(target, Activator.CreateInstance(t));
+                }
+            }
+        }
+
+        static bool IsPrefab(Component c)
+        {
+            var root = c.transform;
+            while (root.parent != null) root = root.parent;
+            return !root.gameObject.activeSelf;
         }
 
         static UnityEngine.Object Make(Type type, string name, Transform parent, int depth)
@@ -86,7 +130,7 @@ namespace Play
             {
                 if (IsGameType(type))
                 {
-                    var existing = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true).FirstOrDefault(type.IsInstanceOfType);
+                    var existing = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true).FirstOrDefault(c => type.IsInstanceOfType(c) && !IsPrefab(c));
                     if (existing != null) return existing;
                 }
                 var go = Object(name, parent);

@@ -18,7 +18,7 @@ namespace Play
                 if (int.TryParse(arg, out int n)) frames = n;
                 else scenes.Add(arg);
             }
-            if (scenes.Count == 0) scenes.Add("Movers");
+            if (scenes.Count == 0) scenes.Add("Game");
 
             EngineLoop.LoadScene(() =>
             {
@@ -30,7 +30,9 @@ namespace Play
                 ran += EngineLoop.Run(1);
                 if (ran % 30 == 0) Scenes.Report();
             }
-            Console.WriteLine($"Play: ran {ran} frames ({Time.time:0.0} s of game time){(EngineLoop.QuitRequested ? ", quit by the game" : "")}.");
+            bool quitByGame = EngineLoop.QuitRequested;
+            if (!quitByGame) Application.Quit(); // the frame budget ends the run as closing the window would
+            Console.WriteLine($"Play: ran {ran} frames ({Time.time:0.0} s of game time){(quitByGame ? ", quit by the game" : "")}.");
             return 0;
         }
     }

@@ -1,6 +1,8 @@
 // Builds the scenes in code, as Unity's scene files and prefabs would hold them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Calletix;
 using UnityEngine;
 
 namespace Play
@@ -13,6 +15,7 @@ namespace Play
         {
             switch (name)
             {
+                case "Game": BuildGame(); break;
                 case "Movers": BuildMovers(); break;
                 default: throw new ArgumentException($"Unknown scene '{name}'");
             }
@@ -22,6 +25,36 @@ namespace Play
         public static void Report()
         {
             foreach (var report in reports) report();
+        }
+
+        /// <summary>
+        /// The game's scene: the world, the UI, then every reference the scene left empty (prefab holders, inactive roots, excepted).
+        /// </summary>
+        public static void BuildGame()
+        {
+            WorldScene.Build();
+            UiScene.Build();
+            foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null && t.gameObject.activeSelf).ToList())
+                Build.FillEmptyReferences(root.gameObject);
+            reports.Add(ReportGame);
+        }
+
+        /// <summary>One line of what the game shows: money and income, the boxes, the creatures on screen, food, time of day, weather.</summary>
+        static void ReportGame()
+        {
+            var data = DataManager.instance;
+            if (data == null || !data.IsInitialized) { Console.WriteLine("Game: loading"); return; }
+            var boxes = string.Join(" ", data.boxes.Select((b, i) => b.isUnlocked ? $"{i + 1}:{b.GetCount()}/{b.capacity}" : $"{i + 1}:locked"));
+            var views = UnityEngine.Object.FindObjectsOfType<IdleObject2D>();
+            var moving = views.Count(v => v.GetComponent<SWS.splineMove>()?.IsMoving() == true && !v.GetComponent<SWS.splineMove>().IsPaused());
+            var food = Holder.instance == null ? 0 : Holder.instance.GetComponentsInChildren<AutoDisable>().Length;
+            var light = LightManager.instance;
+            var weather = WeatherManager.instance == null ? "" : string.Join("+", Enum.GetValues(typeof(WeatherManager.WeatherType)).Cast<WeatherManager.WeatherType>()
+                .Where(WeatherManager.instance.IsWeatherActive));
+            Console.WriteLine($"Game: {Time.time,6:0.0}s money {data.GetTotalMoney():0.00} income {data.GetIncomePerDay():0}/day | boxes {boxes} (showing {data.activeBoxIndex + 1})" +
+                $" | {views.Length} creatures on screen, {moving} moving | food {food}" +
+                (light == null ? "" : $" | {(int)light.hour:00}:{(int)(light.hour % 1 * 60):00} {(light.IsNight() ? "night" : "day")}") +
+                $" | {(weather.Length == 0 ? "clear" : weather)}");
         }
 
         /// <summary>A LineMoveInitializer between two end points and a SplineMoveInitializer over a root of waypoints.</summary>

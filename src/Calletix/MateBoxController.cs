@@ -28,7 +28,7 @@ namespace Calletix
         /// <summary>
         /// 尝试将成蚁加入配蚁室，成功后返回 true
         /// </summary>
-        public (bool isSuccess, bool preEgg, string message) TryMoveToMateBox(IdleObject idleObject)
+        public (bool success, bool isMateSuccess, string hintMsg) TryMoveToMateBox(IdleObject idleObject)
         {
             // Only adults (成虫) can enter a room.
             if (idleObject.growthStage != GrowthStage.成虫)
@@ -168,7 +168,7 @@ namespace Calletix
             return true;
         }
 
-        public (bool isSuccess, bool preEgg, string message) MoveIdleObjectFromMateBoxToBox(IdleObject idleObject, int boxIndex)
+        public (bool success, bool isMateSuccess, string hintMsg) MoveIdleObjectFromMateBoxToBox(IdleObject idleObject, int boxIndex)
         {
             BoxData boxData = DataManager.instance.unlockedBoxes[boxIndex];
             if (boxData.IsFull())

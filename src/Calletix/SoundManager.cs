@@ -26,5 +26,14 @@ namespace Calletix
             // Starts the playlist from RM.instance with a 0 argument.
             PlaylistManager.Main.Play(RM.instance.playlist, 0f);
         }
+
+        /// <summary>
+        /// Inside Calletix this class hides Sonity's SoundManager, so the Sonity events the code
+        /// plays land here and are handed on to Sonity.
+        /// </summary>
+        public void Play(Sonity.SoundEvent soundEvent, Transform owner)
+        {
+            Sonity.SoundManager.Instance.Play(soundEvent, owner);
+        }
     }
 }

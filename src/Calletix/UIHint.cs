@@ -27,6 +27,8 @@ namespace Calletix
     private Transform defaultPosition;
     [SerializeField]
     private Transform hintPosition;
+    [SerializeField]
+    private Transform topLeftPosition;
 
     [Header("资源")]
     [SerializeField]
@@ -85,7 +87,8 @@ namespace Calletix
     public enum HintPosition
     {
         Normal,
-        MateBox
+        MateBox,
+        TopLeft
     }
 
     /// <summary>
@@ -132,6 +135,10 @@ namespace Calletix
       {
         this.hintPanel.transform.position = hintPosition.position;
       }
+      else if (hintPosType == HintPosition.TopLeft && topLeftPosition != null)
+      {
+        this.hintPanel.transform.position = topLeftPosition.position;
+      }
       this.hintText.text = hintMessage;
       this.hintPanel.SetActive(true);
       this.hintImage.sprite = isPositive ? this.positiveHintSprite : this.negativeHintSprite;
@@ -171,6 +178,10 @@ namespace Calletix
       if (hintPosType == HintPosition.MateBox)
       {
         this.hintPanel.transform.position = hintPosition.position;
+      }
+      else if (hintPosType == HintPosition.TopLeft && topLeftPosition != null)
+      {
+        this.hintPanel.transform.position = topLeftPosition.position;
       }
       this.hintText.text = hintMessage;
       this.hintPanel.SetActive(true);

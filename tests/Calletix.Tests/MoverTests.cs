@@ -33,7 +33,7 @@ namespace Calletix.Tests
         [Fact]
         public void SplineMoverRunsFromFirstToLastChildAndReportsTheEndOnce()
         {
-            SplineMoveInitializer spline = null;
+            global::SplineMoveInitializer spline = null;
             EngineLoop.LoadScene(() => spline = Scenes.BuildMovers().spline);
             EngineLoop.Run(1); // Start adds the mover on the first child, its Update takes one step
             var mover = spline.GetComponent<SplineMover>();

@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Calletix
+{
+    /// <summary>
+    /// 生物数据库: one template IdleObject per row of the Idles sheet, as a child named by its
+    /// four-digit id. Templates never grow (IdleObject.InitIsActive); new creatures are copies.
+    /// Runs its Awake after RM's and before DataManager's, so the templates are ready for them.
+    /// </summary>
+    [DefaultExecutionOrder(-90)]
+    public class IdleDatabase : MonoBehaviour
+    {
+        /// <summary>
+        /// Side-effect configs of one creature id, set in the inspector (the sheet has no column
+        /// for them).
+        /// </summary>
+        [Serializable]
+        public class IdleSideEffects
+        {
+            public int id;
+            public List<SideEffectConfig> configs = new List<SideEffectConfig>();
+        }
+
+        public static IdleDatabase instance;
+
+        [Tooltip("生物模板，按ID排列")] public List<IdleObject> idleObjects = new List<IdleObject>();
+
+        [Tooltip("协同效果配置")]
+        [SerializeField] private List<IdleSideEffects> sideEffects = new List<IdleSideEffects>
+        {
+            new IdleSideEffects { id = 2023, configs = { new SideEffectConfig { sideEffectType = SideEffectType.Predation, targetID = 1013, minTargetCount = 1, effectValue = 0.1f } } },
+            new IdleSideEffects { id = 1023, configs = { new SideEffectConfig { sideEffectType = SideEffectType.Cooperation, targetID = 3023, minTargetCount = 2, effectValue = 0.05f } } },
+            new IdleSideEffects { id = 3013, configs = { new SideEffectConfig { sideEffectType = SideEffectType.Mutualism, targetID = 1023, minTargetCount = 1, effectValue = 0.05f } } },
+            new IdleSideEffects { id = 3033, configs = { new SideEffectConfig { sideEffectType = SideEffectType.Competition, targetID = 3013, minTargetCount = 2, effectValue = -0.1f } } },
+            new IdleSideEffects { id = 5023, configs = { new SideEffectConfig { sideEffectType = SideEffectType.Antagonism, targetID = 4033, minTargetCount = 1, effectValue = 0f } } },
+        };
+
+        private readonly Dictionary<int, IdleObject> _idleObjectDict = new Dictionary<int, IdleObject>();
+        private bool _isBuilt;
+
+        private void Awake()
+        {
+            if (instance == null)
+            {
+                instance = this;
+            }
+            else if (instance != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
+
+            Build();
+        }
+
+        /// <summary>
+        /// Builds the templates once: first every row gets its object and sheet data, then Init
+        /// links the stages, since it looks up the neighbouring ids. Needs RM and the loaded sheet.
+        /// </summary>
+        private void Build()
+        {
+            if (_isBuilt) return;
+            // The sheet is normally loaded by InitializeEasySpreadsheet; it is loaded here when that
+            // has not run yet.
+            if (Es.DataTables.GetIdlesList().Count == 0)
+            {
+                new Es.DataTables().Load(new EasySpreadsheet.EsDataLoaderResources());
+            }
+            var rows = Es.DataTables.GetIdlesList();
+            if (rows.Count == 0 || RM.instance == null)
+            {
+                Debug.LogError("[IdleDatabase] Idles sheet not loaded or RM missing");
+                return;
+            }
+            _isBuilt = true;
+
+            // The guide (id 3) is not a species and has no template.
+            foreach (var row in rows.Where(x => x.Id >= 1000 && x.Id <= 9999).OrderBy(x => x.Id))
+            {
+                var go = new GameObject(row.Id.ToString());
+                go.transform.SetParent(transform, false);
+                var idle = go.AddComponent<IdleObject>();
+                idle.icons = new List<Sprite>();
+                idle.prefabs = new List<GameObject>();
+                idle.sideEffectConfigs = sideEffects.Where(x => x.id == row.Id).SelectMany(x => x.configs).Select(x => new SideEffectConfig(x)).ToList();
+                idle.InitID();
+                idle.InitSheetData();
+                idleObjects.Add(idle);
+                _idleObjectDict[idle.id] = idle;
+            }
+
+            foreach (var idle in idleObjects)
+            {
+                idle.Init();
+            }
+        }
+
+        /// <summary>
+        /// Null when there is no template. Callers probe neighbouring stages on purpose (a species
+        /// without pupa has no xxx2), so only an id of an unknown family is logged.
+        /// </summary>
+        public IdleObject GetIdleObjectById(int id)
+        {
+            Build();
+            if (_idleObjectDict.TryGetValue(id, out var idle) && idle != null)
+            {
+                return idle;
+            }
+            if (!_idleObjectDict.Keys.Any(x => x / 10 == id / 10))
+            {
+                Debug.LogError($"[IdleDatabase] IdleObject not found: {id}");
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 每个物种的成虫，按ID排列
+        /// </summary>
+        public List<IdleObject> GetAdultIdleObjects()
+        {
+            Build();
+            return idleObjects.Where(x => x.growthStage == GrowthStage.成虫).ToList();
+        }
+
+        /// <summary>
+        /// Whether one of the ids is a template whose adult is of this type (the shop's per-type red
+        /// dot; the shop filters by the adult's type too).
+        /// </summary>
+        public bool HasCertainSellableIdleObjects(CreatureType type, List<int> ids)
+        {
+            Build();
+            return ids.Any(id => _idleObjectDict.TryGetValue(id, out var idle)
+                && _idleObjectDict.TryGetValue(idle.adultIdleID, out var adult) && adult.creatureType == type);
+        }
+    }
+}

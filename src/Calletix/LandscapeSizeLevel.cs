@@ -1,0 +1,5 @@
+namespace Calletix{
+    public enum LandscapeSizeLevel{
+        All, S, M, L, XL
+    }
+}

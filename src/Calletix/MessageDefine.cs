@@ -1,0 +1,8 @@
+namespace Calletix{
+    /// <summary>
+    /// Message names for MessageDispatcher; the value is the literal the senders use.
+    /// </summary>
+    public static class MessageDefine{
+        public const string OnUIOptionClose = "OnUIOptionClose";
+    }
+}

@@ -1,0 +1,48 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Calletix
+{
+    /// <summary>
+    /// 卡包商品: buying pays and rolls the pack's creatures through DataManager, then the shop
+    /// opens the unpack view.
+    /// </summary>
+    public class UIShopCard : MonoBehaviour
+    {
+        public enum CardType { Gold, Purple, Green, Ground, Water, Air }
+
+        [SerializeField] private CardType cardType;
+        [Tooltip("按CardType排列的价格")]
+        [SerializeField] private double[] prices = { 1e9, 5e8, 2e8, 3e8, 3e8, 3e8 };
+        [SerializeField] private TextMeshProUGUI nameText;
+        [SerializeField] private TextMeshProUGUI priceText;
+        [SerializeField] private Button buyButton;
+
+        private double Price => prices[(int)cardType];
+
+        private void OnEnable()
+        {
+            buyButton.onClick.AddListener(OnBuyButtonClick);
+            nameText.text = LocHelper.GetTranslation("UIShopCard_" + cardType);
+            priceText.text = "$ " + NumberFormatter.NumberFormatThreeDigits(Price, true, true, true);
+        }
+
+        private void OnDisable()
+        {
+            buyButton.onClick.RemoveListener(OnBuyButtonClick);
+        }
+
+        private void OnBuyButtonClick()
+        {
+            var (success, hintMsg) = DataManager.instance.TryBuyCardPack(cardType, Price);
+            if (!success)
+            {
+                UIManager.instance.UIHint.ShowHint(hintMsg, false, UIHint.HintPosition.Normal);
+                return;
+            }
+            SFXManager.Main.Play(RM.instance.spendSfx);
+            UIManager.instance.UIShop.OpenCardUnpackPanel(DataManager.instance.pendingCardIdleObjects.Count, cardType);
+        }
+    }
+}
