@@ -17,11 +17,12 @@ namespace Play
             {
                 case "Game": BuildGame(); break;
                 case "Movers": BuildMovers(); break;
+                case "EasySpreadsheet": UiScene.BuildEasySpreadsheetDemo(); break;
                 default: throw new ArgumentException($"Unknown scene '{name}'");
             }
         }
 
-        /// <summary>Prints what the built scenes show (positions of moving objects).</summary>
+        /// <summary>Prints what the built scenes show, one line per scene (the game's state, the movers' positions).</summary>
         public static void Report()
         {
             foreach (var report in reports) report();
@@ -46,12 +47,12 @@ namespace Play
             if (data == null || !data.IsInitialized) { Console.WriteLine("Game: loading"); return; }
             var boxes = string.Join(" ", data.boxes.Select((b, i) => b.isUnlocked ? $"{i + 1}:{b.GetCount()}/{b.capacity}" : $"{i + 1}:locked"));
             var views = UnityEngine.Object.FindObjectsOfType<IdleObject2D>();
-            var moving = views.Count(v => v.GetComponent<SWS.splineMove>()?.IsMoving() == true && !v.GetComponent<SWS.splineMove>().IsPaused());
+            var moving = views.Select(v => v.GetComponent<SWS.splineMove>()).Count(m => m != null && m.IsMoving() && !m.IsPaused());
             var food = Holder.instance == null ? 0 : Holder.instance.GetComponentsInChildren<AutoDisable>().Length;
             var light = LightManager.instance;
             var weather = WeatherManager.instance == null ? "" : string.Join("+", Enum.GetValues(typeof(WeatherManager.WeatherType)).Cast<WeatherManager.WeatherType>()
                 .Where(WeatherManager.instance.IsWeatherActive));
-            Console.WriteLine($"Game: {Time.time,6:0.0}s money {data.GetTotalMoney():0.00} income {data.GetIncomePerDay():0}/day | boxes {boxes} (showing {data.activeBoxIndex + 1})" +
+            Console.WriteLine($"Game: {Time.time,6:0.0}s money {data.GetTotalMoney():0.00} income {data.GetIncomePerDay():0}/day | boxes {boxes} (showing {data.boxes.IndexOf(data.GetActiveBox()) + 1})" +
                 $" | {views.Length} creatures on screen, {moving} moving | food {food}" +
                 (light == null ? "" : $" | {(int)light.hour:00}:{(int)(light.hour % 1 * 60):00} {(light.IsNight() ? "night" : "day")}") +
                 $" | {(weather.Length == 0 ? "clear" : weather)}");

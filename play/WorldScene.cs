@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using SWS;
 using TMPro;
 using UnityEngine;
+using UnityEditor.Events;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -235,20 +236,24 @@ namespace Play
                 if (index == 0) Make.Set(tools, "expTransform", order.transform);
                 if (index == 1) Make.Set(tools, "autoFeedTransform", order.transform);
             }
-            Tool(0, 100, 4, 4, (e, l) => { e.AddListener(() => tools.SetFeedExp(10f * (1 << l))); e.AddListener(tools.CheckEfficientFeeding); });
-            Tool(1, 150, 4, 5, (e, l) => { e.AddListener(() => tools.ChangeAutoFeedInterval(0.4f - 0.07f * l)); e.AddListener(tools.CheckEfficientFeeding); });
-            Tool(2, 500, 1.4, 24, (e, l) => { e.AddListener(() => tools.AddEcoBoxCapacity(l % BoxCount * 1000 + 5)); if (l == 23) e.AddListener(tools.BuyAllBoxTypes); });
-            Tool(3, 2000, 8, BoxCount - 1, (e, l) => { e.AddListener(() => tools.UnlockEcoBox(l + 1)); if (l == BoxCount - 2) e.AddListener(tools.BuyAllEcoBoxes); });
-            Tool(4, 1000, 6, BoxCount, (e, l) => e.AddListener(() => tools.UnlockBoxBase(l)));
-            Tool(5, 800, 5, 4, (e, l) => e.AddListener(() => tools.SetLandscapeRefreshLevel(l + 1)));
-            Tool(6, 1200, 6, 2, (e, l) => e.AddListener(() => tools.SetLandscapeRefreshItemCount(4 + l)));
-            Tool(7, 300, 3, 7, (e, l) => e.AddListener(() => tools.SetFoodLevel(l + 2)));
-            Tool(8, 50, 1, 1, (e, l) => e.AddListener(tools.AddGuide), noGuide: true);
-            Tool(9, 200, 5, 4, (e, l) => e.AddListener(() => tools.SetGuideOutput(new[] { 1f, 3f, 10f, 30f }[l])), preTool: 8);
+            // Each level passes its value to one setter, as the inspector's persistent listeners do.
+            void Float(UnityEvent e, UnityAction<float> call, float value) => UnityEventTools.AddFloatPersistentListener(e, call, value);
+            void Int(UnityEvent e, UnityAction<int> call, int value) => UnityEventTools.AddIntPersistentListener(e, call, value);
+            void Void(UnityEvent e, UnityAction call) => UnityEventTools.AddVoidPersistentListener(e, call);
+            Tool(0, 100, 4, 4, (e, l) => { Float(e, tools.SetFeedExp, 10f * (1 << l)); Void(e, tools.CheckEfficientFeeding); });
+            Tool(1, 150, 4, 5, (e, l) => { Float(e, tools.ChangeAutoFeedInterval, 0.4f - 0.07f * l); Void(e, tools.CheckEfficientFeeding); });
+            Tool(2, 500, 1.4, 24, (e, l) => { Int(e, tools.AddEcoBoxCapacity, l % BoxCount * 1000 + 5); if (l == 23) Void(e, tools.BuyAllBoxTypes); });
+            Tool(3, 2000, 8, BoxCount - 1, (e, l) => { Int(e, tools.UnlockEcoBox, l + 1); if (l == BoxCount - 2) Void(e, tools.BuyAllEcoBoxes); });
+            Tool(4, 1000, 6, BoxCount, (e, l) => Int(e, tools.UnlockBoxBase, l));
+            Tool(5, 800, 5, 4, (e, l) => Int(e, tools.SetLandscapeRefreshLevel, l + 1));
+            Tool(6, 1200, 6, 2, (e, l) => Int(e, tools.SetLandscapeRefreshItemCount, 4 + l));
+            Tool(7, 300, 3, 7, (e, l) => Int(e, tools.SetFoodLevel, l + 2));
+            Tool(8, 50, 1, 1, (e, l) => Void(e, tools.AddGuide), noGuide: true);
+            Tool(9, 200, 5, 4, (e, l) => Float(e, tools.SetGuideOutput, new[] { 1f, 3f, 10f, 30f }[l]), preTool: 8);
             Tool(10, 5000, 1, 1, (e, l) => { });
-            Tool(11, 1000, 2, 5, (e, l) => e.AddListener(() => tools.ChangeGuideColor(l + 1)), preTool: 8);
+            Tool(11, 1000, 2, 5, (e, l) => Int(e, tools.ChangeGuideColor, l + 1), preTool: 8);
             // Repeatable: the purchase is taken back, so the row stays on level 0.
-            Tool(12, 100, 1, 1, (e, l) => { e.AddListener(tools.CheatRefreshLandscape); e.AddListener(() => tools.ReduceToolLevel(12)); });
+            Tool(12, 100, 1, 1, (e, l) => { Void(e, tools.CheatRefreshLandscape); Int(e, tools.ReduceToolLevel, 12); });
         }
 
         /// <summary>
@@ -298,6 +303,7 @@ namespace Play
             };
             skin.wallpaper.sortingLayerName = skin.ground.sortingLayerName = skin.water.sortingLayerName = "Back";
             skin.wallpaper.sortingOrder = -10;
+            Child<SpriteMask>("Interior", root, Vector3.zero).sprite = Placeholder("EcoBoxInterior"); // creatures show inside the box
             Box("Pondbed", root, new Vector2(6f, -5f), new Vector2(6f, 1f), "Underwater");
             Box("AirWallLeft", root, new Vector2(-9.2f, 0f), new Vector2(0.4f, 12f), "AirWall");
             Box("AirWallRight", root, new Vector2(9.2f, 0f), new Vector2(0.4f, 12f), "AirWall");
@@ -355,6 +361,11 @@ namespace Play
                 var highlight = skin.gameObject.AddComponent<ChangeMaterialOnSkinMode>();
                 Make.Set(highlight, "normalMaterial", normalMaterial);
                 Make.Set(highlight, "skinModeMaterial", skinModeMaterial);
+                // Creatures behind the piece show as silhouettes; the mask is made at run time.
+                var mask = skin.gameObject.AddComponent<SpriteMaskAutoConfigHelper>();
+                Make.Set(mask, "spriteRenderer", skin);
+                Make.Set(mask, "sortingGroup", group);
+                Make.LeaveEmpty(mask, "maskObject", "spriteMask");
                 landscape.skinObjects.Add(skin.gameObject);
             }
             if (entry.hasTreePath)
@@ -363,7 +374,7 @@ namespace Play
             {
                 var light = Make.Add<LightLayerHelper>("Light", root.transform);
                 Make.Set(light, "targetSortingGroup", group);
-                foreach (var layer in new[] { "back", "middle", "front" }) Make.Set(light, layer + "LayerLight", Make.Object(layer + "Light", light.transform));
+                foreach (var layer in new[] { "Back", "Middle", "Front" }) Make.Set(light, layer.ToLower() + "LayerLight", Make.Object(layer + "Light", light.transform));
                 Make.Set(root.AddComponent<LightSwitchHelper>(), "lightRoot", light.gameObject);
                 Make.Add<ParticleSystem>("Glow", root.transform);
                 root.AddComponent<LandscapeParticleHelper>();
@@ -463,8 +474,8 @@ namespace Play
         static void BuildWorldManagers()
         {
             var cursors = Make.Add<CursorManager>("CursorManager");
-            foreach (var field in new[] { "sellCursor", "skinCursor" })
-                Make.Set(cursors, field, Make.Add<SpriteRenderer>(field, cursors.transform).gameObject);
+            foreach (var mode in new[] { "Sell", "Skin" })
+                Make.Set(cursors, mode.ToLower() + "Cursor", Make.Add<SpriteRenderer>(mode + "Cursor", cursors.transform).gameObject);
             Make.Add<NavManager>("NavManager");
             Make.Add<LightManager>("LightManager");
             Make.Add<QTEManager>("QTEManager");
