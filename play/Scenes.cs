@@ -10,6 +10,7 @@ namespace Play
     public static class Scenes
     {
         static readonly List<Action> reports = new List<Action>();
+        static Scenes() => EngineLoop.OnReset += reports.Clear;
 
         public static void Load(string name)
         {

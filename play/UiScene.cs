@@ -51,6 +51,14 @@ namespace Play
 
         static T On<T>(Component c) where T : Component => c.GetComponent<T>() ?? c.gameObject.AddComponent<T>();
 
+        /// <summary>An EventTrigger entry calling a method when the pointer enters the object, as the inspector wires it.</summary>
+        static void OnPointerEnter(Component c, UnityAction call)
+        {
+            var entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
+            UnityEventTools.AddVoidPersistentListener(entry.callback, call);
+            On<EventTrigger>(c).triggers.Add(entry);
+        }
+
         static TextMeshProUGUI Text(string name, Transform parent, string text = "")
         {
             var t = Add<TextMeshProUGUI>(name, parent);
@@ -501,6 +509,7 @@ namespace Play
         static UIMateBoxUnit MateBoxUnit(Transform parent, int index, int styles)
         {
             var u = Add<UIMateBoxUnit>("UIMateBoxUnit" + index, parent);
+            OnPointerEnter(u, u.OnPointerEnter);
             var t = u.transform;
             Set(u, "index", index, "lockedBoxImage", Img("LockedBoxImage", t));
             var boxGOs = new List<GameObject>();
@@ -583,6 +592,7 @@ namespace Play
                 Set(a, contents[k] + "Content", content, contents[k] + "ContentRedDot", Go("RedDot", tab.transform, false));
             }
             var info = Add<UIArchiveInfo>("UIArchiveInfo", t, false);
+            OnPointerEnter(info, info.OnPointerEnter);
             Btn("CloseButton", info.transform, info.OnClose);
             var reward = Add<UIArchiveReward>("UIArchiveReward", t, false);
             Set(reward, "uiArchiveSkinItems", Many(3, i => Add<UIArchiveSkinItem>("UIArchiveSkinItem" + i, reward.transform)));
