@@ -373,6 +373,7 @@ namespace Play
 
             // Decor offer: rows for the most slots a tool can open.
             var landscapePanel = Go("LandscapePanel", t);
+            landscapePanel.AddComponent<LandscapeRedDotHelper>(); // the refreshed offer counts as seen while it is on screen
             var landscapeHolder = Scroll("LandscapeScroll", landscapePanel.transform);
             for (int i = 0; i < OfferRows; i++) Add<UIShopLandscape>("UIShopLandscape" + i, landscapeHolder);
             var refresh = Btn("RefreshButton", landscapePanel.transform);
@@ -547,6 +548,10 @@ namespace Play
             var l = Add<UILandscape>("UILandscape", c, false);
             var t = l.transform;
             var panel = Go("UIPanel", t);
+            // The panel slides in from the right edge each time it shows.
+            var hidden = Go("PanelHidden", t).transform;
+            hidden.localPosition = new Vector3(400f, 0f, 0f);
+            Set(On<PanelTweenMover>(panel.transform), "startTransform", hidden, "endTransform", Go("PanelShown", t).transform, "duration", 0.3f);
             var landscapePanel = Go("LandscapePanel", panel.transform);
             var skinPanel = Go("SkinPanel", panel.transform, false);
             Add<MouseEnterDetector>("EdgeStrip", t).gameObject.AddComponent<Image>();
@@ -562,7 +567,17 @@ namespace Play
             tools.cancelButton = Btn("CancelButton", tools.transform);
             On<Move2DObjectWithUI>(tools.moveButton).parentScript = tools;
             var layers = Add<UILayerButtons>("UILayerButtons", tools.transform);
-            Set(layers, "normalColor", Color.white, "selectedColor", new Color(1f, 0.85f, 0.3f));
+            var layerSelected = new Color(1f, 0.85f, 0.3f);
+            Set(layers, "normalColor", Color.white, "selectedColor", layerSelected);
+            foreach (var n in new[] { "front", "middle", "back" })
+            {
+                // The label turns dark on the highlighted layer's button.
+                var b = Btn(n + "LayerButton", layers.transform);
+                var label = Text("Label", b.transform);
+                Set(On<TextToImageSyncHelper>(label), "referenceImage", b.image, "textComponent", label,
+                    "colorMappings", new List<ColorMapping> { new ColorMapping { imageColor = layerSelected, textColor = Color.black } });
+                Play.Build.Set(layers, n + "LayerButton", b);
+            }
             var skin = Btn("SkinButton", t);
             Set(l, "uiPanel", panel, "landscapePanel", landscapePanel, "skinPanel", skinPanel, "emptyHint", Go("EmptyHint", landscapePanel.transform, false),
                 "landscapeItemHolder", Scroll("LandscapeScroll", landscapePanel.transform), "skinItemHolder", Scroll("SkinScroll", skinPanel.transform),
@@ -645,7 +660,13 @@ namespace Play
             var pages = panels.ToDictionary(n => n, n => Go(n + "Panel", t).transform);
             foreach (var p in pages) Play.Build.Set(o, p.Key + "Panel", p.Value.gameObject);
 
-            foreach (var n in new[] { "exportButton", "openSaveFolderButton", "resetButton", "importDemoButton" }) Play.Build.Set(o, n, Btn(n, pages["function"]));
+            // The save buttons and quit grey out, labels too, while the decor editor is open.
+            Button Greyed(Button b)
+            {
+                Set(On<ButtonTextColorHelper>(b), "button", b, "textMeshPro", Text("Label", b.transform));
+                return b;
+            }
+            foreach (var n in new[] { "exportButton", "openSaveFolderButton", "resetButton", "importDemoButton" }) Play.Build.Set(o, n, Greyed(Btn(n, pages["function"])));
             Play.Build.Set(o, "fearPanel", Go("FearPanel", pages["function"]));
 
             // Languages: a toggle per language; its button carries I2's SetLanguage, wired as the button's inspector listener.
@@ -674,9 +695,10 @@ namespace Play
             Play.Build.Set(o, "muteOnLostFocusToggle", Tgl("MuteOnLostFocusToggle", pages["sound"]));
 
             var credit = Go("CreditPanel", t, false);
+            Set(On<ButtonLinkHelper>(Btn("LinkButton", credit.transform)), "url", "https://example.com/calletix");
             var hint = Go("HintPanel", t, false);
             UnityEventTools.AddBoolPersistentListener(Btn("CloseButton", hint.transform).onClick, hint.SetActive, false);
-            return Set(o, "creditPanel", credit, "hintPanel", hint, "quitButton", Btn("QuitButton", t), "returnButton", Btn("ReturnButton", t, null, false));
+            return Set(o, "creditPanel", credit, "hintPanel", hint, "quitButton", Greyed(Btn("QuitButton", t)), "returnButton", Btn("ReturnButton", t, null, false));
         }
 
         static UIPomodoro Pomodoro(Transform c)
@@ -852,6 +874,9 @@ namespace Play
             if (Find<EventSystem>() == null) new GameObject("EventSystem").AddComponent<EventSystem>();
 
             var heroes = (RectTransform)Go("Heroes", root).transform;
+            // The list comes first in the scene, so its Start clones and hides the template before the template's own Start
+            // could lay it out (HeroUI places each card by its sibling index, counting the hidden template out).
+            var heroList = new GameObject("HeroListExample").AddComponent<HeroListExample>();
             var hero = Add<HeroUI>("HeroTemplate", heroes);
             ((RectTransform)hero.transform).sizeDelta = new Vector2(100, 120);
             hero.frame = On<Image>(hero);
@@ -859,7 +884,6 @@ namespace Play
             hero.heroName = Add<Text>("Name", hero.transform);
             var stars = Go("Stars", hero.transform).transform;
             hero.Stars = Enumerable.Range(0, 5).Select(i => Go("Star" + i, stars)).ToArray();
-            var heroList = new GameObject("HeroListExample").AddComponent<HeroListExample>();
             heroList.hero = hero;
             heroList.herosParent = heroes;
 

@@ -173,10 +173,11 @@ namespace Play
             return prefab;
         }
 
-        static PopupContent Popup(string message)
+        static PopupContent Popup(string message, PopupContent.PopupType type = PopupContent.PopupType.Tutorial)
         {
             var content = Asset<PopupContent>(message);
             content.message = message;
+            content.type = type;
             content.duration = 4f;
             content.sfx = Asset<SFXObject>("PopupSfx");
             return content;
@@ -353,6 +354,9 @@ namespace Play
             Make.Set(sensors, "sortingGroup", group);
             root.AddComponent<Move2DObject>();
             var size = 0.6f + 0.5f * (int)entry.sizeLevel;
+            // Large pieces: the position tools sit at the foot (first child) rather than over the piece.
+            if (entry.sizeLevel >= LandscapeSizeLevel.L)
+                Make.Add<UIPositionAnchorHelper>("ToolbarAnchor", root.transform).transform.localPosition = V(0, -size / 2);
             for (var i = 0; i < Math.Max(1, entry.skinExpList.Count); i++)
             {
                 var skin = Child<SpriteRenderer>("Skin" + i, root.transform, Vector3.zero, "Landscape");
@@ -376,7 +380,16 @@ namespace Play
                 Make.Set(light, "targetSortingGroup", group);
                 foreach (var layer in new[] { "Back", "Middle", "Front" }) Make.Set(light, layer.ToLower() + "LayerLight", Make.Object(layer + "Light", light.transform));
                 Make.Set(root.AddComponent<LightSwitchHelper>(), "lightRoot", light.gameObject);
-                Make.Add<ParticleSystem>("Glow", root.transform);
+                // The glow sits off-centre and drifts across the piece: mirroring the piece flips its side and its drift.
+                var glow = Make.Add<ParticleSystem>("Glow", root.transform);
+                glow.transform.localPosition = V(size / 4, size / 4);
+                var drift = glow.gameObject.AddComponent<ParticleDirectionHelper>();
+                Make.Set(drift, "centerPoint", root.transform);
+                Make.Set(drift, "emitPoint", glow.transform);
+                Make.Set(drift, "leftVectorMin", new Vector3(0.1f, 0.2f, 0f));
+                Make.Set(drift, "leftVectorMax", new Vector3(0.4f, 0.6f, 0f));
+                Make.Set(drift, "rightVectorMin", new Vector3(-0.4f, 0.2f, 0f));
+                Make.Set(drift, "rightVectorMax", new Vector3(-0.1f, 0.6f, 0f));
                 root.AddComponent<LandscapeParticleHelper>();
             }
             if (entry.isPlant) Make.Set(root.AddComponent<LandscapeAnimationHelper>(), "animator", root.GetComponent<Animator>());
@@ -445,6 +458,8 @@ namespace Play
             var emoji = Make.Object("Emoji", root.transform);
             emoji.AddComponent<SpriteRenderer>();
             emoji.SetActive(false);
+            // A different face each time it shows.
+            Make.Set(emoji.AddComponent<RandomSpriteHelper>(), "sprites", Enumerable.Range(0, 3).Select(i => Placeholder("Emoji_" + i)).ToList());
             var customName = Make.Add<TextMeshPro>("CustomName", root.transform);
             customName.gameObject.SetActive(false);
             var collider = root.AddComponent<BoxCollider2D>();
@@ -479,6 +494,11 @@ namespace Play
             Make.Add<NavManager>("NavManager");
             Make.Add<LightManager>("LightManager");
             Make.Add<QTEManager>("QTEManager");
+            // Break reminders after each hour of play; the last, at eight hours, is when the long-play achievement is checked.
+            var breaks = Enumerable.Range(1, 3).Select(i => Popup("S_Popup_Pomodoro_" + i, PopupContent.PopupType.Pomodoro)).ToList();
+            var longPlay = new List<PopupContent> { Popup("S_Popup_Pomodoro_LongPlay", PopupContent.PopupType.Pomodoro) };
+            Make.Set(Make.Add<PomodoroManager>("PomodoroManager"), "pomodoroDataList", Enumerable.Range(1, 8)
+                .Select(h => new PomodoroManager.PomodoroData { time = h * 3600f, contentPool = h < 8 ? breaks : longPlay }).ToList());
             Make.Add<DOTweenManager>("DOTweenManager");
         }
 
@@ -520,8 +540,8 @@ namespace Play
         static void BuildAudio()
         {
             Make.Set(Make.Add<AudioMixerController>("AudioMixerController"), "audioMixer", new AudioMixer { name = "MainMixer" });
-            Make.Add<Calletix.SoundManager>("SoundManager");
-            Make.Add<Sonity.SoundManager>("Sonity SoundManager");
+            var sounds = Make.Add<Calletix.SoundManager>("SoundManager");
+            Make.Set(Make.Add<Sonity.SoundManager>("Sonity SoundManager").gameObject.AddComponent<SonityHelper>(), "soundManager", sounds);
             Make.Add<SFXManager>("SFXManager");
             Make.Add<PlaylistManager>("PlaylistManager");
             // One ambient chorus, played while a creature with an InsectSoundConfig of its type is on screen.

@@ -4,13 +4,6 @@ using UnityEngine;
 
 namespace Steamworks
 {
-    public struct AppId_t
-    {
-        public static readonly AppId_t Invalid = new AppId_t(0);
-        public uint m_AppId;
-        public AppId_t(uint value) { m_AppId = value; }
-    }
-
     /// <summary>Init always succeeds here (the stand-in client is always "running"); calls made before Init fail like the real API's.</summary>
     public static class SteamAPI
     {
@@ -21,8 +14,6 @@ namespace Steamworks
         {
             EngineLoop.OnReset += () => { IsInitialized = false; CallbackRuns = 0; SteamUserStats.Clear(); };
         }
-
-        public static bool RestartAppIfNecessary(AppId_t unOwnAppID) => false;
 
         public static bool Init()
         {

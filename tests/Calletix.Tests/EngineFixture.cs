@@ -21,6 +21,7 @@ namespace Calletix.Tests
 
         public void Dispose()
         {
+            if (!EngineLoop.QuitRequested) Application.Quit(); // closes the game as a player would, releasing what it holds
             EngineLoop.Reset();
             try { Directory.Delete(dataPath, true); } catch (IOException) { }
         }

@@ -23,10 +23,10 @@ namespace Calletix.Tests
         /// <summary>Clicks the button a panel holds in a field.</summary>
         protected static void Click(object panel, string buttonField) => Click(Get<Button>(panel, buttonField));
 
-        /// <summary>Leaves the title as a new user does, by clicking it.</summary>
+        /// <summary>Leaves the title by clicking it: its start button for a new user, the title itself for a saved game.</summary>
         protected static void PassTitle()
         {
-            Click(UI.UITitle, "bgButton");
+            Click(UI.UITitle, Get<GameObject>(UI.UITitle, "firstTimePanel").activeSelf ? "startButton1" : "bgButton");
             EngineLoop.Run(90);
         }
 
