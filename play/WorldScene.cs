@@ -118,6 +118,9 @@ namespace Play
             camera.transform.position = new Vector3(0f, 0f, -10f);
             // Clicks on the world go through the normal raycaster; in skin mode only decor (layer Landscape) is hit.
             var normal = camera.gameObject.AddComponent<Physics2DRaycaster>();
+            // The scenery's physics-only colliders (ground, water, pond bed, air walls) take no clicks, or swimmers and the
+            // background in front of them could not be clicked.
+            normal.eventMask = ~LayerMask.GetMask("Ground", "Water", "Underwater", "AirWall");
             var skin = camera.gameObject.AddComponent<Physics2DRaycaster>();
             skin.eventMask = LayerMask.GetMask("Landscape");
             var skinLayer = camera.gameObject.AddComponent<SkinLayerHelper>();
@@ -444,12 +447,13 @@ namespace Play
             View("Land", SfxType.弹跳).AddComponent<InsectSoundConfig>();
             View("Tree", SfxType.多足);
             View("Air", SfxType.飞行, flyer: true);
+            View("Firefly", SfxType.飞行, flyer: true, glows: true); // a lighting colour's flyer: its light is on at night
             View("Water", SfxType.水生);
             View("Bottom", SfxType.甲虫);
             View("Guide", SfxType.小型, guide: true);
         }
 
-        static GameObject View(string kind, SfxType sfx, bool moves = true, bool flyer = false, bool guide = false)
+        static GameObject View(string kind, SfxType sfx, bool moves = true, bool flyer = false, bool guide = false, bool glows = false)
         {
             var root = Prefab("Idle" + kind);
             var model = Make.Object("Model", root.transform);
@@ -482,6 +486,7 @@ namespace Play
             if (!moves) mover.minSpeed = mover.maxSpeed = 0f;
             else if (flyer) root.AddComponent<SplineMoveIdleAirHelper>();
             else root.AddComponent<SplineMoveIdleHelper>();
+            if (glows) Make.Set(root.AddComponent<LightSwitchHelper>(), "lightRoot", Make.Object("Glow", root.transform));
             Resources.Register("IdlePrefabs/" + kind, root);
             return root;
         }

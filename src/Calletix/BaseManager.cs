@@ -30,13 +30,22 @@ namespace Calletix
             if (LandscapeManager.instance == null) return;
 
             var activeIndex = LandscapeManager.instance.GetActiveBoxIndex();
+            var changed = false;
             for (var i = 0; i < boxBases.Count; i++)
             {
                 var show = i == activeIndex && LandscapeManager.instance.IsBoxBaseUnlocked(i);
                 if (boxBases[i] != null && boxBases[i].activeSelf != show)
                 {
                     boxBases[i].SetActive(show);
+                    changed = true;
                 }
+            }
+
+            // A base shown (unlocked by its tool, or on a box change) brings its decor's paths, which NavManager
+            // only finds in the active hierarchy: register them now rather than at the next refresh.
+            if (changed && NavManager.instance != null && NavManager.instance.isInitialized)
+            {
+                NavManager.instance.RefreshPaths();
             }
         }
     }

@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Play;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Calletix.Tests
+{
+    public class SaveTests : GameTest
+    {
+        // MutexLock holds a named mutex until OnApplicationQuit: a killed game's process would end and free it, so a test frees it.
+        static bool FreeMutex()
+        {
+            FieldInfo F(string name) => typeof(MutexLock).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+            if (!(F("mutex").GetValue(null) is Mutex mutex)) return false;
+            try { if ((bool)F("ownsMutex").GetValue(null)) mutex.ReleaseMutex(); } catch (ApplicationException) { }
+            mutex.Dispose();
+            F("mutex").SetValue(null, null);
+            F("ownsMutex").SetValue(null, false);
+            return true;
+        }
+        string SaveFile => Path.Combine(dataPath, "SaveFile.es3");
+
+        /// <summary>Closes the game (quitting saves; quit: false = killed), then starts it again on the same save folder.</summary>
+        void Restart(bool quit = true, Action whileClosed = null)
+        {
+            if (quit) Application.Quit();
+            EngineLoop.Reset();
+            if (!quit) FreeMutex();
+            Application.SetPersistentDataPath(dataPath);
+            whileClosed?.Invoke();
+            Logs.Clear();
+            EngineLoop.LoadScene(Scenes.BuildGame);
+            EngineLoop.Run(2);
+        }
+
+        static IEnumerable<IdleObject> Creatures => Data.boxes.SelectMany(b => b.GetIdleObjects());
+        static Transform Piece => LandscapeManager.instance.GetLandscapesByID(301)[0].transform;
+
+        static string Game() =>
+            string.Join(" | ", Data.boxes.Select(b => string.Join(",", b.GetIdleObjects().Select(i => $"{i.id}/{i.growthStage}/{i.colorType}/{i.size:0.000}/{i.customBioName}"))))
+            + " mate " + string.Join(" | ", Data.mateBoxController.mateBoxes.Select(m =>
+                $"{m.isUnlocked}/{m.level}/{m.style}/{m.FirstIdle?.id}/{m.SecondIdle?.id}/{m.EggIdle?.id}/{m.FirstIdle?.transform.parent == m.transform}"))
+            + $" decor {Piece.localPosition} stock {LandscapesDataController.instance.GetLandscapeStoreData(301).number}"
+            + $" skins {LandscapeManager.instance.GetGroundTypeOfActiveBox()}/{LandscapeManager.instance.GetWallpaperTypeOfActiveBox()}"
+            + $" boxes {Data.unlockedBoxes.Count} archive {ArchiveManager.instance.GetArchiveCompletionRatio()}";
+
+        [Fact]
+        public void SavedGameComesBackAfterRestart()
+        {
+            PassTitle();
+            Data.AddMoney(1e6);
+            Data.UnlockEcoBox(1);
+            foreach (var egg in Data.GetShopIdleObjects().Take(2)) Assert.True(Data.TryBuyIdleObject(egg).success);
+            Assert.True(Data.TryBuyCardPack(UIShopCard.CardType.Gold, 100).success);
+            var adults = Data.GetActiveBox().GetIdleObjects().Where(i => i.growthStage == GrowthStage.成虫).ToList();
+            var pair = adults.GroupBy(i => i.id).FirstOrDefault(g => g.Count() > 1)?.ToList() ?? new List<IdleObject> { adults[0], UnityEngine.Object.Instantiate(adults[0], adults[0].transform.parent) };
+            Assert.True(Data.mateBoxController.TryUpgradeMateBox(0, 2));
+            foreach (var a in pair.Take(2)) Assert.True(Data.mateBoxController.TryMoveToMateBox(a).success);
+            var named = Data.GetActiveBox().GetIdleObjects().Last();
+            named.SetCustomName("Bob");
+            named.exp = 123f;
+            Assert.True(Data.MoveIdleObjectToBox(Data.GetActiveBox().GetIdleObjects()[0], 1).success);
+            ToolManager.Instance.AddGuide();
+            Data.ChangeGuideColor(ColorType.C);
+            LandscapesDataController.instance.BuyLandscapeStoreData(301);
+            LandscapesDataController.instance.BuyLandscapeStoreData(301);
+            LandscapeManager.instance.PlaceLandscapeObject(301);
+            Piece.localPosition = new Vector3(1.5f, -2f, 0);
+            LandscapeManager.instance.UnlockArchiveRewardSkins(1013);
+            LandscapeManager.instance.ChangeSkin(SkinType.Ground, 1);
+            EngineLoop.Run(5);
+            var (money, game, exp) = (Data.GetTotalMoney(), Game(), Creatures.Select(i => i.exp).ToList());
+
+            Restart();
+
+            Assert.True(SaveManager.instance.IsLoaded);
+            Assert.InRange(Data.GetTotalMoney(), money, money + 1);
+            Assert.Equal(game, Game());
+            Assert.All(exp.Zip(Creatures, (e, i) => i.exp - e), d => Assert.InRange(d, 0f, 5f));
+            Assert.All(Creatures, i => Assert.True(i.prefab != null && i.icon != null, i.id + " has no look"));
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void TimeAwayPaysItsIncomeAndAClockSetBackPaysNothing()
+        {
+            Data.AddMoney(1e6);
+            Assert.True(Data.TryBuyCardPack(UIShopCard.CardType.Gold, 100).success);
+            EngineLoop.Run(1);
+            double income = Data.GetIncomePerDay(), money = Data.GetTotalMoney();
+            Assert.True(income > 0);
+
+            Restart(whileClosed: () => ES3.Save("SaveTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 6 * 3600, "SaveFile.es3"));
+            Assert.InRange(Data.GetTotalMoney() - money, income / 4, income / 4 + income / 8640);
+
+            money = Data.GetTotalMoney();
+            Restart(whileClosed: () => ES3.Save("SaveTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 6 * 3600, "SaveFile.es3"));
+            Assert.InRange(Data.GetTotalMoney() - money, 0, income / 8640);
+        }
+
+        [Fact]
+        public void AutosaveKeepsAKilledGameAndAnOpenEditorKeepsTheDecorAsItOpened()
+        {
+            PassTitle();
+            LandscapesDataController.instance.BuyLandscapeStoreData(301);
+            LandscapeManager.instance.PlaceLandscapeObject(301);
+            Data.AddMoney(5000);
+            EngineLoop.RunSeconds(61);
+            Data.AddMoney(1000);
+            Restart(quit: false);
+            Assert.Equal(5200d, Math.Round(Data.GetTotalMoney()));
+
+            PassTitle();
+            var at = Piece.localPosition;
+            Click(UI.UIHud, "landscapeButton");
+            EngineLoop.Run(30);
+            Piece.localPosition = at + Vector3.right;
+            Data.AddMoney(1000);
+            Restart();
+            Assert.Equal((6200d, at), (Math.Round(Data.GetTotalMoney()), Piece.localPosition));
+        }
+
+        void OpenOptions(string page)
+        {
+            PassTitle();
+            Click(UI.UIHud, "optionsButton");
+            EngineLoop.Run(30);
+            Click(UI.UIOptions, page + "PanelButton");
+        }
+
+        [Fact]
+        public void SettingsComeBackAfterRestart()
+        {
+            OpenOptions("sound");
+            Get<Slider>(UI.UIOptions, "musicVolumeSlider").value = 0.5f;
+            Get<Toggle>(UI.UIOptions, "muteOnLostFocusToggle").isOn = true;
+            SettingsManager.Instance.SetInsectFear(2, true);
+            UI.UIOptions.OnClose();
+            EngineLoop.Run(30);
+
+            Restart();
+
+            Assert.True(Get<AudioMixer>(AudioMixerController.Instance, "audioMixer").GetFloat("MusicVolume", out float db));
+            Assert.Equal((0.5f, true, true, -6.02), (AudioMixerController.Instance.GetMusicVolumeSlider(), AudioMixerController.Instance.GetIsMuteOnFocusLost(),
+                SettingsManager.Instance.GetInsectFear(2), Math.Round(db, 2)));
+        }
+
+        [Fact]
+        public void ExportButtonWritesACopyOfTheGameAsItIsNow()
+        {
+            Restart(); // a save from the last session is there
+            OpenOptions("function");
+            Data.AddMoney(777);
+            double money = Data.GetTotalMoney();
+            Click(UI.UIOptions, "exportButton");
+
+            var exported = Directory.GetFiles(Path.Combine(dataPath, "Exports"));
+            Assert.Single(exported);
+            Assert.Equal(File.ReadAllText(SaveFile), File.ReadAllText(exported[0]));
+            Assert.Equal(money, ES3.Load<SaveManager.GameData>("DataManager", exported[0]).totalMoney);
+            Assert.Equal("The save file was exported.", Get<TMP_Text>(UI.UIModalPanel, "messageText").text);
+        }
+
+        [Fact]
+        public void ResetDialogDeletesTheSaveKeepsSettingsAndQuitsWhenNoRestartCanBeLaunched()
+        {
+            var path = Environment.GetEnvironmentVariable("PATH");
+            try
+            {
+                Environment.SetEnvironmentVariable("PATH", dataPath); // no powershell here: nothing can be launched
+                Restart();
+                OpenOptions("function");
+                Click(UI.UIOptions, "resetButton");
+                Click(UI.UIModalPanel, "confirmButton");
+                EngineLoop.RunSeconds(1.5f);
+
+                Assert.True(EngineLoop.QuitRequested);
+                Assert.False(File.Exists(SaveFile)); // deleted, and not written again on the way out
+                Assert.True(File.Exists(Path.Combine(dataPath, "SettingsFile.es3")));
+                Assert.Contains(Errors, e => e.Contains("[SaveManager] Restart failed, quitting"));
+                Restart(quit: false);
+                Assert.False(SaveManager.instance.IsLoaded);
+            }
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
+        }
+
+        [Fact]
+        public void DemoImportGrantsItsMoneyAndDecorOnce()
+        {
+            var raised = Enumerable.Range(0, 6).Select(_ => new ArchivedIdleColorData { hasBeenRaised = true }).ToList();
+            ES3.Save("DataManager", new SaveManager.GameData { totalMoney = 3000 }, "DemoSaveFile.es3");
+            ES3.Save("Archive", new[] { 1013, 2013, 3013 }.Select(id => new SaveManager.ArchiveRecord { id = id, colorDataList = raised }).ToList(), "DemoSaveFile.es3");
+            OpenOptions("function");
+            EngineLoop.Run(2);
+            var button = Get<Button>(UI.UIOptions, "importDemoButton");
+            Assert.True(button.gameObject.activeSelf);
+            double money = Data.GetTotalMoney();
+
+            Click(button);
+            Click(UI.UIModalPanel, "confirmButton");
+            EngineLoop.Run(2);
+            Assert.InRange(Data.GetTotalMoney() - money, 3000, 3001);
+            Assert.Equal(1, LandscapesDataController.instance.GetLandscapeStoreData(9101).number);
+            Assert.False(button.gameObject.activeSelf);
+
+            Restart();
+            OpenOptions("function");
+            EngineLoop.Run(2);
+            Assert.False(Get<Button>(UI.UIOptions, "importDemoButton").gameObject.activeSelf);
+            Assert.Equal(1, LandscapesDataController.instance.GetLandscapeStoreData(9101).number);
+        }
+
+        [Fact]
+        public void MissingOrDamagedSaveStartsANewGame()
+        {
+            Data.AddMoney(5000);
+            Restart(whileClosed: () => File.WriteAllText(SaveFile, "{\"DataManager\": {\"value\": [1, 2"));
+            Assert.Equal((false, 200d), (SaveManager.instance.IsLoaded, Math.Round(Data.GetTotalMoney())));
+            Assert.Contains(Errors, e => e.Contains("Save file damaged"));
+            Assert.True(File.Exists(Path.Combine(dataPath, "SaveFile.damaged.es3")));
+            EngineLoop.Run(30);
+            Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
+
+            Restart(whileClosed: () => File.Delete(SaveFile));
+            Assert.Equal((false, 200d), (SaveManager.instance.IsLoaded, Math.Round(Data.GetTotalMoney())));
+            Assert.Empty(Errors);
+        }
+    }
+}
