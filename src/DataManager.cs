@@ -153,11 +153,6 @@ public class DataManager : MonoBehaviour
         MessageDispatcher.RemoveListener("OnIdleArchiveUnlocked", OnIdleArchiveUnlocked, true);
     }
 
-    private void OnDestroy()
-    {
-        if (instance == this) instance = null;
-    }
-
     private void Start()
     {
         Init();

@@ -126,11 +126,6 @@ namespace Calletix
             }
         }
 
-        private void OnDestroy()
-        {
-            if (instance == this) instance = null;
-        }
-
         private void OnEnable()
         {
             MessageDispatcher.AddListener("OnShopClose", OnPanelClose, true);

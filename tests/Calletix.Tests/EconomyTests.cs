@@ -185,13 +185,8 @@ namespace Calletix.Tests
             Born(1013);
             EngineLoop.Run(60);
             double perDay = Data.GetIncomePerDay();
-            Application.Quit(); // the game saves as its window closes
             double saved = Data.GetTotalMoney();
-            ES3.Save("SaveTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600, SaveManager.SaveFile);
-            EngineLoop.Reset();
-            Application.SetPersistentDataPath(dataPath);
-            EngineLoop.LoadScene(Scenes.BuildGame);
-            EngineLoop.Run(2);
+            Restart(whileClosed: () => ES3.Save("SaveTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600, SaveManager.SaveFile));
             Assert.Equal(saved + perDay / 24, Data.GetTotalMoney(), 1);
         }
 

@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Play;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,6 +31,38 @@ namespace Calletix.Tests
         {
             Click(UI.UITitle, Get<GameObject>(UI.UITitle, "firstTimePanel").activeSelf ? "startButton1" : "bgButton");
             EngineLoop.Run(90);
+        }
+
+        /// <summary>A new user's first minutes: past the title by its start button, the tutorial skipped with Ctrl+T.</summary>
+        protected static void StartAsNewUser()
+        {
+            PassTitle();
+            Input.PressKey(KeyCode.LeftControl); Input.PressKey(KeyCode.T); EngineLoop.Run(1);
+            Input.ReleaseKey(KeyCode.T); Input.ReleaseKey(KeyCode.LeftControl); EngineLoop.Run(40);
+        }
+
+        /// <summary>Closes the game (quitting saves; quit: false = killed), then starts it again on the same save folder.</summary>
+        protected void Restart(bool quit = true, Action whileClosed = null)
+        {
+            if (quit) Application.Quit();
+            EngineLoop.Reset();
+            if (!quit) FreeMutex();
+            Application.SetPersistentDataPath(dataPath);
+            whileClosed?.Invoke();
+            Logs.Clear();
+            EngineLoop.LoadScene(Scenes.BuildGame);
+            EngineLoop.Run(2);
+        }
+
+        // MutexLock holds a named mutex until OnApplicationQuit: a killed game's process would end and free it, so a test frees it.
+        static void FreeMutex()
+        {
+            FieldInfo F(string name) => typeof(MutexLock).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+            if (!(F("mutex").GetValue(null) is Mutex mutex)) return;
+            try { if ((bool)F("ownsMutex").GetValue(null)) mutex.ReleaseMutex(); } catch (ApplicationException) { }
+            mutex.Dispose();
+            F("mutex").SetValue(null, null);
+            F("ownsMutex").SetValue(null, false);
         }
 
         /// <summary>Errors and exceptions logged since the test began.</summary>

@@ -13,14 +13,7 @@ namespace Calletix.Tests
     /// <summary>Decor (issue 8): the shop's offer, the editor (place, return, layers, skins), which placed pieces are valid.</summary>
     public class LandscapeTests : GameTest
     {
-        /// <summary>Leaves a new user's title (its first-time start button) and skips the tutorial with Ctrl+T.</summary>
-        public LandscapeTests()
-        {
-            Click(UI.UITitle, "startButton1");
-            Input.PressKey(KeyCode.LeftControl); Input.PressKey(KeyCode.T); EngineLoop.Run(1);
-            Input.ReleaseKey(KeyCode.T); Input.ReleaseKey(KeyCode.LeftControl);
-            EngineLoop.Run(30);
-        }
+        public LandscapeTests() => StartAsNewUser();
 
         static LandscapesDataController Stock => LandscapesDataController.instance;
         static LandscapeManager Decor => LandscapeManager.instance;
@@ -219,11 +212,7 @@ namespace Calletix.Tests
             Click(Tools.mirrorButton);
             Click(Editor, "closeButton");
             EngineLoop.Run(30);
-            Application.Quit();
-            EngineLoop.Reset();
-            Application.SetPersistentDataPath(dataPath);
-            EngineLoop.LoadScene(Play.Scenes.BuildGame);
-            EngineLoop.Run(2);
+            Restart();
             PassTitle();
             var back = Decor.GetLandscapesOfActiveBox().Single();
             Assert.Equal((101, true, -1f, "Front"), (back.id, At(back, 3f, 0f), back.transform.localScale.x, back.GetComponent<SortingGroup>().sortingLayerName));

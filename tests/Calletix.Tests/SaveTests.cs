@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using Play;
 using TMPro;
 using UnityEngine;
@@ -15,31 +13,7 @@ namespace Calletix.Tests
 {
     public class SaveTests : GameTest
     {
-        // MutexLock holds a named mutex until OnApplicationQuit: a killed game's process would end and free it, so a test frees it.
-        static bool FreeMutex()
-        {
-            FieldInfo F(string name) => typeof(MutexLock).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
-            if (!(F("mutex").GetValue(null) is Mutex mutex)) return false;
-            try { if ((bool)F("ownsMutex").GetValue(null)) mutex.ReleaseMutex(); } catch (ApplicationException) { }
-            mutex.Dispose();
-            F("mutex").SetValue(null, null);
-            F("ownsMutex").SetValue(null, false);
-            return true;
-        }
         string SaveFile => Path.Combine(dataPath, "SaveFile.es3");
-
-        /// <summary>Closes the game (quitting saves; quit: false = killed), then starts it again on the same save folder.</summary>
-        void Restart(bool quit = true, Action whileClosed = null)
-        {
-            if (quit) Application.Quit();
-            EngineLoop.Reset();
-            if (!quit) FreeMutex();
-            Application.SetPersistentDataPath(dataPath);
-            whileClosed?.Invoke();
-            Logs.Clear();
-            EngineLoop.LoadScene(Scenes.BuildGame);
-            EngineLoop.Run(2);
-        }
 
         static IEnumerable<IdleObject> Creatures => Data.boxes.SelectMany(b => b.GetIdleObjects());
         static Transform Piece => LandscapeManager.instance.GetLandscapesByID(301)[0].transform;

@@ -14,13 +14,7 @@ namespace Calletix.Tests
     /// <summary>The world managers, driven by a new player past the title and the tutorial.</summary>
     public class WorldTests : GameTest
     {
-        public WorldTests()
-        {
-            Click(UI.UITitle, "startButton1"); // a new user's title (GameTest.PassTitle clicks the returning user's, hidden then)
-            EngineLoop.Run(90);
-            Input.PressKey(KeyCode.LeftControl); Input.PressKey(KeyCode.T); EngineLoop.Run(1);
-            Input.ReleaseKey(KeyCode.T); Input.ReleaseKey(KeyCode.LeftControl); EngineLoop.Run(40);
-        }
+        public WorldTests() => StartAsNewUser();
 
         /// <summary>Buys a creature as a shop row does; returns its view.</summary>
         static IdleObject2D Buy(int id)
@@ -227,10 +221,7 @@ namespace Calletix.Tests
             Assert.Equal(-6.02f, Db("MusicVolume"));
             UI.UIOptions.OnClose();
             EngineLoop.Run(60);
-            Application.Quit();
-            EngineLoop.Reset();
-            EngineLoop.LoadScene(Play.Scenes.BuildGame);
-            EngineLoop.Run(2);
+            Restart();
             Assert.Equal((0.5f, -6.02f), (AudioMixerController.Instance.GetMusicVolumeSlider(), Db("MusicVolume")));
         }
 
