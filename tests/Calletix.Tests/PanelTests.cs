@@ -1,0 +1,263 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Names = Calletix.UIManager.UINames;
+
+namespace Calletix.Tests
+{
+    public class PanelTests : GameTest
+    {
+        static void NewUser(double money = 0)
+        {
+            StartAsNewUser();
+            Data.AddMoney(money);
+        }
+
+        static void Open(string hudButton) { Click(UI.UIHud, hudButton); EngineLoop.RunSeconds(0.6f); }
+        static void Close(Component panel) { Click(panel.transform.Find("CloseButton").GetComponent<Button>()); EngineLoop.RunSeconds(0.6f); }
+        static List<T> Rows<T>(object panel, string holder) => Get<Transform>(panel, holder).Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<T>()).ToList();
+        static string Text(object o, string field) => Get<TextMeshProUGUI>(o, field).text;
+        static bool On(object o, string field) => Get<object>(o, field) is GameObject go ? go.activeSelf : Get<Component>(o, field).gameObject.activeSelf;
+        static string Hint => Text(UI.UIHint, "hintText");
+        static string Loc(string term) => LocHelper.GetTranslation(term);
+        static void BuyEggs(int row, int count) { for (int i = 0; i < count; i++) Click(Rows<UIShopItem>(UI.UIShop, "idleItemHolder")[row], "buyButton"); }
+        static UIShopItemTool Tool(int index) => Rows<UIShopItemTool>(UI.UIShop, "toolItemHolder").Single(r => Get<ToolModel>(r, "_toolModel").toolIndex == index);
+        static List<IdleObject> Box => Data.GetActiveBox().GetIdleObjects();
+        static void Select(IdleObject idle) // a left click on its view
+        {
+            var view = UnityEngine.Object.FindObjectsOfType<IdleObject2D>().First(v => v.idleObject == idle);
+            ExecuteEvents.Execute(view.gameObject, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left }, ExecuteEvents.pointerClickHandler);
+            EngineLoop.Run(1);
+        }
+
+        [Fact]
+        public void ShopButtonOpensTheShopUnderItsTransitionAndItsCloseReturnsToTheHud()
+        {
+            NewUser();
+            var hud = UI.UIHud;
+            var show = Get<UITransitionHelper>(hud, "shopShowAnimation");
+            var hide = Get<UITransitionHelper>(hud, "shopHideAnimation");
+            Click(hud, "shopButton");
+            Click(hud, "storehouseButton"); // dropped while animating
+            Assert.True(show.gameObject.activeSelf && !UI.UIShop.gameObject.activeSelf);
+            EngineLoop.RunSeconds(show.transitionTime + 0.05f);
+            Assert.True(UI.UIShop.gameObject.activeSelf);
+            Assert.InRange(Get<CanvasGroup>(show, "canvasGroup").alpha, 0.8f, 1f);
+            EngineLoop.RunSeconds(show.totalTime);
+            Assert.False(show.gameObject.activeSelf || hud.GetIsAnimating() || UI.UIStorehouse.gameObject.activeSelf);
+
+            Click(UI.UIShop.transform.Find("CloseButton").GetComponent<Button>());
+            Assert.True(hide.gameObject.activeSelf && UI.UIShop.gameObject.activeSelf);
+            EngineLoop.RunSeconds(hide.transitionTime + 0.05f);
+            Assert.False(UI.UIShop.gameObject.activeSelf);
+            EngineLoop.RunSeconds(hide.totalTime);
+            Assert.False(hide.gameObject.activeSelf || hud.GetIsAnimating());
+            Assert.Equal(Names.Hud, Get<Names>(hud, "currentPanel"));
+        }
+
+        [Fact]
+        public void AToolRowChargesItsPriceAndAppliesItsEffectUntilItsLastLevel()
+        {
+            NewUser(1000);
+            Open("shopButton");
+            Click(Tool(7), "buyButton"); // food quality, 300
+            Assert.Equal((900d, 1, 2), (Data.GetTotalMoney(), Data.toolLevels[7], Data.foodLevel));
+            Assert.Equal(("Lv.1", "$ 900"), (Text(Tool(7), "levelText"), Text(Tool(7), "priceText")));
+            Data.SpentMoney(800);
+            Click(Tool(7), "buyButton");
+            Assert.Equal((100d, 1, 2), (Data.GetTotalMoney(), Data.toolLevels[7], Data.foodLevel));
+            Assert.Equal(Loc("S_UIShopItemTool_OnBuyButtonClick_2"), Hint);
+
+            Data.AddMoney(4900);
+            Click(Tool(10), "buyButton"); // the mate box tool has one level
+            Assert.Equal((0d, 1), (Data.GetTotalMoney(), Data.toolLevels[10]));
+            Assert.True(On(Tool(10), "maxLevelGO") && !On(Tool(10), "buyButton"));
+            Assert.Equal(Loc("UIShop_Max"), Text(Tool(10), "levelText"));
+        }
+
+        [Fact]
+        public void TheQuitDialogQuitsOnConfirmOnlyAndANoticeOffersNoCancel()
+        {
+            NewUser();
+            Open("optionsButton");
+            var modal = UI.UIModalPanel;
+            Click(UI.UIOptions, "quitButton");
+            Assert.True(modal.gameObject.activeSelf);
+            Assert.Equal(Loc("UIModalPanel_OnQuit"), Text(modal, "messageText"));
+            Click(modal, "cancelButton");
+            Assert.False(modal.gameObject.activeSelf || EngineLoop.QuitRequested);
+
+            Click(UI.UIOptions, "functionPanelButton");
+            Click(UI.UIOptions, "exportButton");
+            Assert.False(On(modal, "cancelButton"));
+            Click(modal, "confirmButton");
+            Assert.False(modal.gameObject.activeSelf || EngineLoop.QuitRequested);
+
+            Click(UI.UIOptions, "returnButton");
+            Click(UI.UIOptions, "quitButton");
+            Assert.True(On(modal, "cancelButton"));
+            Click(modal, "confirmButton");
+            Assert.True(EngineLoop.QuitRequested && !modal.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ATutorialPopupClosesAfterItsDurationAndCallsBackOneWithoutWaitsForTheShop()
+        {
+            var steps = TutorialManager.Instance.tutorialSteps;
+            Get<PopupContent>(steps[0], "popupContent").duration = 4f; // the welcome popup's asset
+            var popup = UI.UIPopupPanel;
+            PassTitle(); // 3 s: the popup shows after its step's delay
+            Assert.True(popup.IsActive() && !steps[0].IsCompleted);
+            EngineLoop.RunSeconds(4f);
+            Assert.True(steps[0].IsCompleted); // the callback counts as its click
+            Assert.Equal(0, Data.completedTutorialStepIndex);
+
+            EngineLoop.RunSeconds(10f); // the next step's popup has no duration
+            Assert.True(popup.IsActive() && steps[1].IsStarted);
+            Assert.Equal(Loc("S_Tutorial_OpenShop"), Text(popup, "messageText"));
+            Open("shopButton");
+            Assert.True(steps[1].IsCompleted && !popup.IsActive());
+        }
+
+        [Fact]
+        public void KeepOneOfEachSellsAllButOneOfEveryGroupAndKeepsLockedOnes()
+        {
+            NewUser(1000);
+            Open("shopButton");
+            BuyEggs(0, 5); // born A or B: one group holds three or more
+            BuyEggs(1, 2);
+            Close(UI.UIShop);
+            var big = Box.GroupBy(x => (x.id, x.colorType, x.isMutated)).OrderByDescending(g => g.Count()).First().ToList();
+            foreach (var idle in big.Take(2)) { Select(idle); Click(UI.UIHud.GetIdleInfoPanel(), "unlockButton"); } // locks it
+            Open("storehouseButton");
+            var groups = Box.Select(x => (x.id, x.colorType, x.isMutated)).Distinct().OrderBy(k => k).ToList();
+            int kept = groups.Count + 1;
+            var money = Data.GetTotalMoney() + (Box.Count - kept) * 40 * RM.instance.sellPriceRate;
+            Click(UI.UIStorehouse, "sellAllRepeatButton");
+            EngineLoop.Run(2);
+            Assert.Equal(kept, Box.Count);
+            Assert.Equal(groups, Box.Select(x => (x.id, x.colorType, x.isMutated)).Distinct().OrderBy(k => k));
+            Assert.Equal(2, Box.Count(big.Contains));
+            Assert.Equal(money, Data.GetTotalMoney(), 3);
+
+            EngineLoop.RunSeconds(1.1f); // the sell buttons' shared cooldown
+            Click(UI.UIStorehouse, "sellAllRepeatButton");
+            Assert.Equal(Loc("S_UIStorehouse_OnSellAllRepeatButtonClicked"), Hint);
+        }
+
+        [Fact]
+        public void AnArchiveCellOpensTheInfoOfItsRaisedColoursOnly()
+        {
+            NewUser(1000);
+            Open("shopButton");
+            BuyEggs(0, 1);
+            Close(UI.UIShop);
+            for (int i = 0; i < 2; i++) { Click(UI.UIHud, "addOneHourButton"); EngineLoop.Run(3); } // egg, nymph, adult
+            var adult = Box.Single();
+            Assert.Equal(GrowthStage.成虫, adult.growthStage);
+            Open("archiveButton");
+            var cells = Rows<UIArchiveItemGroup>(UI.UIArchive, "allContent");
+            Assert.Equal(ArchiveManager.instance.archivedIdleDataList.Count, cells.Count);
+            Assert.Equal("???", Text(cells[1], "nameText"));
+            var buttons = Get<List<Button>>(cells[0], "colorButtons");
+            var info = UI.UIArchive.uiArchiveInfo;
+            Click(buttons[adult.colorType == ColorType.A ? 1 : 0]);
+            Assert.False(info.gameObject.activeSelf);
+            Click(buttons[(int)adult.colorType]);
+            Assert.True(info.gameObject.activeSelf);
+            Assert.Equal((adult.GetBioName(), "1"), (Text(info, "bioNameText"), Text(info, "countText")));
+            EngineLoop.Run(1);
+            Assert.False(Get<List<GameObject>>(cells[0], "colorRedDots")[(int)adult.colorType].activeSelf);
+        }
+
+        [Fact]
+        public void ACardPackPaysAndOpensTheUnpackPanelOfItsKind()
+        {
+            NewUser();
+            Open("shopButton");
+            var card = UI.UIShop.GetComponentsInChildren<UIShopCard>().Single(c => Get<UIShopCard.CardType>(c, "cardType") == UIShopCard.CardType.Green);
+            var unpack = Get<UICardUnpack>(UI.UIShop, "cardUnpackPanelScript");
+            Click(card, "buyButton");
+            Assert.False(unpack.gameObject.activeSelf);
+            Assert.Equal(Loc("S_DataManager_NotEnoughMoney"), Hint);
+
+            Data.AddMoney(2e8);
+            Click(card, "buyButton");
+            Assert.Equal(200d, Data.GetTotalMoney(), 3);
+            Assert.Equal(RM.instance.cardInsectCount, Data.pendingCardIdleObjects.Count);
+            Assert.All(Data.pendingCardIdleObjects, x => Assert.True(Box.Contains(x) && x.growthStage == GrowthStage.成虫 && x.colorType <= ColorType.B));
+            Assert.True(unpack.gameObject.activeSelf && On(unpack, "green") && !On(unpack, "gold"));
+            Assert.All(Get<List<GameObject>>(UI.UIShop, "shopPanels"), p => Assert.False(p.activeSelf));
+        }
+
+        [Fact]
+        public void TheExpBarFillsTheStagesBehindAndShowsProgressWithinTheCurrentOne()
+        {
+            NewUser(1000);
+            Open("shopButton");
+            BuyEggs(0, 1); // species of egg, nymph, adult
+            BuyEggs(1, 1); // egg, nymph, pupa, adult
+            Close(UI.UIShop);
+            EngineLoop.RunSeconds(20f);
+            var bar = Get<UIExpBar>(UI.UIHud.GetIdleInfoPanel(), "expBar");
+            var egg = Box[0];
+            Select(egg);
+            var v = Get<List<Slider>>(bar, "twoStageSliders").Select(s => s.value).ToList();
+            Assert.True(On(bar, "twoStageBar") && !On(bar, "threeStageBar"));
+            Assert.InRange(egg.exp, 15f, 25f);
+            Assert.Equal(egg.exp / egg.nextStageExp, v[0], 0.005);
+            Assert.Equal(0f, v[1]);
+
+            Click(UI.UIHud, "addOneHourButton");
+            EngineLoop.RunSeconds(5f);
+            var nymph = Box.Single(x => x.id == 1021);
+            Select(nymph);
+            v = Get<List<Slider>>(bar, "threeStageSliders").Select(s => s.value).ToList();
+            Assert.True(On(bar, "threeStageBar") && !On(bar, "twoStageBar") && nymph.exp > 1f);
+            Assert.Equal((1f, 0f), (v[0], v[2]));
+            Assert.Equal(nymph.exp / nymph.nextStageExp, v[1], 0.005);
+        }
+
+        [Fact]
+        public void EachHudButtonOpensItsPanelAndTheListsShowTheGamesData()
+        {
+            NewUser(1e5);
+            Assert.False(On(UI.UIHud, "mateBoxButton") || On(UI.UIHud, "weatherButton"));
+            string decor = null;
+            foreach (var name in new[] { Names.Shop, Names.Storehouse, Names.MateBox, Names.Landscape, Names.Archive, Names.Weather, Names.Tutorial, Names.Options, Names.Pomodoro })
+            {
+                var button = char.ToLower(name.ToString()[0]) + name.ToString().Substring(1) + "Button";
+                var panel = Get<Component>(UI, "UI" + name);
+                Open(button);
+                Assert.True(panel.gameObject.activeSelf, button);
+                if (name == Names.Shop)
+                {
+                    Assert.Equal(Data.GetShopIdleObjects().Select(x => x.GetBioName()), Rows<UIShopItem>(panel, "idleItemHolder").Select(r => Text(r, "nameText")));
+                    Assert.Equal(ToolManager.Instance.GetToolModels(), Rows<UIShopItemTool>(panel, "toolItemHolder").Select(r => Get<ToolModel>(r, "_toolModel")));
+                    var offer = Rows<UIShopLandscape>(panel, "landscapeItemHolder");
+                    Assert.Equal(Data.randomLandscapeObjects.Select(x => Loc(x.itemName)), offer.Select(r => Text(r, "nameText")));
+                    decor = Text(offer[0], "nameText");
+                    Click(offer[0], "buyButton");
+                    BuyEggs(0, 3);
+                    Click(Tool(10), "buyButton"); // these show the mate box and weather buttons
+                    Click(Tool(5), "buyButton");
+                }
+                if (name == Names.Storehouse)
+                    Assert.Equal(Data.idleObjectGroups.Select(g => $"{g.idleObjects[0].GetBioName()} x {g.idleObjects.Count}"),
+                        Rows<UIStoreIdleItem>(panel, "idleItemHolder").Select(r => Text(r, "nameText") + " " + Text(r, "countText")));
+                if (name == Names.Landscape)
+                    Assert.Equal(new[] { decor }, Rows<UILandscapeItem>(panel, "landscapeItemHolder").Select(r => Text(r, "itemName")));
+                if (name == Names.MateBox)
+                    Assert.Equal(Data.mateBoxController.mateBoxes.Count, Get<List<UIMateBoxUnit>>(panel, "mateBoxUnits").Count);
+                UI.UIHud.OnHidePanel(name);
+                EngineLoop.RunSeconds(0.6f);
+                Assert.False(panel.gameObject.activeSelf, button);
+            }
+            Assert.Empty(Errors);
+        }
+    }
+}
