@@ -31,8 +31,9 @@ namespace Play
                 if (ran % 30 == 0) Scenes.Report();
             }
             bool quitByGame = EngineLoop.QuitRequested;
-            if (!quitByGame) Application.Quit(); // the frame budget ends the run as closing the window would
             Console.WriteLine($"Play: ran {ran} frames ({Time.time:0.0} s of game time){(quitByGame ? ", quit by the game" : "")}.");
+            if (!quitByGame) Application.Quit(); // the frame budget ends the run as closing the window would
+            EngineLoop.Reset(); // and, as on quitting, every object is destroyed (OnDisable, OnDestroy)
             return 0;
         }
     }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Calletix;
 using UnityEngine;
 
@@ -41,7 +42,7 @@ namespace Play
             reports.Add(ReportGame);
         }
 
-        /// <summary>One line of what the game shows: money and income, the boxes, the creatures on screen, food, time of day, weather.</summary>
+        /// <summary>One line of what the game shows: the HUD's money, income and capacity, the boxes, the creatures on screen, food, time of day, weather.</summary>
         static void ReportGame()
         {
             var data = DataManager.instance;
@@ -53,7 +54,8 @@ namespace Play
             var light = LightManager.instance;
             var weather = WeatherManager.instance == null ? "" : string.Join("+", Enum.GetValues(typeof(WeatherManager.WeatherType)).Cast<WeatherManager.WeatherType>()
                 .Where(WeatherManager.instance.IsWeatherActive));
-            Console.WriteLine($"Game: {Time.time,6:0.0}s money {data.GetTotalMoney():0.00} income {data.GetIncomePerDay():0}/day | boxes {boxes} (showing {data.boxes.IndexOf(data.GetActiveBox()) + 1})" +
+            string Hud(string field) => Regex.Replace(((TMPro.TMP_Text)Build.Get(UIManager.instance.UIHud, field)).text, "<[^>]+>", "");
+            Console.WriteLine($"Game: {Time.time,6:0.0}s HUD {Hud("moneyText")}, {Hud("incomeText")}, {Hud("capacityText")} | boxes {boxes} (showing {data.boxes.IndexOf(data.GetActiveBox()) + 1})" +
                 $" | {views.Length} creatures on screen, {moving} moving | food {food}" +
                 (light == null ? "" : $" | {(int)light.hour:00}:{(int)(light.hour % 1 * 60):00} {(light.IsNight() ? "night" : "day")}") +
                 $" | {(weather.Length == 0 ? "clear" : weather)}");
