@@ -76,11 +76,5 @@ namespace Calletix
         {
             return landscapeObjects.Where(x => x.isInShop).ToList();
         }
-
-        public LandscapeObject GetRandomShopLandscapeObject()
-        {
-            var shopLandscapeObjects = GetShopLandscapeObjects();
-            return shopLandscapeObjects.Count == 0 ? null : shopLandscapeObjects[Random.Range(0, shopLandscapeObjects.Count)];
-        }
     }
 }

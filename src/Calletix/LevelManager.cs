@@ -83,11 +83,6 @@ namespace Calletix
         /// <summary>
         /// The view of a creature of the active box, or null.
         /// </summary>
-        public IdleObject2D GetIdleObject2D(IdleObject idle)
-        {
-            return idle != null && _views.TryGetValue(idle, out var view) && view != null ? view : null;
-        }
-
         private void RefreshIdleObject2Ds()
         {
             if (DataManager.instance == null || !DataManager.instance.IsInitialized) return;

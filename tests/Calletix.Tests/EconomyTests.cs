@@ -29,7 +29,7 @@ namespace Calletix.Tests
 
         /// <summary>A click on a creature in the box, as the pointer sends it to its view.</summary>
         static void ClickCreature(IdleObject idle) =>
-            ExecuteEvents.Execute(LevelManager.instance.GetIdleObject2D(idle).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.Execute(UnityEngine.Object.FindObjectsOfType<IdleObject2D>().First(v => v.idleObject == idle).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 
         static void OpenShop()
         {
