@@ -108,10 +108,8 @@ public class DataManager : MonoBehaviour
 
     [Header("成就")]
     [SerializeField] private float achievementCheckInterval = 10f;
-    [SerializeField] private float longOnlineSeconds = 4 * 3600f;
     [SerializeField] private long longOfflineSeconds = 24 * 3600L;
     private float _achievementTimer;
-    private float _onlineSeconds;
 
     #endregion
 
@@ -166,7 +164,6 @@ public class DataManager : MonoBehaviour
         AddMoney(GetIncomePerDay() * Time.deltaTime / SecondsPerDay);
         UpdateLandscapeRefresh(Time.deltaTime);
 
-        _onlineSeconds += Time.deltaTime;
         _achievementTimer += Time.deltaTime;
         if (_achievementTimer >= achievementCheckInterval)
         {
@@ -923,8 +920,8 @@ public class DataManager : MonoBehaviour
     #region Achievements and hints
 
     /// <summary>
-    /// Periodic checks of the running game: income, two-sided and counted side effects in the
-    /// active box, and long sessions.
+    /// Periodic checks of the running game: income, and two-sided side effects in the active box.
+    /// (The side-effect count is checked by UISideEffectHolder, long sessions by PomodoroManager.)
     /// </summary>
     private void CheckAchievements()
     {
@@ -936,12 +933,8 @@ public class DataManager : MonoBehaviour
         var box = GetActiveBox();
         if (box != null)
         {
-            var idles = GetIdleObjectsIn(new[] { box }).Where(x => x.sideEffectConfigs != null).ToList();
-            if (idles.Any(x => x.HasBothActiveSideEffect())) steam.CheckTwoSide();
-            steam.CheckSideEffectsCount(idles.Sum(x => x.sideEffectConfigs.Count(c => c.isActivated)));
+            if (GetIdleObjectsIn(new[] { box }).Any(x => x.sideEffectConfigs != null && x.HasBothActiveSideEffect())) steam.CheckTwoSide();
         }
-
-        if (_onlineSeconds >= longOnlineSeconds) steam.CheckLongOnline();
     }
 
     /// <summary>

@@ -15,8 +15,6 @@ namespace Calletix
         [Tooltip("从全屏切换到窗口时的默认大小")] [SerializeField] private Vector2Int defaultWindowSize = new Vector2Int(1600, 900);
 
         public bool isWallpaperMode { get; private set; }
-        public bool isTopMost { get; private set; }
-        public bool isBorderless { get; private set; }
 
         // 最近一次窗口模式的大小
         private Vector2Int _lastWindowSize;
@@ -55,14 +53,12 @@ namespace Calletix
 
             Screen.SetResolution(width, height, false);
             _lastWindowSize = new Vector2Int(width, height);
-            isBorderless = true;
-            isTopMost = true;
             Debug.Log($"[BorderlessWindow] Borderless window {width}x{height}");
         }
 
+        /// <summary>No window layers here: the window is never kept on top.</summary>
         public void CancelTopMost()
         {
-            isTopMost = false;
         }
 
         /// <summary>
@@ -97,8 +93,6 @@ namespace Calletix
 
             var desktop = Screen.currentResolution;
             Screen.SetResolution(desktop.width, desktop.height, false);
-            isBorderless = true;
-            isTopMost = false;
             isWallpaperMode = true;
 
             if (UIManager.instance != null && UIManager.instance.UIHud != null)

@@ -81,7 +81,7 @@ namespace Calletix
         #region Views
 
         /// <summary>
-        /// The view of a creature of the active box, or null.
+        /// One view per creature directly under the active box.
         /// </summary>
         private void RefreshIdleObject2Ds()
         {
