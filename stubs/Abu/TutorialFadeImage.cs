@@ -15,12 +15,6 @@ namespace Abu
             set => smoothness = Mathf.Clamp01(value);
         }
 
-        /// <summary>The highlights whose areas are cut out of the fade.</summary>
-        public IReadOnlyList<TutorialHighlight> Highlights
-        {
-            get { highlights.RemoveAll(h => h == null); return highlights; }
-        }
-
         internal void Add(TutorialHighlight h) { if (!highlights.Contains(h)) highlights.Add(h); }
         internal void Remove(TutorialHighlight h) => highlights.Remove(h);
     }

@@ -36,8 +36,6 @@ public static class ES3
         return ReadEntry<T>(entry);
     }
 
-    public static T Load<T>(string key, T defaultValue) => Load(key, DefaultFilePath, defaultValue);
-
     public static T Load<T>(string key, string filePath, T defaultValue)
     {
         var root = ReadFile(filePath);
@@ -52,23 +50,13 @@ public static class ES3
         new ES3Reader(entry).ReadInto<T>(entry["value"] ?? entry, obj);
     }
 
-    public static bool KeyExists(string key) => KeyExists(key, DefaultFilePath);
     public static bool KeyExists(string key, string filePath) => ReadFile(filePath)?.ContainsKey(key) ?? false;
 
-    public static bool FileExists() => FileExists(DefaultFilePath);
     public static bool FileExists(string filePath) => File.Exists(FullPath(filePath));
 
-    public static void DeleteFile() => DeleteFile(DefaultFilePath);
     public static void DeleteFile(string filePath)
     {
         if (File.Exists(FullPath(filePath))) File.Delete(FullPath(filePath));
-    }
-
-    public static void DeleteKey(string key) => DeleteKey(key, DefaultFilePath);
-    public static void DeleteKey(string key, string filePath)
-    {
-        var root = ReadFile(filePath);
-        if (root != null && root.Remove(key)) WriteFile(filePath, root);
     }
 
     public static void CopyFile(string oldFilePath, string newFilePath)

@@ -10,9 +10,6 @@ namespace Lean.Pool
 
         private readonly List<GameObject> clones = new List<GameObject>();
 
-        /// <summary>Clones made so far that still exist (active or waiting for reuse).</summary>
-        public int Total { get { clones.RemoveAll(c => c == null); return clones.Count; } }
-
         public GameObject Spawn(Vector3 position, Quaternion rotation, Transform parent)
         {
             if (Prefab == null)

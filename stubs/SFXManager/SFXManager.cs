@@ -45,8 +45,6 @@ public class SFXManager : MonoBehaviour
         }
     }
 
-    public float Volume { get => volume; set => volume = Mathf.Clamp01(value); }
-
     private void Awake()
     {
         if (main == null) main = this;
@@ -86,27 +84,6 @@ public class PlaylistManager : MonoBehaviour
     public bool IsPlaying { get; private set; }
     public float StartTime { get; private set; }
     public float FadeTime { get; private set; }
-    public float Volume { get => volume; set => volume = Mathf.Clamp01(value); }
-
-    /// <summary>The track playing now, from the playlist's clip lengths and the time since Play (looping); null if none.</summary>
-    public AudioClip CurrentTrack
-    {
-        get
-        {
-            if (!IsPlaying || CurrentPlaylist == null || CurrentPlaylist.tracks.Count == 0) return null;
-            var total = 0f;
-            foreach (var c in CurrentPlaylist.tracks) total += c != null ? c.length : 0f;
-            if (total <= 0f) return CurrentPlaylist.tracks[0];
-            var t = (UnityEngine.Time.time - StartTime) % total;
-            foreach (var c in CurrentPlaylist.tracks)
-            {
-                var len = c != null ? c.length : 0f;
-                if (t < len) return c;
-                t -= len;
-            }
-            return CurrentPlaylist.tracks[CurrentPlaylist.tracks.Count - 1];
-        }
-    }
 
     private void Awake()
     {

@@ -10,8 +10,6 @@ namespace Sonity
         [SerializeField] private float volume = 1f;
 
         public float Volume { get => volume; set => volume = value; }
-
-        public void Play(Transform owner) => SoundManager.Instance.Play(this, owner);
     }
 
     /// <summary>One recorded play.</summary>
@@ -47,9 +45,6 @@ namespace Sonity
                 return instance;
             }
         }
-
-        public float GlobalVolume { get => globalVolume; set => globalVolume = Mathf.Clamp01(value); }
-        public bool Mute { get => mute; set => mute = value; }
 
         private void Awake()
         {

@@ -35,8 +35,6 @@ namespace Steamworks
         private static readonly HashSet<string> achieved = new HashSet<string>();
         private static readonly HashSet<string> stored = new HashSet<string>();
 
-        public static IReadOnlyCollection<string> Achieved => achieved;
-        public static IReadOnlyCollection<string> Stored => stored;
         public static int StoreCount { get; private set; }
 
         public static bool SetAchievement(string pchName)

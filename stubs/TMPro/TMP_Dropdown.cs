@@ -17,7 +17,6 @@ namespace TMPro
             public OptionData() { }
             public OptionData(string text) { m_Text = text; }
             public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
         }
 
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -31,8 +30,6 @@ namespace TMPro
         public List<OptionData> options { get => m_Options ?? (m_Options = new List<OptionData>()); set { m_Options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get => m_OnValueChanged ?? (m_OnValueChanged = new DropdownEvent()); set => m_OnValueChanged = value; }
 
-        /// <summary>Clamped to the option indices; ignored when unchanged or when there are no options.</summary>
-        public int value { get => m_Value; set => SetValue(value); }
         public void SetValueWithoutNotify(int input) => SetValue(input, false);
 
         private void SetValue(int v, bool sendCallback = true)

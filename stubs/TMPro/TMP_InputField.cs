@@ -14,12 +14,10 @@ namespace TMPro
         [SerializeField] protected string m_Text = "";
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        public TMP_Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); set => m_OnValueChanged = value; }
 
         /// <summary>Setting a different text fires onValueChanged (and shows it in textComponent).</summary>
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         protected virtual void SetText(string value, bool sendCallback)
         {

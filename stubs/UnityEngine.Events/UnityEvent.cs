@@ -7,9 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
 
@@ -46,10 +43,6 @@ namespace UnityEngine.Events
 
         /// <summary>Removes the runtime listeners only, as in Unity.</summary>
         public void RemoveAllListeners() => m_Calls?.Clear();
-
-        public int GetPersistentEventCount() => m_PersistentCalls?.Count ?? 0;
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].m_Target;
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].m_MethodName;
 
         internal void AddPersistent(PersistentCall call) => (m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>())).Add(call);
 
@@ -148,7 +141,6 @@ namespace UnityEditor.Events
         }
 
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(Call(call, PersistentListenerMode.Void));
-        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(Call(call, PersistentListenerMode.EventDefined));
         public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(Call(call, PersistentListenerMode.Void));
 
         public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument)
@@ -164,16 +156,6 @@ namespace UnityEditor.Events
         public static void AddFloatPersistentListener(UnityEventBase unityEvent, UnityAction<float> call, float argument)
         {
             var c = Call(call, PersistentListenerMode.Float); c.m_FloatArgument = argument; unityEvent.AddPersistent(c);
-        }
-
-        public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument)
-        {
-            var c = Call(call, PersistentListenerMode.String); c.m_StringArgument = argument; unityEvent.AddPersistent(c);
-        }
-
-        public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : Object
-        {
-            var c = Call(call, PersistentListenerMode.Object); c.m_ObjectArgument = argument; unityEvent.AddPersistent(c);
         }
     }
 }

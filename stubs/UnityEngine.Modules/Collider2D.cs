@@ -16,17 +16,6 @@ namespace UnityEngine
         /// <summary>The Rigidbody2D on this object or its nearest parent that has one.</summary>
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 
-        /// <summary>World box of the shape; z is the transform's z.</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                var s = GetShape();
-                return new Bounds(new Vector3((s.Min.x + s.Max.x) * 0.5f, (s.Min.y + s.Max.y) * 0.5f, transform.position.z),
-                                  new Vector3(s.Max.x - s.Min.x, s.Max.y - s.Min.y, 0f));
-            }
-        }
-
         /// <summary>Colliders (not this one, nor on the same body) overlapping this one and passing the filter; 0 when this one is disabled.</summary>
         public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results)
         {
@@ -95,7 +84,6 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D
     {
         [SerializeField] private Vector2[] m_Points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-        public Vector2[] points { get => (Vector2[])m_Points.Clone(); set => m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
         internal override Shape2D GetShape() => BoxOf(m_Points);
     }
 

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         /// <summary>-1 for a name not in the table.</summary>
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_Layers, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Layers[layer] : "";
 
         public static int GetMask(params string[] layerNames)
         {

@@ -33,13 +33,7 @@ namespace UnityEngine
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
         public Material(Shader shader) { m_Shader = shader; name = shader != null ? shader.name : "Material"; }
-        public Material(Material source)
-        {
-            m_Shader = source.m_Shader; name = source.name;
-            foreach (var kv in source.m_Floats) m_Floats[kv.Key] = kv.Value;
-        }
 
-        public Shader shader { get => m_Shader; set => m_Shader = value; }
         /// <summary>True when the shader declares the property or a value has been set on this material.</summary>
         public bool HasProperty(string name) =>
             name != null && ((m_Shader != null && m_Shader.Declares(name)) || m_Floats.ContainsKey(name));

@@ -32,6 +32,5 @@ namespace UnityEngine.U2D
     /// <summary>A sprite atlas asset; this stand-in holds no sprites.</summary>
     public class SpriteAtlas : Object
     {
-        public int spriteCount => 0;
     }
 }

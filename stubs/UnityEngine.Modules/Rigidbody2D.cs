@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public Rigidbody2D() { Physics2D.Hook(); }
 
-        public RigidbodyType2D bodyType { get => m_BodyType; set { m_BodyType = value; if (value == RigidbodyType2D.Static) m_Velocity = Vector2.zero; } }
         public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
         public bool simulated { get => m_Simulated; set => m_Simulated = value; }
         public Vector2 velocity { get => m_Velocity; set { if (m_BodyType != RigidbodyType2D.Static) m_Velocity = value; } }

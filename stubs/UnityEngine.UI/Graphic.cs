@@ -33,7 +33,6 @@ namespace UnityEngine.UI
     public abstract class MaskableGraphic : Graphic
     {
         [SerializeField] private bool m_Maskable = true;
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
     }
 
     public class Image : MaskableGraphic
@@ -45,8 +44,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Type type { get => m_Type; set => m_Type = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = value < 0f ? 0f : value > 1f ? 1f : value; }
 
         /// <summary>Sizes the RectTransform to the sprite's pixel size (scaled by sprite and canvas pixels per unit), as Unity does.</summary>
         public override void SetNativeSize()

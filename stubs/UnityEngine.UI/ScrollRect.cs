@@ -10,10 +10,7 @@ namespace UnityEngine.UI
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
-        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
         /// <summary>(0, 0) is the bottom left, (0, 1) the top left.</summary>
         public Vector2 normalizedPosition { get => m_NormalizedPosition; set => m_NormalizedPosition = value; }
-        public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => m_NormalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-        public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => m_NormalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
     }
 }

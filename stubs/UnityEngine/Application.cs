@@ -16,7 +16,6 @@ namespace UnityEngine
         static string s_PersistentDataPath;
 
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string productName => "Calletix";
         public static string dataPath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, productName + "_Data").Replace('\\', '/');

@@ -10,15 +10,12 @@ namespace UnityEngine
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF');
-        public byte[] bytes => (byte[])m_Bytes.Clone();
         public override string ToString() => text;
     }
 
     public class Texture : Object
     {
         internal int m_Width, m_Height;
-        public virtual int width { get => m_Width; set => m_Width = value; }
-        public virtual int height { get => m_Height; set => m_Height = value; }
     }
 
     public sealed class Texture2D : Texture
@@ -35,9 +32,7 @@ namespace UnityEngine
 
         Sprite() { }
 
-        public Texture2D texture => m_Texture;
         public Rect rect => m_Rect;
-        public Vector2 pivot => m_Pivot;   // in pixels, as in Unity
         public float pixelsPerUnit => m_PixelsPerUnit;
         // In local units around the pivot, as in Unity.
         public Bounds bounds => new Bounds(

@@ -74,13 +74,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             foreach (T t in EnumerateInChildren<T>(includeInactive)) return t;
             return default;
         }
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => new List<T>(EnumerateInChildren<T>(includeInactive)).ToArray();
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);

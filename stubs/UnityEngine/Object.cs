@@ -47,23 +47,16 @@ namespace UnityEngine
 
         public static bool operator ==(Object x, Object y) => CompareBaseObjects(x, y);
         public static bool operator !=(Object x, Object y) => !CompareBaseObjects(x, y);
-        public static implicit operator bool(Object exists) => IsAlive(exists);
 
         // ---- creation and destruction ----
 
         public static void Destroy(Object obj) => EngineLoop.RequestDestroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => EngineLoop.RequestDestroy(obj, t);
         public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, position, rotation);
 
         // ---- finding ----
 
@@ -80,11 +73,5 @@ namespace UnityEngine
             foreach (Object o in EngineLoop.FindAll(typeof(T), includeInactive)) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in EngineLoop.FindAll(type, false)) return o;
-            return null;
-        }
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(EngineLoop.FindAll(type, false)).ToArray();
     }
 }

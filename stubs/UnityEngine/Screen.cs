@@ -23,14 +23,6 @@ namespace UnityEngine
         // The desktop's resolution, as in Unity.
         public static Resolution currentResolution => s_Desktop;
 
-        public static Resolution[] resolutions => new[]
-        {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1366, height = 768, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            s_Desktop,
-        };
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             if (width <= 0 || height <= 0) return;

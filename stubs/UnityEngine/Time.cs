@@ -4,8 +4,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => EngineLoop.DeltaTime;
-        public static float fixedDeltaTime => EngineLoop.DeltaTime;
         public static float time => (float)EngineLoop.s_Time;
-        public static int frameCount => EngineLoop.FrameCount;
     }
 }
