@@ -9,7 +9,7 @@ namespace Calletix
     /// </summary>
     public class AutoDisable : MonoBehaviour
     {
-        [Tooltip("未被吃掉的食物消失时间(秒)")] public float disableAfterTime = 30f;
+        [Tooltip("未被吃掉的食物消失时间(秒)")] [SerializeField] private float disableAfterTime = 30f;
 
         private float _timer;
 

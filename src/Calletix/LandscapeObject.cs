@@ -28,7 +28,7 @@ namespace Calletix
         // false: 不在商店出售（默认底座造景、demo奖励）
         public bool isInShop = true;
         public string prefabPath;
-        [JsonIgnore] public GameObject prefab;
+        [JsonIgnore] private GameObject prefab;
 
         /// <summary>
         /// The prefab is loaded again when it was not registered yet at catalogue load.

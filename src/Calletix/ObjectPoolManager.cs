@@ -5,8 +5,7 @@ using UnityEngine;
 namespace Calletix
 {
     /// <summary>
-    /// 对象池: one LeanGameObjectPool per PoolType. The list is indexed by the enum value; a
-    /// missing entry falls back to a child pool named after the type (e.g. "Food").
+    /// 对象池: one LeanGameObjectPool per PoolType. The list is indexed by the enum value.
     /// </summary>
     public class ObjectPoolManager : MonoBehaviour
     {
@@ -39,17 +38,8 @@ namespace Calletix
                 return pools[index];
             }
 
-            var child = transform.Find(poolType.ToString());
-            var pool = child != null ? child.GetComponent<LeanGameObjectPool>() : null;
-            if (pool == null)
-            {
-                Debug.LogError($"[ObjectPoolManager] Pool not found: {poolType}");
-                return null;
-            }
-
-            while (pools.Count <= index) pools.Add(null);
-            pools[index] = pool;
-            return pool;
+            Debug.LogError($"[ObjectPoolManager] Pool not found: {poolType}");
+            return null;
         }
     }
 }

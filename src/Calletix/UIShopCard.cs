@@ -36,11 +36,8 @@ namespace Calletix
         private void OnBuyButtonClick()
         {
             var (success, hintMsg) = DataManager.instance.TryBuyCardPack(cardType, Price);
-            if (!success)
-            {
-                UIManager.instance.UIHint.ShowHint(hintMsg, false, UIHint.HintPosition.Normal);
-                return;
-            }
+            UIManager.instance.UIHint.ShowHint(hintMsg, success, UIHint.HintPosition.Normal);
+            if (!success) return;
             SFXManager.Main.Play(RM.instance.spendSfx);
             UIManager.instance.UIShop.OpenCardUnpackPanel(DataManager.instance.pendingCardIdleObjects.Count, cardType);
         }

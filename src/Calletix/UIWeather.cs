@@ -78,7 +78,7 @@ namespace Calletix
             WeatherManager.instance.StopWeather();
         }
 
-        public void OnClose()
+        private void OnClose()
         {
             UIManager.instance.UIHud.OnHidePanel(UIManager.UINames.Weather);
         }
