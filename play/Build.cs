@@ -20,40 +20,55 @@ namespace Play
         }
 
         /// <summary>A new object under parent carrying component T.</summary>
-        public static T Add<T>(string name, Transform parent = null) where T : Component
+        public static T Add<T>(string name, Transform parent = null, Vector3? position = null) where T : Component =>
+            On<T>(Object(name, parent, position));
+
+        /// <summary>The object's component T, added if it has none.</summary>
+        public static T On<T>(GameObject go) where T : Component => go.GetComponent<T>() ?? go.AddComponent<T>();
+
+        public static T On<T>(Component c) where T : Component => On<T>(c.gameObject);
+
+        public static Component On(GameObject go, Type type) => go.GetComponent(type) ?? go.AddComponent(type);
+
+        /// <summary>A named ScriptableObject asset.</summary>
+        public static T Asset<T>(string name) where T : ScriptableObject
         {
-            var go = Object(name, parent);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
+            var asset = ScriptableObject.CreateInstance<T>();
+            asset.name = name;
+            return asset;
         }
 
-        /// <summary>Sets a field (private ones too, searched up the class chain), as the inspector would.</summary>
-        public static void Set(object target, string field, object value)
+        /// <summary>Sets fields (name, value pairs; private ones too, searched up the class chain), as the inspector would.</summary>
+        public static T Set<T>(T target, params object[] fieldValues)
+        {
+            for (int i = 0; i < fieldValues.Length; i += 2) Field(target, (string)fieldValues[i]).SetValue(target, fieldValues[i + 1]);
+            return target;
+        }
+
+        public static object Get(object target, string field) => Field(target, field).GetValue(target);
+
+        public static T Get<T>(object target, string field) => (T)Get(target, field);
+
+        static FieldInfo Field(object target, string field)
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)
             {
                 var info = type.GetField(field, Fields);
-                if (info == null) continue;
-                info.SetValue(target, value);
-                return;
+                if (info != null) return info;
             }
             throw new MissingFieldException(target.GetType().Name, field);
         }
 
-        public static object Get(object target, string field)
+        /// <summary>The serialized fields (public or [SerializeField], not [NonSerialized] or readonly) the game's classes in type's chain declare.</summary>
+        public static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, Fields);
-                if (info != null) return info.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
+            for (; type != null && IsGameType(type); type = type.BaseType)
+                foreach (var f in type.GetFields(Fields))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                        yield return f;
         }
 
-        static bool IsSerialized(FieldInfo f) =>
-            !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) &&
-            (f.IsPublic || f.IsDefined(typeof(SerializeField)));
-
-        static bool IsGameType(Type t) => t.Assembly == typeof(LineMover).Assembly;
+        public static bool IsGameType(Type t) => t.Assembly == typeof(LineMover).Assembly;
 
         static readonly Dictionary<Component, HashSet<string>> leftEmpty = new Dictionary<Component, HashSet<string>>();
 
@@ -78,16 +93,13 @@ namespace Play
                 if (component == null || !IsGameType(component.GetType())) continue;
                 FillEmptyCollections(component);
                 leftEmpty.TryGetValue(component, out var keep);
-                for (var type = component.GetType(); type != null && IsGameType(type); type = type.BaseType)
+                foreach (var field in SerializedFields(component.GetType()))
                 {
-                    foreach (var field in type.GetFields(Fields).Where(IsSerialized))
-                    {
-                        if (!typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || field.FieldType.IsAbstract) continue;
-                        if (keep != null && keep.Contains(field.Name)) continue;
-                        if (field.GetValue(component) is UnityEngine.Object current && current != null) continue;
-                        var made = Make(field.FieldType, field.Name, component.transform, depth);
-                        if (made != null) field.SetValue(component, made);
-                    }
+                    if (!typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || field.FieldType.IsAbstract) continue;
+                    if (keep != null && keep.Contains(field.Name)) continue;
+                    if (field.GetValue(component) is UnityEngine.Object current && current != null) continue;
+                    var made = Make(field.FieldType, field.Name, component.transform, depth);
+                    if (made != null) field.SetValue(component, made);
                 }
             }
         }
@@ -101,18 +113,15 @@ namespace Play
 
         static void FillEmptyCollections(object target)
         {
-            for (var type = target.GetType(); type != null && IsGameType(type); type = type.BaseType)
+            foreach (var field in SerializedFields(target.GetType()))
             {
-                foreach (var field in type.GetFields(Fields).Where(IsSerialized))
-                {
-                    var t = field.FieldType;
-                    if (field.GetValue(target) != null || typeof(UnityEngine.Object).IsAssignableFrom(t)) continue;
-                    if (t == typeof(string)) field.SetValue(target, "");
-                    else if (t.IsArray) field.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
-                    else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(target, Activator.CreateInstance(t));
-                    else if (t.IsClass && t.IsSerializable && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
-                        field.SetValue(target, Activator.CreateInstance(t));
-                }
+                var t = field.FieldType;
+                if (field.GetValue(target) != null || typeof(UnityEngine.Object).IsAssignableFrom(t)) continue;
+                if (t == typeof(string)) field.SetValue(target, "");
+                else if (t.IsArray) field.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(target, Activator.CreateInstance(t));
+                else if (t.IsClass && t.IsSerializable && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                    field.SetValue(target, Activator.CreateInstance(t));
             }
         }
 
@@ -134,7 +143,7 @@ namespace Play
                     if (existing != null) return existing;
                 }
                 var go = Object(name, parent);
-                var component = type == typeof(Transform) ? go.transform : (go.GetComponent(type) ?? go.AddComponent(type));
+                var component = type == typeof(Transform) ? go.transform : On(go, type);
                 if (IsGameType(type)) FillEmptyReferences(go, depth - 1);
                 return component;
             }

@@ -67,7 +67,7 @@ namespace Play
             var lineStart = Build.Object("LineStart", null, new Vector3(0, 0, 0));
             var lineEnd = Build.Object("LineEnd", null, new Vector3(10, 0, 0));
             var lineTarget = Build.Object("LineTarget");
-            var line = Build.Object("LineMoveInitializer").AddComponent<LineMoveInitializer>();
+            var line = Build.Add<LineMoveInitializer>("LineMoveInitializer");
             line.lineStart = lineStart.transform;
             line.lineEnd = lineEnd.transform;
             line.targetObject = lineTarget;
@@ -76,7 +76,7 @@ namespace Play
             Build.Object("Waypoint0", root.transform, new Vector3(0, 5, 0));
             Build.Object("Waypoint1", root.transform, new Vector3(5, 8, 0));
             Build.Object("Waypoint2", root.transform, new Vector3(10, 5, 0));
-            var spline = Build.Object("SplineMoveInitializer").AddComponent<SplineMoveInitializer>();
+            var spline = Build.Add<SplineMoveInitializer>("SplineMoveInitializer");
             spline.splineRoot = root.transform;
             spline.moveSpeed = 0.5f;
 

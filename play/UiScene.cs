@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Calletix;
 using I2.Loc;
 using ModelShark;
@@ -15,12 +14,12 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Play.Build;
 
 namespace Play
 {
     public static class UiScene
     {
-        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         // Serialized references the game expects to be empty in the scene (set or found at run time).
         static readonly HashSet<string> LeftEmpty = new HashSet<string> { "target", "target2DObject", "targetSortingGroup", "blockCloseGameObject", "mainCamera" };
         static readonly string[] Languages = { "English", "Chinese", "Japanese", "Chinese (Traditional)", "Korean", "Portuguese (Brazil)" };
@@ -43,13 +42,7 @@ namespace Play
             return go;
         }
 
-        static T Add<T>(string name, Transform parent, bool active = true) where T : Component
-        {
-            var go = Go(name, parent, active);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        static T On<T>(Component c) where T : Component => c.GetComponent<T>() ?? c.gameObject.AddComponent<T>();
+        static T Add<T>(string name, Transform parent, bool active = true) where T : Component => On<T>(Go(name, parent, active));
 
         /// <summary>An EventTrigger entry calling a method when the pointer enters the object, as the inspector wires it.</summary>
         static void OnPointerEnter(Component c, UnityAction call)
@@ -86,15 +79,12 @@ namespace Play
             return t;
         }
 
-        static Slider Sld(string name, Transform parent) => Add<Slider>(name, parent);
-
-        static T Set<T>(T target, params object[] fieldValues)
+        static TMP_Dropdown Dropdown(string name, Transform parent)
         {
-            for (int i = 0; i < fieldValues.Length; i += 2) Play.Build.Set(target, (string)fieldValues[i], fieldValues[i + 1]);
-            return target;
+            var d = Add<TMP_Dropdown>(name, parent);
+            d.captionText = Text("Label", d.transform);
+            return d;
         }
-
-        static T Get<T>(object target, string field) => (T)Play.Build.Get(target, field);
 
         static List<T> Many<T>(int n, Func<int, T> make) => Enumerable.Range(0, n).Select(make).ToList();
 
@@ -118,14 +108,29 @@ namespace Play
             return (b, Go("Selected", b.transform, false));
         }
 
+        /// <summary>
+        /// One Choice per name (named name + suffix, each set into target's field of that name, then passed to also);
+        /// returns their "Selected" highlights in order.
+        /// </summary>
+        static List<GameObject> Choices(Component target, Transform parent, string suffix, IEnumerable<string> names, Action<string, Button> also = null)
+        {
+            var selected = new List<GameObject>();
+            foreach (var n in names)
+            {
+                var (b, sel) = Choice(n + suffix, parent);
+                selected.Add(sel);
+                Set(target, n + suffix, b);
+                also?.Invoke(n, b);
+            }
+            return selected;
+        }
+
         static TooltipTrigger Tooltip(Component c, string key = null)
         {
             var trigger = On<TooltipTrigger>(c);
             if (key != null) Set(On<TooltipTextHelper>(c), "key", key);
             return trigger;
         }
-
-        static bool IsGameType(Type t) => t.Assembly == typeof(UIManager).Assembly;
 
         /// <summary>
         /// Fills the component's empty serialized references to UI parts with children named after the fields: buttons,
@@ -134,18 +139,14 @@ namespace Play
         /// </summary>
         static void Fill(Component c)
         {
-            for (var type = c.GetType(); type != null && IsGameType(type); type = type.BaseType)
+            foreach (var f in SerializedFields(c.GetType()))
             {
-                foreach (var f in type.GetFields(Fields))
-                {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                    if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(c) is Object o && o != null) continue;
-                    var made = LeftEmpty.Contains(f.Name) ? null : Make(f.FieldType, f.Name, c.transform);
-                    if (made != null) f.SetValue(c, made);
-                    // What is still None (assets the build has none of, run-time targets, the first step's previous step)
-                    // stays None: the game falls back (e.g. RM's shared click sound) or sets it itself.
-                    else Play.Build.LeaveEmpty(c, f.Name);
-                }
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(c) is Object o && o != null) continue;
+                var made = LeftEmpty.Contains(f.Name) ? null : Make(f.FieldType, f.Name, c.transform);
+                if (made != null) f.SetValue(c, made);
+                // What is still None (assets the build has none of, run-time targets, the first step's previous step)
+                // stays None: the game falls back (e.g. RM's shared click sound) or sets it itself.
+                else LeaveEmpty(c, f.Name);
             }
         }
 
@@ -157,19 +158,11 @@ namespace Play
             if (type == typeof(Button)) return Btn(name, parent);
             if (type == typeof(Toggle)) return Tgl(name, parent);
             if (type == typeof(TMP_Text) || type == typeof(TextMeshProUGUI)) return Text(name, parent);
-            if (type == typeof(TMP_Dropdown))
-            {
-                var d = Add<TMP_Dropdown>(name, parent);
-                d.captionText = Text("Label", d.transform);
-                return d;
-            }
+            if (type == typeof(TMP_Dropdown)) return Dropdown(name, parent);
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
             if (type.Namespace == "UnityEngine.UI" || type.Namespace == "TMPro" || type == typeof(TooltipTrigger)
                 || type == typeof(CanvasGroup) || type == typeof(Animator))
-            {
-                var go = Go(name, parent);
-                return go.GetComponent(type) ?? go.AddComponent(type);
-            }
+                return On(Go(name, parent), type);
             return null;
         }
 
@@ -182,6 +175,14 @@ namespace Play
 
         static T Find<T>() where T : Object => Object.FindObjectOfType<T>(true);
 
+        /// <summary>A scene's canvas, and the EventSystem if the scene has none yet.</summary>
+        static Canvas NewCanvas()
+        {
+            var c = Add<Canvas>("Canvas", null);
+            if (Find<EventSystem>() == null) Play.Build.Add<EventSystem>("EventSystem");
+            return c;
+        }
+
         // ---------------------------------------------------------------- the game's UI
 
         public static void Build()
@@ -190,10 +191,9 @@ namespace Play
             var adults = idles.Where(r => r.Id >= 1000 && r.Id % 10 == 3).ToList();
             int shopRows = idles.Count(r => r.Id >= 1000 && r.Id % 10 == 0);
 
-            canvas = Add<Canvas>("Canvas", null);
+            canvas = NewCanvas();
             canvas.renderMode = RenderMode.ScreenSpaceOverlay;
             canvas.scaleFactor = 1f;
-            if (Find<EventSystem>() == null) new GameObject("EventSystem").AddComponent<EventSystem>();
             prefabs = Go("UIPrefabs", null, false).transform;
             var c = canvas.transform;
 
@@ -314,8 +314,8 @@ namespace Play
             var bar = Add<UIExpBar>("UIExpBar", t);
             var two = Go("TwoStageBar", bar.transform);
             var three = Go("ThreeStageBar", bar.transform, false);
-            Set(bar, "twoStageBar", two, "twoStageSliders", Many(2, i => Sld("Stage" + i, two.transform)),
-                "threeStageBar", three, "threeStageSliders", Many(3, i => Sld("Stage" + i, three.transform)));
+            Set(bar, "twoStageBar", two, "twoStageSliders", Many(2, i => Add<Slider>("Stage" + i, two.transform)),
+                "threeStageBar", three, "threeStageSliders", Many(3, i => Add<Slider>("Stage" + i, three.transform)));
             var nameText = Text("NameText", t);
             var texts = new[] { "expText", "sizeText", "incomeText", "valueText", "incomeMultiplierText" }.Select(f => Text(f, t)).ToList();
             var buttons = new[] { "sellButton", "mateBoxButton", "renameButton", "confirmRenameButton" }.Select(f => Btn(f, t)).ToList();
@@ -331,8 +331,8 @@ namespace Play
                 "buttonColors", Six(new Color(0.9f, 0.8f, 0.5f, 1f)), "buttonTextColors", Six(Color.black),
                 "titleColorGroup", new List<TextMeshProUGUI> { nameText }, "bgColorGroup", new List<Image> { bg }, "textColorGroup", texts,
                 "buttonColorGroup", buttons.Select(b => b.image).ToList(), "buttonTextColorGroup", labels);
-            foreach (var tx in texts) Play.Build.Set(p, tx.name, tx);
-            foreach (var b in buttons) Play.Build.Set(p, b.name, b);
+            foreach (var tx in texts) Set(p, tx.name, tx);
+            foreach (var b in buttons) Set(p, b.name, b);
             return p;
         }
 
@@ -342,13 +342,7 @@ namespace Play
             var t = shop.transform;
             Btn("CloseButton", t, shop.OnClose);
             var tabs = Go("PanelButtons", t).transform;
-            var panelSelected = new List<GameObject>();
-            foreach (var n in new[] { "idle", "landscape", "tool", "card" })
-            {
-                var (b, sel) = Choice(n + "PanelButton", tabs);
-                panelSelected.Add(sel);
-                Set(shop, n + "PanelButton", b);
-            }
+            var panelSelected = Choices(shop, tabs, "PanelButton", new[] { "idle", "landscape", "tool", "card" });
             Set(shop, "idleRedDot", Go("RedDot", Get<Button>(shop, "idlePanelButton").transform, false), "panelSelectedGOs", panelSelected);
             var switchBg = Go("SwitchBg", t);
             var sw = Go("Switch", t);
@@ -357,14 +351,8 @@ namespace Play
 
             // Creatures: one placed row per shop creature (the egg of every species).
             var idlePanel = Go("IdlePanel", t);
-            var typeSelected = new List<GameObject>();
-            foreach (var n in CreatureTabs)
-            {
-                var (b, sel) = Choice(n + "IdleButton", idlePanel.transform);
-                typeSelected.Add(sel);
-                Set(shop, n + "IdleButton", b);
-                Play.Build.Set(shop, (n == "underwater" ? "bottom" : n) + "IdleRedDot", Go("RedDot", b.transform, false));
-            }
+            var typeSelected = Choices(shop, idlePanel.transform, "IdleButton", CreatureTabs,
+                (n, b) => Set(shop, (n == "underwater" ? "bottom" : n) + "IdleRedDot", Go("RedDot", b.transform, false)));
             var sort = Btn("SortButton", idlePanel.transform);
             Set(shop, "creatureTypeSelectedGOs", typeSelected, "sortButton", sort,
                 "ascendingIcon", Go("AscendingIcon", sort.transform), "descendingIcon", Go("DescendingIcon", sort.transform, false));
@@ -414,8 +402,7 @@ namespace Play
         static UICardSelect CardSelect(Transform parent)
         {
             var select = Add<UICardSelect>("UICardSelect", parent, false);
-            int cards = Find<RM>()?.cardInsectCount ?? 0;
-            var items = Many(cards, i => Add<UICardItem>("UICardItem" + i, select.transform));
+            var items = Many(Find<RM>().cardInsectCount, i => Add<UICardItem>("UICardItem" + i, select.transform));
             foreach (var item in items) Set(item, "button", Btn("Button", item.transform), "color1", Color.white, "color2", new Color(0.6f, 0.4f, 0.9f),
                 "color3", new Color(0.9f, 0.5f, 0.9f), "color4", new Color(1f, 0.82f, 0.01f), "textColor1", Color.black, "textColor2", Color.white,
                 "textColor3", Color.white, "textColor4", Color.black);
@@ -439,23 +426,16 @@ namespace Play
                 tabSelected.Add(sel);
             }
             tabManager.pages.AddRange(pages);
-            for (int i = 0; i < pages.Count; i++) Play.Build.Set(s, pageNames[i] + "Panel", pages[i]);
+            for (int i = 0; i < pages.Count; i++) Set(s, pageNames[i] + "Panel", pages[i]);
 
             var idle = pages[0].transform;
-            var typeSelected = new List<GameObject>();
-            foreach (var n in CreatureTabs)
-            {
-                var (b, sel) = Choice(n + "IdleButton", idle);
-                typeSelected.Add(sel);
-                Play.Build.Set(s, n + "IdleButton", b);
-            }
+            var typeSelected = Choices(s, idle, "IdleButton", CreatureTabs);
             var sort = Btn("SortButton", idle);
             var sortColor = Btn("SortColorButton", idle);
             var sellMature = Btn("SellAllMatureButton", idle);
             var sellRepeat = Btn("SellAllRepeatButton", idle);
             Set(On<ButtonGroupCooldownHelper>(idle), "buttons", new List<Button> { sellMature, sellRepeat });
-            var dropdown = Add<TMP_Dropdown>("BoxDropdown", idle);
-            dropdown.captionText = Text("Label", dropdown.transform);
+            var dropdown = Dropdown("BoxDropdown", idle);
             Set(s, "sortButton", sort, "ascendingIcon", Go("AscendingIcon", sort.transform), "descendingIcon", Go("DescendingIcon", sort.transform, false),
                 "sortColorButton", sortColor, "ascendingColorIcon", Go("AscendingIcon", sortColor.transform),
                 "descendingColorIcon", Go("DescendingIcon", sortColor.transform, false), "boxDropdown", dropdown,
@@ -463,20 +443,8 @@ namespace Play
                 "tooltipTriggers", new List<TooltipTrigger> { Tooltip(sellMature), Tooltip(sellRepeat) },
                 "idleItemHolder", Scroll("IdleScroll", idle), "creatureTypeSelectedEffects", typeSelected);
 
-            var sizeSelected = new List<GameObject>();
-            foreach (var n in new[] { "all", "small", "medium", "large", "extraLarge" })
-            {
-                var (b, sel) = Choice(n + "LandscapeButton", pages[1].transform);
-                sizeSelected.Add(sel);
-                Play.Build.Set(s, n + "LandscapeButton", b);
-            }
-            var skinSelected = new List<GameObject>();
-            foreach (var n in new[] { "all", "land", "water", "wallpaper" })
-            {
-                var (b, sel) = Choice(n + "SkinButton", pages[2].transform);
-                skinSelected.Add(sel);
-                Play.Build.Set(s, n + "SkinButton", b);
-            }
+            var sizeSelected = Choices(s, pages[1].transform, "LandscapeButton", new[] { "all", "small", "medium", "large", "extraLarge" });
+            var skinSelected = Choices(s, pages[2].transform, "SkinButton", new[] { "all", "land", "water", "wallpaper" });
             Text("StatsText", pages[3].transform);
             var sw = Go("Switch", t);
             Set(s, "landscapeItemHolder", Scroll("LandscapeScroll", pages[1].transform), "skinItemHolder", Scroll("SkinScroll", pages[2].transform),
@@ -495,12 +463,7 @@ namespace Play
             var outlines = On<UIOutlineGroup>(mb);
             var bg = Btn("Background", t, mb.OnBgClick);
             UnityEventTools.AddPersistentListener(bg.onClick, outlines.OnBgClicked);
-            var controller = Find<MateBoxController>();
-            int boxes = controller != null && controller.mateBoxes != null && controller.mateBoxes.Count > 0
-                ? controller.mateBoxes.Count : Object.FindObjectsOfType<MateBox>(true).Length;
-            var rm = Find<RM>();
-            int styles = rm != null && rm.mateBoxLockedSprites.Count > 0 ? rm.mateBoxLockedSprites.Count : 0;
-            if (styles == 0) while (Resources.Load<Sprite>("RMSprites/MateBoxLocked_" + styles) != null) styles++;
+            int boxes = Find<MateBoxController>().mateBoxes.Count, styles = Find<RM>().mateBoxLockedSprites.Count;
             var units = Go("Units", t).transform;
             Set(mb, "quitButton", Btn("QuitButton", t), "moneyText", Text("MoneyText", t),
                 "mateBoxUnits", Many(boxes, i => MateBoxUnit(units, i, styles)), "idleInfoPanel", InfoPanel("UIIdleInfoPanel", t));
@@ -576,7 +539,7 @@ namespace Play
                 var label = Text("Label", b.transform);
                 Set(On<TextToImageSyncHelper>(label), "referenceImage", b.image, "textComponent", label,
                     "colorMappings", new List<ColorMapping> { new ColorMapping { imageColor = layerSelected, textColor = Color.black } });
-                Play.Build.Set(layers, n + "LayerButton", b);
+                Set(layers, n + "LayerButton", b);
             }
             var skin = Btn("SkinButton", t);
             Set(l, "uiPanel", panel, "landscapePanel", landscapePanel, "skinPanel", skinPanel, "emptyHint", Go("EmptyHint", landscapePanel.transform, false),
@@ -630,14 +593,7 @@ namespace Play
         static UIWeather Weather(Transform c)
         {
             var w = Add<UIWeather>("UIWeather", c, false);
-            var selected = new List<GameObject>();
-            foreach (var n in new[] { "fog", "rain", "snow", "clear" })
-            {
-                var (b, sel) = Choice(n + "Button", w.transform);
-                Play.Build.Set(w, n + "Button", b);
-                selected.Add(sel);
-            }
-            return Set(w, "selectedGOs", selected);
+            return Set(w, "selectedGOs", Choices(w, w.transform, "Button", new[] { "fog", "rain", "snow", "clear" }));
         }
 
         static UITutorial TutorialPanel(Transform c)
@@ -655,10 +611,10 @@ namespace Play
             Btn("CloseButton", t, o.OnClose);
             var main = Go("MainPanel", t).transform;
             var panels = new[] { "function", "language", "graphic", "sound" };
-            foreach (var n in panels) Play.Build.Set(o, n + "PanelButton", Btn(n + "PanelButton", main));
+            foreach (var n in panels) Set(o, n + "PanelButton", Btn(n + "PanelButton", main));
             Set(o, "creditButton", Btn("CreditButton", main), "hintButton", Btn("HintButton", main), "mainPanel", main.gameObject);
             var pages = panels.ToDictionary(n => n, n => Go(n + "Panel", t).transform);
-            foreach (var p in pages) Play.Build.Set(o, p.Key + "Panel", p.Value.gameObject);
+            foreach (var p in pages) Set(o, p.Key + "Panel", p.Value.gameObject);
 
             // The save buttons and quit grey out, labels too, while the decor editor is open.
             Button Greyed(Button b)
@@ -666,8 +622,8 @@ namespace Play
                 Set(On<ButtonTextColorHelper>(b), "button", b, "textMeshPro", Text("Label", b.transform));
                 return b;
             }
-            foreach (var n in new[] { "exportButton", "openSaveFolderButton", "resetButton", "importDemoButton" }) Play.Build.Set(o, n, Greyed(Btn(n, pages["function"])));
-            Play.Build.Set(o, "fearPanel", Go("FearPanel", pages["function"]));
+            foreach (var n in new[] { "exportButton", "openSaveFolderButton", "resetButton", "importDemoButton" }) Set(o, n, Greyed(Btn(n, pages["function"])));
+            Set(o, "fearPanel", Go("FearPanel", pages["function"]));
 
             // Languages: a toggle per language; its button carries I2's SetLanguage, wired as the button's inspector listener.
             var group = Add<ToggleGroup>("LanguageToggles", pages["language"]);
@@ -685,14 +641,12 @@ namespace Play
             Set(o, "languageToggleGroupInitializer", Set(On<ToggleGroupInitializer>(group), "group", group, "toggles", toggles));
 
             var graphic = pages["graphic"];
-            foreach (var n in new[] { "wallpaperButton", "fullscreenButton", "windowedButton" }) Play.Build.Set(o, n, Btn(n, graphic));
+            foreach (var n in new[] { "wallpaperButton", "fullscreenButton", "windowedButton" }) Set(o, n, Btn(n, graphic));
             var resolution = Go("Resolution", graphic);
-            var dropdown = Add<TMP_Dropdown>("ResolutionDropdown", resolution.transform);
-            dropdown.captionText = Text("Label", dropdown.transform);
-            Set(o, "resolutionGameObject", resolution, "resolutionDropdown", dropdown);
+            Set(o, "resolutionGameObject", resolution, "resolutionDropdown", Dropdown("ResolutionDropdown", resolution.transform));
 
-            foreach (var n in new[] { "master", "music", "ui", "insect", "env" }) Play.Build.Set(o, n + "VolumeSlider", Sld(n + "VolumeSlider", pages["sound"]));
-            Play.Build.Set(o, "muteOnLostFocusToggle", Tgl("MuteOnLostFocusToggle", pages["sound"]));
+            foreach (var n in new[] { "master", "music", "ui", "insect", "env" }) Set(o, n + "VolumeSlider", Add<Slider>(n + "VolumeSlider", pages["sound"]));
+            Set(o, "muteOnLostFocusToggle", Tgl("MuteOnLostFocusToggle", pages["sound"]));
 
             var credit = Go("CreditPanel", t, false);
             Set(On<ButtonLinkHelper>(Btn("LinkButton", credit.transform)), "url", "https://example.com/calletix");
@@ -714,10 +668,9 @@ namespace Play
             {
                 var start = Btn(n, timer.transform);
                 UnityEventTools.AddBoolPersistentListener(start.onClick, stop.gameObject.SetActive, true);
+                UnityEventTools.AddBoolPersistentListener(start.onClick, start.gameObject.SetActive, false);
                 UnityEventTools.AddBoolPersistentListener(stop.onClick, start.gameObject.SetActive, true);
             }
-            foreach (var n in new[] { "1", "2" })
-                UnityEventTools.AddBoolPersistentListener(timer.transform.Find(n).GetComponent<Button>().onClick, timer.transform.Find(n).gameObject.SetActive, false);
             UnityEventTools.AddBoolPersistentListener(stop.onClick, stop.gameObject.SetActive, false);
             return Set(p, "pomodoroPrefab", timer);
         }
@@ -793,29 +746,24 @@ namespace Play
 
             var manager = Add<TutorialManager>("TutorialManager", c);
             var steps = new List<TutorialStep>();
-            TutorialStep previous = null;
             TutorialStep Step(string name, bool hasMask, bool popupClick, Button highlight)
             {
                 var step = Add<TutorialStep>(name, manager.transform);
                 int id = steps.Count + 1;
-                var content = ScriptableObject.CreateInstance<PopupContent>();
-                content.name = "Tutorial_" + name;
+                var previous = steps.LastOrDefault();
+                var content = Asset<PopupContent>("Tutorial_" + name);
                 content.message = "S_Tutorial_" + name;
                 content.type = PopupContent.PopupType.Tutorial;
                 Set(step, "stepID", id, "hasMask", hasMask, "needClick", highlight != null, "needPopupClick", popupClick,
                     "popupContent", content, "previousStep", previous);
-                if (previous != null) Play.Build.Set(previous, "nextStep", step);
+                if (previous != null) Set(previous, "nextStep", step);
                 // One UITutorialButton per step that highlights the button (the shop button has two).
                 if (highlight != null) Set(highlight.gameObject.AddComponent<UITutorialButton>(), "stepID", id, "button", highlight, "tutorialHighlight", On<Abu.TutorialHighlight>(highlight));
-                steps.Add(previous = step);
+                steps.Add(step);
                 return step;
             }
-            T Cond<T>(TutorialStep step, bool start, params object[] fieldValues) where T : TutorialCondition
-            {
-                var cond = Set(step.gameObject.AddComponent<T>(), fieldValues);
-                Get<List<TutorialCondition>>(step, start ? "startConditions" : "completeConditions").Add(cond);
-                return cond;
-            }
+            void Cond<T>(TutorialStep step, bool start, params object[] fieldValues) where T : TutorialCondition =>
+                Get<List<TutorialCondition>>(step, start ? "startConditions" : "completeConditions").Add(Set(step.gameObject.AddComponent<T>(), fieldValues));
             Button B(string field) => Get<Button>(hud, field);
 
             // The order follows the game's gates: after step 12 the shop/storehouse switch shows, after 16 the time skip,
@@ -857,8 +805,8 @@ namespace Play
             var money = Get<TextMeshProUGUI>(hud, "moneyText");
             Highlight(Img("MoneyHighlight", money.transform), Get<int>(earn, "stepID"));
             var guideMarker = Img("GuideMarker", hud.transform);
-            var guidePrefab = Resources.Load<GameObject>("IdlePrefabs/Guide");
-            Set(On<UITutorialFollowTargetOverlay>(guideMarker), "tutorialImage", Highlight(guideMarker, Get<int>(feed, "stepID")), "rect", guideMarker.rectTransform, "idleName", (guidePrefab != null ? guidePrefab.name : "Guide") + "_3");
+            Set(On<UITutorialFollowTargetOverlay>(guideMarker), "tutorialImage", Highlight(guideMarker, Get<int>(feed, "stepID")), "rect", guideMarker.rectTransform,
+                "idleName", Resources.Load<GameObject>("IdlePrefabs/Guide").name + "_3");
         }
 
         /// <summary>An image lit (cut out of the tutorial fade) while the step with that id runs.</summary>
@@ -869,14 +817,13 @@ namespace Play
 
         public static void BuildEasySpreadsheetDemo()
         {
-            new GameObject("InitializeEasySpreadsheet").AddComponent<InitializeEasySpreadsheet>();
-            var root = Add<Canvas>("Canvas", null).transform;
-            if (Find<EventSystem>() == null) new GameObject("EventSystem").AddComponent<EventSystem>();
+            Play.Build.Add<InitializeEasySpreadsheet>("InitializeEasySpreadsheet");
+            var root = NewCanvas().transform;
 
             var heroes = (RectTransform)Go("Heroes", root).transform;
             // The list comes first in the scene, so its Start clones and hides the template before the template's own Start
             // could lay it out (HeroUI places each card by its sibling index, counting the hidden template out).
-            var heroList = new GameObject("HeroListExample").AddComponent<HeroListExample>();
+            var heroList = Play.Build.Add<HeroListExample>("HeroListExample");
             var hero = Add<HeroUI>("HeroTemplate", heroes);
             ((RectTransform)hero.transform).sizeDelta = new Vector2(100, 120);
             hero.frame = On<Image>(hero);
@@ -900,7 +847,7 @@ namespace Play
                 r.Num = Add<Text>("Num", r.transform);
                 return r;
             }).ToArray();
-            var questList = new GameObject("QuestListExample").AddComponent<QuestListExample>();
+            var questList = Play.Build.Add<QuestListExample>("QuestListExample");
             questList.quest = quest;
             questList.questsParent = quests;
 

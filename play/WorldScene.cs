@@ -63,13 +63,6 @@ namespace Play
         /// <summary>A prefab asset: an active root under the inactive "Prefabs" holder.</summary>
         static GameObject Prefab(string name) => Make.Object(name, prefabs);
 
-        static T Asset<T>(string name) where T : ScriptableObject
-        {
-            var asset = ScriptableObject.CreateInstance<T>();
-            asset.name = name;
-            return asset;
-        }
-
         static Material NewMaterial(string name) => new Material(Shader.Find("Sprites/Default")) { name = name };
 
         static Sprite Placeholder(string name)
@@ -81,8 +74,7 @@ namespace Play
 
         static T Child<T>(string name, Transform parent, Vector3 position, string layer = null) where T : Component
         {
-            var component = Make.Add<T>(name, parent);
-            component.transform.position = position;
+            var component = Make.Add<T>(name, parent, position);
             if (layer != null) component.gameObject.layer = LayerMask.NameToLayer(layer);
             return component;
         }
@@ -128,7 +120,7 @@ namespace Play
             Make.Set(skinLayer, "physics2DRaycasterSkin", skin);
 
             var volume = Make.Add<Volume>("Global Volume");
-            volume.sharedProfile = Asset<VolumeProfile>("PostProcessProfile");
+            volume.sharedProfile = Make.Asset<VolumeProfile>("PostProcessProfile");
             volume.sharedProfile.Add<Bloom>();
             volume.sharedProfile.Add<ChromaticAberration>().active = false;
             volume.gameObject.AddComponent<PostProcessingHelper>().volume = volume;
@@ -145,8 +137,8 @@ namespace Play
             rm.creatureTypeSprites = Enumerable.Range(0, 6).Select(i => Load("RMSprites/CreatureType_" + i)).ToList();
             rm.creatureColorSprites = "ABCDEF".Select(c => Load("RMSprites/CreatureColor_" + c)).ToList();
             rm.mateBoxLockedSprites = Enumerable.Range(0, 3).Select(i => Load("RMSprites/MateBoxLocked_" + i)).ToList();
-            rm.titleSfx = new List<SFXObject> { Asset<SFXObject>("TitleSfx") };
-            rm.insectClickSfx = Enum.GetNames(typeof(SfxType)).Select(n => Asset<SFXObject>("InsectClick_" + n)).ToList();
+            rm.titleSfx = new List<SFXObject> { Make.Asset<SFXObject>("TitleSfx") };
+            rm.insectClickSfx = Enum.GetNames(typeof(SfxType)).Select(n => Make.Asset<SFXObject>("InsectClick_" + n)).ToList();
             foreach (var field in typeof(RM).GetFields().Where(f => f.FieldType == typeof(Material)))
                 field.SetValue(rm, NewMaterial(field.Name));
 
@@ -159,9 +151,6 @@ namespace Play
             // The guide as ToolManager.AddGuide spawns it: data only (DataManager fills it from sheet row 3); LevelManager makes its view.
             rm.guideGameObject = Prefab("Guide");
             var guide = rm.guideGameObject.AddComponent<IdleObject>();
-            guide.icons = new List<Sprite>();
-            guide.prefabs = new List<GameObject>();
-            guide.sideEffectConfigs = new List<SideEffectConfig>();
             Make.Set(rm.guideGameObject.AddComponent<Guide>(), "idleObject", guide);
 
             rm.allUnlockContent = Popup("S_Popup_AllArchiveUnlocked");
@@ -178,11 +167,11 @@ namespace Play
 
         static PopupContent Popup(string message, PopupContent.PopupType type = PopupContent.PopupType.Tutorial)
         {
-            var content = Asset<PopupContent>(message);
+            var content = Make.Asset<PopupContent>(message);
             content.message = message;
             content.type = type;
             content.duration = 4f;
-            content.sfx = Asset<SFXObject>("PopupSfx");
+            content.sfx = Make.Asset<SFXObject>("PopupSfx");
             return content;
         }
 
@@ -326,8 +315,7 @@ namespace Play
             perches.gameObject.AddComponent<SortingGroup>().sortingLayerName = "Middle";
             foreach (var (perch, centre) in new[] { (V(-5, -1.6f), V(-5, -2.5f)), (V(-1, -1.7f), V(-1, -2.5f)), (V(-7.5f, 1.9f), V(-7.5f, 1f)) })
             {
-                var station = Make.Add<StationPoint>("Perch" + perch.x, perches);
-                station.transform.position = perch;
+                var station = Make.Add<StationPoint>("Perch" + perch.x, perches, perch);
                 Make.Set(station, "centerPoint", Make.Object(station.name + "Centre", perches, centre).transform);
                 station.gameObject.AddComponent<PathManager>();
                 Make.Object("Approach", station.transform, perch + V(0, 1.5f));
@@ -401,7 +389,7 @@ namespace Play
                 var interactive = root.AddComponent<InterLandscapeAnimationHelper>();
                 Make.Set(interactive, "animator", root.GetComponent<Animator>());
                 Make.Set(interactive, "clickCollider", Box("ClickArea", root.transform, Vector2.zero, Vector2.one * size, "Default", trigger: true).gameObject);
-                Make.Set(interactive, "clickSound", Asset<Sonity.SoundEvent>("DecorClick"));
+                Make.Set(interactive, "clickSound", Make.Asset<Sonity.SoundEvent>("DecorClick"));
             }
             return root;
         }
@@ -480,7 +468,7 @@ namespace Play
             Make.Set(view, "customNameText", customName);
             Make.Set(view, "canGenerateMoney", guide);
             Make.Set(view, "sfxTypeEnum", sfx);
-            Make.Set(view, "sfxEvent", Asset<Sonity.SoundEvent>(kind + "Click"));
+            Make.Set(view, "sfxEvent", Make.Asset<Sonity.SoundEvent>(kind + "Click"));
             var mover = root.AddComponent<Calletix.SplineMoveInitializer>();
             Make.Set(mover, "idleObject2D", view);
             if (!moves) mover.minSpeed = mover.maxSpeed = 0f;
