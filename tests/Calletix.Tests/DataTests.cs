@@ -38,16 +38,10 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void LongestPathIsTheLongestRunOfNeighbouringSiblings()
+        public void LongestPathIsTheLongestRunOfNeighbouringSiblingsOrNoneWithoutPoints()
         {
             var c = Children(9);
             Assert.Equal(new[] { c[2], c[3], c[4] }, TransformPathUtility.GetLongestLinearPath(new List<Transform> { c[7], c[2], c[8], c[3], c[4] }));
-        }
-
-        [Fact]
-        public void LongestPathHandlesARunAtTheEndOnePointAndNone()
-        {
-            var c = Children(8);
             Assert.Equal(new[] { c[5], c[6], c[7] }, TransformPathUtility.GetLongestLinearPath(new List<Transform> { c[0], c[5], c[6], c[7] }));
             Assert.Equal(new[] { c[4] }, TransformPathUtility.GetLongestLinearPath(new List<Transform> { c[4] }));
             Assert.Empty(TransformPathUtility.GetLongestLinearPath(null));

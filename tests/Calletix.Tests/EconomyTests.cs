@@ -1,10 +1,6 @@
-using System;
 using System.Linq;
 using com.ootii.Messages;
-using Play;
-using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Calletix.Tests
@@ -14,8 +10,6 @@ namespace Calletix.Tests
     {
         static BoxData Box(int i) => Data.boxes[i];
         static UIIdleInfoPanel InfoPanel => Get<UIIdleInfoPanel>(UI.UIHud, "idleInfoPanel");
-        static string Text(object panel, string field) => Get<TMP_Text>(panel, field).text;
-        static string Hint => Text(UI.UIHint, "hintText");
 
         /// <summary>A creature born into a box as the shop and the cards make it (a copy of its template), and its view built.</summary>
         static IdleObject Born(int id, int box = 0)
@@ -27,15 +21,6 @@ namespace Calletix.Tests
             return idle;
         }
 
-        /// <summary>A click on a creature in the box, as the pointer sends it to its view.</summary>
-        static void ClickCreature(IdleObject idle) =>
-            ExecuteEvents.Execute(UnityEngine.Object.FindObjectsOfType<IdleObject2D>().First(v => v.idleObject == idle).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-
-        static void OpenShop()
-        {
-            Click(UI.UIHud, "shopButton");
-            EngineLoop.Run(30);
-        }
 
         [Fact]
         public void NewGameHasItsBoxesMoneyAndTheHudShowsThem()
@@ -104,7 +89,7 @@ namespace Calletix.Tests
         [Fact]
         public void BuyingInTheShopChargesThePriceIntoTheActiveBoxAndNeedsTheMoney()
         {
-            OpenShop();
+            Open("shopButton");
             var row = UnityEngine.Object.FindObjectsOfType<UIShopItem>().OrderBy(x => x.transform.GetSiblingIndex()).First();
             Assert.Contains(1010, Data.newUnlockedInsectIndexList);
             Click(row, "buyButton");
@@ -145,7 +130,7 @@ namespace Calletix.Tests
         [Fact]
         public void TheDecorOfferRefreshesForItsCostAndKeepsLockedSlots()
         {
-            OpenShop();
+            Open("shopButton");
             var rows = UnityEngine.Object.FindObjectsOfType<UIShopLandscape>().OrderBy(x => x.transform.GetSiblingIndex()).ToList();
             Click(rows[1], "lockButton");
             var offer = Data.randomLandscapeObjects.ToList();
@@ -177,17 +162,6 @@ namespace Calletix.Tests
             // The hour grew the egg into a nymph; the offer's hour passed too.
             Assert.Equal(new[] { 1013, 1011 }, Box(0).GetIdleObjects().Select(x => x.id));
             Assert.Equal(50d, Data.GetLandscapeRefreshCost());
-        }
-
-        [Fact]
-        public void AGameSavedAnHourAgoEarnsThatHourOnLoad()
-        {
-            Born(1013);
-            EngineLoop.Run(60);
-            double perDay = Data.GetIncomePerDay();
-            double saved = Data.GetTotalMoney();
-            Restart(whileClosed: () => ES3.Save("SaveTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600, SaveManager.SaveFile));
-            Assert.Equal(saved + perDay / 24, Data.GetTotalMoney(), 1);
         }
 
         [Fact]

@@ -10,10 +10,6 @@ namespace Calletix.Tests
         public FormattingTests() => CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
         [Fact]
-        public void MillionsGetAShortColouredSuffixAndSmallDecimals() =>
-            Assert.Equal("1<size=70%>.23</size> <color=#8f6f4f>M</color>", NumberFormatThreeDigits(1234567));
-
-        [Fact]
         public void LargeNumbersTakeChineseUnitsWhenTheLanguageIsChinese()
         {
             Languages("{'Languages':['English','Chinese'],'Terms':{}}");
@@ -24,8 +20,9 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void NumbersBelowAMillionKeepTheirDigitsBySize()
+        public void NumbersKeepTheirDigitsBySizeAndMillionsGetAShortColouredSuffix()
         {
+            Assert.Equal("1<size=70%>.23</size> <color=#8f6f4f>M</color>", NumberFormatThreeDigits(1234567));
             Assert.Equal("2<size=70%>.5</size>", NumberFormatThreeDigits(2.5));
             Assert.Equal("2.50", NumberFormatThreeDigits(2.5, hideZeros: false, scaleDecimal: false));
             Assert.Equal("42.3", NumberFormatThreeDigits(42.34, scaleDecimal: false));

@@ -3,7 +3,9 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Play;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Calletix.Tests
@@ -11,11 +13,7 @@ namespace Calletix.Tests
     /// <summary>A SceneTest on the game's scene as the start builds it, loaded and past its first frames.</summary>
     public abstract class GameTest : SceneTest
     {
-        protected GameTest()
-        {
-            EngineLoop.LoadScene(Scenes.BuildGame);
-            EngineLoop.Run(2);
-        }
+        protected GameTest() => LoadGame();
 
         protected static DataManager Data => DataManager.instance;
         protected static UIManager UI => UIManager.instance;
@@ -25,6 +23,18 @@ namespace Calletix.Tests
 
         /// <summary>Clicks the button a panel holds in a field.</summary>
         protected static void Click(object panel, string buttonField) => Click(Get<Button>(panel, buttonField));
+
+        /// <summary>A text a panel holds in a field, and the hint's.</summary>
+        protected static string Text(object panel, string field) => Get<TMP_Text>(panel, field).text;
+        protected static string Hint => Text(UI.UIHint, "hintText");
+
+        /// <summary>Clicks the HUD's button and waits for its panel.</summary>
+        protected static void Open(string hudButton) { Click(UI.UIHud, hudButton); EngineLoop.Run(30); }
+
+        /// <summary>A left click on a creature in the box, as the pointer sends it to its view.</summary>
+        protected static void ClickCreature(IdleObject idle) =>
+            ExecuteEvents.Execute(UnityEngine.Object.FindObjectsOfType<IdleObject2D>().First(v => v.idleObject == idle).gameObject,
+                new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left }, ExecuteEvents.pointerClickHandler);
 
         /// <summary>Leaves the title by clicking it: its start button for a new user, the title itself for a saved game.</summary>
         protected static void PassTitle()
@@ -50,8 +60,7 @@ namespace Calletix.Tests
             Application.SetPersistentDataPath(dataPath);
             whileClosed?.Invoke();
             Logs.Clear();
-            EngineLoop.LoadScene(Scenes.BuildGame);
-            EngineLoop.Run(2);
+            LoadGame();
         }
 
         // MutexLock holds a named mutex until OnApplicationQuit: a killed game's process would end and free it, so a test frees it.

@@ -10,13 +10,6 @@ namespace Calletix.Tests
     {
         static IdleObject T(int id) => IdleDatabase.instance.GetIdleObjectById(id);
 
-        /// <summary>The game's scene as GameTest builds it (the demo tests need none).</summary>
-        static void LoadGame()
-        {
-            EngineLoop.LoadScene(Play.Scenes.BuildGame);
-            EngineLoop.Run(2);
-        }
-
         [Fact]
         public void TemplatesFollowTheirIdsThroughEveryStage()
         {

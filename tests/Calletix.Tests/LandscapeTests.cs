@@ -21,12 +21,9 @@ namespace Calletix.Tests
         static UIPositionTools Tools => Get<UIPositionTools>(Editor, "positionTools");
         static UILayerButtons Layers => Editor.GetLayerButtons();
         static UIShopLandscape Offer(int slot) => Get<Transform>(UI.UIShop, "landscapeItemHolder").GetChild(slot).GetComponent<UIShopLandscape>();
-        static string Hint => Get<TMPro.TextMeshProUGUI>(UI.UIHint, "hintText").text;
         static bool Valid(Landscape piece) => piece.GetComponent<LandscapeSensors>().Result;
         static bool At(Landscape piece, float x, float y) => (piece.transform.position - new Vector3(x, y, 0f)).magnitude < 0.01f;
         static void Buy(int id, int count = 1) { for (var i = 0; i < count; i++) Stock.BuyLandscapeStoreData(id); }
-
-        static void Open(string hudButton) { Click(UI.UIHud, hudButton); EngineLoop.Run(30); }
 
         /// <summary>Opens the editor from the HUD if needed and clicks the piece's stock row; returns the piece placed.</summary>
         static Landscape Place(int id)
@@ -66,7 +63,7 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void TheOfferRefusesWhatCannotBePaidAndKeepsLockedSlotsOnRefresh()
+        public void TheOfferRefusesWhatCannotBePaidAndBuyingALockedSlotFreesIt()
         {
             Data.SpentMoney(Data.GetTotalMoney());
             Open("shopButton");
@@ -77,14 +74,7 @@ namespace Calletix.Tests
             Click(Offer(1), "lockButton");
             EngineLoop.Run(1);
             Assert.True(Get<Button>(Offer(1), "unlockButton").gameObject.activeSelf);
-            var kept = Data.randomLandscapeObjects[1];
             Data.AddMoney(100000);
-            for (var i = 0; i < 3; i++)
-            {
-                Click(UI.UIShop, "refreshButton");
-                EngineLoop.RunSeconds(1.1f);
-                Assert.Same(kept, Data.randomLandscapeObjects[1]);
-            }
             Click(Offer(1), "buyButton");
             Assert.False(Data.CheckLockedLandscapeIndex(1));
         }

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Names = Calletix.UIManager.UINames;
@@ -17,22 +15,13 @@ namespace Calletix.Tests
             Data.AddMoney(money);
         }
 
-        static void Open(string hudButton) { Click(UI.UIHud, hudButton); EngineLoop.RunSeconds(0.6f); }
         static void Close(Component panel) { Click(panel.transform.Find("CloseButton").GetComponent<Button>()); EngineLoop.RunSeconds(0.6f); }
         static List<T> Rows<T>(object panel, string holder) => Get<Transform>(panel, holder).Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<T>()).ToList();
-        static string Text(object o, string field) => Get<TextMeshProUGUI>(o, field).text;
         static bool On(object o, string field) => Get<object>(o, field) is GameObject go ? go.activeSelf : Get<Component>(o, field).gameObject.activeSelf;
-        static string Hint => Text(UI.UIHint, "hintText");
         static string Loc(string term) => LocHelper.GetTranslation(term);
         static void BuyEggs(int row, int count) { for (int i = 0; i < count; i++) Click(Rows<UIShopItem>(UI.UIShop, "idleItemHolder")[row], "buyButton"); }
         static UIShopItemTool Tool(int index) => Rows<UIShopItemTool>(UI.UIShop, "toolItemHolder").Single(r => Get<ToolModel>(r, "_toolModel").toolIndex == index);
         static List<IdleObject> Box => Data.GetActiveBox().GetIdleObjects();
-        static void Select(IdleObject idle) // a left click on its view
-        {
-            var view = UnityEngine.Object.FindObjectsOfType<IdleObject2D>().First(v => v.idleObject == idle);
-            ExecuteEvents.Execute(view.gameObject, new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left }, ExecuteEvents.pointerClickHandler);
-            EngineLoop.Run(1);
-        }
 
         [Fact]
         public void ShopButtonOpensTheShopUnderItsTransitionAndItsCloseReturnsToTheHud()
@@ -132,7 +121,7 @@ namespace Calletix.Tests
             BuyEggs(1, 2);
             Close(UI.UIShop);
             var big = Box.GroupBy(x => (x.id, x.colorType, x.isMutated)).OrderByDescending(g => g.Count()).First().ToList();
-            foreach (var idle in big.Take(2)) { Select(idle); Click(UI.UIHud.GetIdleInfoPanel(), "unlockButton"); } // locks it
+            foreach (var idle in big.Take(2)) { ClickCreature(idle); Click(UI.UIHud.GetIdleInfoPanel(), "unlockButton"); } // locks it
             Open("storehouseButton");
             var groups = Box.Select(x => (x.id, x.colorType, x.isMutated)).Distinct().OrderBy(k => k).ToList();
             int kept = groups.Count + 1;
@@ -205,7 +194,8 @@ namespace Calletix.Tests
             EngineLoop.RunSeconds(20f);
             var bar = Get<UIExpBar>(UI.UIHud.GetIdleInfoPanel(), "expBar");
             var egg = Box[0];
-            Select(egg);
+            ClickCreature(egg);
+            EngineLoop.Run(1);
             var v = Get<List<Slider>>(bar, "twoStageSliders").Select(s => s.value).ToList();
             Assert.True(On(bar, "twoStageBar") && !On(bar, "threeStageBar"));
             Assert.InRange(egg.exp, 15f, 25f);
@@ -215,7 +205,8 @@ namespace Calletix.Tests
             Click(UI.UIHud, "addOneHourButton");
             EngineLoop.RunSeconds(5f);
             var nymph = Box.Single(x => x.id == 1021);
-            Select(nymph);
+            ClickCreature(nymph);
+            EngineLoop.Run(1);
             v = Get<List<Slider>>(bar, "threeStageSliders").Select(s => s.value).ToList();
             Assert.True(On(bar, "threeStageBar") && !On(bar, "twoStageBar") && nymph.exp > 1f);
             Assert.Equal((1f, 0f), (v[0], v[2]));

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Play;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -105,8 +103,7 @@ namespace Calletix.Tests
         void OpenOptions(string page)
         {
             PassTitle();
-            Click(UI.UIHud, "optionsButton");
-            EngineLoop.Run(30);
+            Open("optionsButton");
             Click(UI.UIOptions, page + "PanelButton");
         }
 
@@ -140,7 +137,7 @@ namespace Calletix.Tests
             Assert.Single(exported);
             Assert.Equal(File.ReadAllText(SaveFile), File.ReadAllText(exported[0]));
             Assert.Equal(money, ES3.Load<SaveManager.GameData>("DataManager", exported[0]).totalMoney);
-            Assert.Equal("The save file was exported.", Get<TMP_Text>(UI.UIModalPanel, "messageText").text);
+            Assert.Equal("The save file was exported.", Text(UI.UIModalPanel, "messageText"));
         }
 
         [Fact]

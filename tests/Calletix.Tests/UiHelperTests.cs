@@ -45,26 +45,20 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void ButtonLinkOpensItsUrlOnClick()
-        {
-            ButtonLinkHelper link = null;
-            EngineLoop.LoadScene(() => Set(link = Add<ButtonLinkHelper>(), "url", "https://example.org/shop"));
-            Click(link.GetComponent<Button>());
-            Assert.Equal(new[] { "https://example.org/shop" }, Application.OpenedUrls);
-        }
-
-        [Fact]
-        public void ButtonLinkOpensNothingWithAnEmptyUrlOrWhileDisabled()
+        public void ButtonLinkOpensItsUrlOnClickButNothingWithAnEmptyUrlOrWhileDisabled()
         {
             ButtonLinkHelper link = null;
             EngineLoop.LoadScene(() => link = Add<ButtonLinkHelper>());
             var button = link.GetComponent<Button>();
             Click(button);
             Assert.Contains("Error: ButtonLinkHelper: URL is empty", Logs);
-            Set(link, "url", "https://example.org");
+            Set(link, "url", "https://example.org/shop");
             link.enabled = false;
             Click(button);
             Assert.Empty(Application.OpenedUrls);
+            link.enabled = true;
+            Click(button);
+            Assert.Equal(new[] { "https://example.org/shop" }, Application.OpenedUrls);
         }
 
         [Fact]
@@ -243,24 +237,21 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void TooltipTextFollowsTheLanguageWithinASecond()
+        public void TooltipTextFollowsTheLanguageWithinASecondAndWithoutAKeyLogsAndSetsNothing()
         {
             Languages("{'Languages':['English','Chinese'],'Terms':{'TipFood':['Drop food','投放食物']}}");
-            TooltipTrigger trigger = null;
-            EngineLoop.LoadScene(() => Set((trigger = Add<TooltipTrigger>()).gameObject.AddComponent<TooltipTextHelper>(), "key", "TipFood"));
+            TooltipTrigger trigger = null, keyless = null;
+            EngineLoop.LoadScene(() =>
+            {
+                Set((trigger = Add<TooltipTrigger>()).gameObject.AddComponent<TooltipTextHelper>(), "key", "TipFood");
+                (keyless = Add<TooltipTrigger>()).gameObject.AddComponent<TooltipTextHelper>();
+            });
+            Assert.Contains("Error: TooltipTextHelper: No key set on this GameObject.", Logs);
+            Assert.Null(keyless.GetText("BodyText"));
             Assert.Equal("Drop food", trigger.GetText("BodyText"));
             I2.Loc.LocalizationManager.CurrentLanguage = "Chinese";
             EngineLoop.RunSeconds(1.1f);
             Assert.Equal("投放食物", trigger.GetText("BodyText"));
-        }
-
-        [Fact]
-        public void TooltipTextWithoutAKeyLogsAndSetsNothing()
-        {
-            TooltipTrigger trigger = null;
-            EngineLoop.LoadScene(() => (trigger = Add<TooltipTrigger>()).gameObject.AddComponent<TooltipTextHelper>());
-            Assert.Contains("Error: TooltipTextHelper: No key set on this GameObject.", Logs);
-            Assert.Null(trigger.GetText("BodyText"));
         }
 
         static UIHint Hint(Sprite positive = null)
@@ -311,7 +302,7 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void PanelMovesFromItsStartToItsTargetOverItsDuration()
+        public void PanelMovesFromItsStartToItsTargetOverItsDurationAndStartsOverWhenReenabled()
         {
             PanelTweenMover mover = null;
             EngineLoop.LoadScene(() =>
@@ -322,31 +313,16 @@ namespace Calletix.Tests
                 mover.endTransform.position = new Vector3(10, 4, 0);
                 mover.transform.position = new Vector3(-5, -5, 0);
             });
-            Assert.Equal(Vector3.zero, mover.transform.position);
-            EngineLoop.RunSeconds(0.5f);
-            Assert.InRange(mover.transform.position.x, 4.5f, 5.5f);
-            EngineLoop.RunSeconds(0.6f);
-            Assert.Equal(new Vector3(10, 4, 0), mover.transform.position);
-        }
-
-        [Fact]
-        public void PanelReenabledMidMoveStartsOverFromItsStart()
-        {
-            PanelTweenMover mover = null;
-            EngineLoop.LoadScene(() =>
+            for (int run = 0; run < 2; run++)
             {
-                mover = Add<PanelTweenMover>();
-                mover.startTransform = Add<Transform>(name: "start");
-                (mover.endTransform = Add<Transform>(name: "end")).position = new Vector3(10, 0, 0);
-            });
-            EngineLoop.RunSeconds(0.5f);
-            mover.gameObject.SetActive(false);
-            mover.gameObject.SetActive(true);
-            Assert.Equal(Vector3.zero, mover.transform.position);
-            EngineLoop.RunSeconds(0.5f);
-            Assert.InRange(mover.transform.position.x, 4.5f, 5.5f);
-            EngineLoop.RunSeconds(1f);
-            Assert.Equal(10f, mover.transform.position.x, 3);
+                Assert.Equal(Vector3.zero, mover.transform.position);
+                EngineLoop.RunSeconds(0.5f);
+                Assert.InRange(mover.transform.position.x, 4.5f, 5.5f);
+                mover.gameObject.SetActive(false); // mid move
+                mover.gameObject.SetActive(true);
+            }
+            EngineLoop.RunSeconds(1.1f);
+            Assert.Equal(new Vector3(10, 4, 0), mover.transform.position);
         }
 
         [Fact]

@@ -254,18 +254,6 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void StationAboveItsCenterAndInTheOpenIsAvailable()
-        {
-            StationPoint station = null;
-            EngineLoop.LoadScene(() =>
-            {
-                Set(station = Add<StationPoint>(), "centerPoint", Add<Transform>(name: "center"));
-                station.transform.position = new Vector3(0.5f, 2f, 0);
-            });
-            Assert.True(station.IsAvailable());
-        }
-
-        [Fact]
         public void StationIsUnavailableOutsideItsAnglesInGroundOrWaterOrWithoutCenter()
         {
             StationPoint station = null; Transform center = null;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SWS;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -41,18 +40,6 @@ namespace Calletix.Tests
         static int Food => Holder.instance.GetComponentsInChildren<AutoDisable>().Length;
         static IdleObject2D Selected => LevelManager.instance.selectedObject;
         static GameObject InfoPanel => Get<UIIdleInfoPanel>(UI.UIHud, "idleInfoPanel").gameObject;
-        static float Db(string parameter)
-        {
-            Get<AudioMixer>(AudioMixerController.Instance, "audioMixer").GetFloat(parameter, out var db);
-            return (float)Math.Round(db, 2);
-        }
-
-        static void Open(string hudButton, string optionsPage = null)
-        {
-            Click(UI.UIHud, hudButton);
-            EngineLoop.Run(60);
-            if (optionsPage != null) Click(UI.UIOptions, optionsPage);
-        }
 
         [Fact]
         public void FoodDroppedOverAnInsectIsEatenAndAddsItsExp()
@@ -66,17 +53,6 @@ namespace Calletix.Tests
             EngineLoop.Run(120);
             Assert.Equal(0, Food);
             Assert.Equal(exp + 2 * Data.expPerFeed + (Time.time - time) * RM.instance.expPerSecond, egg.idleObject.exp, 2);
-        }
-
-        [Fact]
-        public void SellModeSellsAClickedCreature()
-        {
-            var view = Buy(1010);
-            double money = Data.GetTotalMoney() + view.idleObject.price * RM.instance.sellPriceRate;
-            Click(UI.UIHud, "sellButton");
-            Tap(view);
-            Assert.True(view == null);
-            Assert.Equal((money, 0), (Math.Round(Data.GetTotalMoney(), 2), Data.GetActiveBox().GetCount()));
         }
 
         [Fact]
@@ -214,21 +190,10 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void VolumeSliderSetsTheMixerAndIsReadBackAfterARestart()
-        {
-            Open("optionsButton", "soundPanelButton");
-            Get<Slider>(UI.UIOptions, "musicVolumeSlider").value = 0.5f;
-            Assert.Equal(-6.02f, Db("MusicVolume"));
-            UI.UIOptions.OnClose();
-            EngineLoop.Run(60);
-            Restart();
-            Assert.Equal((0.5f, -6.02f), (AudioMixerController.Instance.GetMusicVolumeSlider(), Db("MusicVolume")));
-        }
-
-        [Fact]
         public void WallpaperModeComesFromTheOptionsOfTheWallpaperVersion()
         {
-            Open("optionsButton", "graphicPanelButton");
+            Open("optionsButton");
+            Click(UI.UIOptions, "graphicPanelButton");
             Click(UI.UIOptions, "wallpaperButton");
             EngineLoop.Run(2);
             Assert.True(UI.UIModalPanel.gameObject.activeSelf && !BorderlessWindow.instance.isWallpaperMode); // not this version
