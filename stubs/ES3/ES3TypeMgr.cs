@@ -42,7 +42,6 @@ namespace ES3Internal
                     ? (ES3Type)new ES3ReflectedComponentType(type)
                     : new ES3UnityObjectRefType(type);
             if (type == typeof(object) || type.IsInterface || type.IsAbstract) return new ES3PolymorphicType(type);
-            if (ES3Reflection.FindGeneric(type, typeof(IDictionary<,>)) != null) return new ES3DictionaryType(type);
             var elem = ES3Reflection.CollectionElementType(type);
             if (elem != null && type.GetMethod("Add", new[] { elem }) != null && type.GetConstructor(Type.EmptyTypes) != null) return new ES3ListType(type);
             return new ES3ReflectedType(type);
