@@ -141,7 +141,7 @@ namespace Calletix.Tests
             egg.idleObject.exp = egg.idleObject.nextStageExp;
             EngineLoop.Run(3);
             Assert.Equal(1011, Selected.idleObject.id);
-            Assert.Same(RM.instance.outlineMaterial, Get<SpriteRenderer>(Selected, "sr").material);
+            Assert.Same(Selected.idleObject.isMutated ? RM.instance.mutationOutlineMaterial : RM.instance.outlineMaterial, Get<SpriteRenderer>(Selected, "sr").material);
             Assert.Same(Selected.idleObject, Get<IdleObject>(InfoPanel.GetComponent<UIIdleInfoPanel>(), "idleObject"));
         }
 
