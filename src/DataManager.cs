@@ -488,7 +488,7 @@ public class DataManager : MonoBehaviour
 
     /// <summary>
     /// Pays price * sellPriceRate, then takes the creature out of its box at once (counts and
-    /// income drop this frame) and destroys it.
+    /// income drop this frame) into DataManager's own object, so it keeps a parent until it is destroyed.
     /// </summary>
     private double SellIdle(IdleObject idle)
     {
@@ -497,7 +497,7 @@ public class DataManager : MonoBehaviour
         if (IsGuide(idle) && SteamAchievements.Instance != null) SteamAchievements.Instance.SellGuide();
 
         pendingCardIdleObjects.Remove(idle);
-        idle.transform.SetParent(null);
+        idle.transform.SetParent(transform);
         Destroy(idle.gameObject);
         MessageDispatcher.SendMessage("OnIdleObjectDestroy", 0f);
         return money;

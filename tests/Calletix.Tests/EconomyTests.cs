@@ -70,6 +70,21 @@ namespace Calletix.Tests
         }
 
         [Fact]
+        public void SellingAGrowingNymphOrAnEggAsItWakesLogsNoError()
+        {
+            var nymph = Born(1011);
+            EngineLoop.Run(60); // past its first two seconds: it grows each frame
+            var egg = Born(1010);
+            EngineLoop.Run(58); // its InitIsActive is due in the next frame
+            Click(UI.UIHud, "sellButton");
+            ClickCreature(nymph);
+            ClickCreature(egg);
+            EngineLoop.Run(2);
+            Assert.True(nymph == null && egg == null);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
         public void MovingToAFullBoxFailsWithAHint()
         {
             Data.UnlockEcoBox(1);
