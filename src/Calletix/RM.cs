@@ -59,8 +59,8 @@ namespace Calletix
         [Tooltip("按ColorType排列")]
         public List<Color> creatureColors = new List<Color>
         {
-            new Color(0.55f, 0.42f, 0.3f), new Color(0.25f, 0.25f, 0.25f), new Color(0.85f, 0.25f, 0.2f),
-            new Color(0.25f, 0.45f, 0.9f), new Color(0.7f, 0.35f, 0.85f), new Color(1f, 0.8f, 0.1f)
+            new Color(0.95f, 0.95f, 0.95f), new Color(1f, 0.95f, 0.8f), new Color(1f, 0.9f, 0.3f),
+            new Color(0.3f, 0.75f, 0.3f), new Color(0.25f, 0.45f, 0.9f), new Color(0.85f, 0.65f, 0.13f)
         };
 
         [Header("数值")]

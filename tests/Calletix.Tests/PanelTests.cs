@@ -168,19 +168,22 @@ namespace Calletix.Tests
         {
             NewUser();
             Open("shopButton");
-            var card = UI.UIShop.GetComponentsInChildren<UIShopCard>().Single(c => Get<UIShopCard.CardType>(c, "cardType") == UIShopCard.CardType.Green);
+            var card = UI.UIShop.GetComponentsInChildren<UIShopCard>().Single(c => Get<UIShopCard.CardType>(c, "cardType") == UIShopCard.CardType.Gold);
             var unpack = Get<UICardUnpack>(UI.UIShop, "cardUnpackPanelScript");
             Click(card, "buyButton");
             Assert.False(unpack.gameObject.activeSelf);
             Assert.Equal(Loc("S_DataManager_NotEnoughMoney"), Hint);
 
-            Data.AddMoney(2e8);
+            Data.AddMoney(1e9);
             Click(card, "buyButton");
             Assert.Equal(200d, Data.GetTotalMoney(), 3);
             Assert.Equal(RM.instance.cardInsectCount, Data.pendingCardIdleObjects.Count);
-            Assert.All(Data.pendingCardIdleObjects, x => Assert.True(Box.Contains(x) && x.growthStage == GrowthStage.成虫 && x.colorType <= ColorType.B));
-            Assert.True(unpack.gameObject.activeSelf && On(unpack, "green") && !On(unpack, "gold"));
+            Assert.All(Data.pendingCardIdleObjects, x => Assert.True(Box.Contains(x) && x.growthStage == GrowthStage.成虫 && x.colorType == ColorType.F));
+            Assert.True(unpack.gameObject.activeSelf && On(unpack, "gold") && !On(unpack, "green"));
             Assert.All(Get<List<GameObject>>(UI.UIShop, "shopPanels"), p => Assert.False(p.activeSelf));
+            Click(unpack, "goldButton"); // the pack opens onto its cards, each named gold
+            EngineLoop.RunSeconds(1.1f);
+            Assert.All(Get<List<UICardItem>>(Get<UICardSelect>(UI.UIShop, "cardSelectPanelScript"), "cardItems"), c => Assert.StartsWith("Golden ", Text(c, "nameText")));
         }
 
         [Fact]
