@@ -432,8 +432,10 @@ namespace Play
             View("Egg", SfxType.无, moves: false);
             View("Pupa", SfxType.无, moves: false);
             View("Mating", SfxType.无, moves: false);
-            View("Land", SfxType.弹跳).AddComponent<InsectSoundConfig>();
+            View("Land", SfxType.弹跳);
             View("Tree", SfxType.多足);
+            View("SingingLand", SfxType.弹跳).AddComponent<InsectSoundConfig>(); // a singing insect's: it starts the chorus
+            View("SingingTree", SfxType.多足).AddComponent<InsectSoundConfig>();
             View("Air", SfxType.飞行, flyer: true);
             View("Firefly", SfxType.飞行, flyer: true, glows: true); // a lighting colour's flyer: its light is on at night
             View("Water", SfxType.水生);

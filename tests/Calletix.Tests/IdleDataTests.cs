@@ -33,7 +33,7 @@ namespace Calletix.Tests
             // Sheet data, with art padded to one entry per colour.
             var adult = T(1013);
             Assert.Equal((200d, 480d, 6, 6), (adult.price, adult.income, adult.icons.Count, adult.prefabs.Count));
-            Assert.Equal(("Idle_101_Adult_A", Resources.Load<GameObject>("IdlePrefabs/Land")), (adult.icon.name, adult.prefab));
+            Assert.Equal(("Idle_101_Adult_A", Resources.Load<GameObject>("IdlePrefabs/SingingLand")), (adult.icon.name, adult.prefab));
             Assert.All(T(3012).icons, i => Assert.Equal("Idle_301_Pupa", i.name));
 
             Assert.Equal(15, db.GetAdultIdleObjects().Count);

@@ -143,6 +143,13 @@ namespace Calletix.Tests
             Assert.Equal(1011, Selected.idleObject.id);
             Assert.Same(Selected.idleObject.isMutated ? RM.instance.mutationOutlineMaterial : RM.instance.outlineMaterial, Get<SpriteRenderer>(Selected, "sr").material);
             Assert.Same(Selected.idleObject, Get<IdleObject>(InfoPanel.GetComponent<UIIdleInfoPanel>(), "idleObject"));
+            // The nymph is silent; grown to a singing adult, it starts the chorus.
+            var chorus = Get<GameObject>(Get<List<InsectSound>>(InsectSoundManager.Instance, "insectSounds")[0], "soundObject");
+            EngineLoop.RunSeconds(1.1f);
+            Assert.False(chorus.activeSelf);
+            Selected.idleObject.exp = Selected.idleObject.nextStageExp;
+            EngineLoop.RunSeconds(1.1f);
+            Assert.True(Selected.idleObject.id == 1013 && chorus.activeSelf);
         }
 
         [Fact]
