@@ -475,7 +475,7 @@ namespace Play
             var u = Add<UIMateBoxUnit>("UIMateBoxUnit" + index, parent);
             OnPointerEnter(u, u.OnPointerEnter);
             var t = u.transform;
-            Set(u, "index", index, "lockedBoxImage", Img("LockedBoxImage", t));
+            Set(u, "index", index, "lockedBoxImage", Img("LockedBoxImage", t), "redDot", Go("RedDot", t, false));
             var boxGOs = new List<GameObject>();
             var masks = new List<GameObject>();
             for (int s = 0; s < styles; s++)

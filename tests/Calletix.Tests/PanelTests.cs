@@ -245,8 +245,8 @@ namespace Calletix.Tests
                         Rows<UIStoreIdleItem>(panel, "idleItemHolder").Select(r => Text(r, "nameText") + " " + Text(r, "countText")));
                 if (name == Names.Landscape)
                     Assert.Equal(new[] { decor }, Rows<UILandscapeItem>(panel, "landscapeItemHolder").Select(r => Text(r, "itemName")));
-                if (name == Names.MateBox)
-                    Assert.Equal(Data.mateBoxController.mateBoxes.Count, Get<List<UIMateBoxUnit>>(panel, "mateBoxUnits").Count);
+                if (name == Names.MateBox) // a locked box's unit shows no dot
+                    Assert.Equal(Data.mateBoxController.mateBoxes.Select(m => m.isUnlocked && m.hasNewMessage), Get<List<UIMateBoxUnit>>(panel, "mateBoxUnits").Select(u => On(u, "redDot")));
                 UI.UIHud.OnHidePanel(name);
                 EngineLoop.RunSeconds(0.6f);
                 Assert.False(panel.gameObject.activeSelf, button);
