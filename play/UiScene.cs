@@ -661,18 +661,11 @@ namespace Play
             // The first child stays; every later one (the timer made from the prefab) goes when the panel closes.
             Btn("CloseButton", Go("Background", p.transform).transform, p.OnClose);
             // The timer: "1" and "2" start a focus or a break session, "3" (shown while running) stops it.
-            var timer = Go("PomodoroTimer", prefabs);
-            Text("0", timer.transform, "25:00");
-            var stop = Btn("3", timer.transform, null, false);
-            foreach (var n in new[] { "1", "2" })
-            {
-                var start = Btn(n, timer.transform);
-                UnityEventTools.AddBoolPersistentListener(start.onClick, stop.gameObject.SetActive, true);
-                UnityEventTools.AddBoolPersistentListener(start.onClick, start.gameObject.SetActive, false);
-                UnityEventTools.AddBoolPersistentListener(stop.onClick, start.gameObject.SetActive, true);
-            }
-            UnityEventTools.AddBoolPersistentListener(stop.onClick, stop.gameObject.SetActive, false);
-            return Set(p, "pomodoroPrefab", timer);
+            var timer = Add<UIPomodoroTimer>("PomodoroTimer", prefabs);
+            Set(timer, "timeText", Text("0", timer.transform, "25:00"), "stopButton", Btn("3", timer.transform, timer.OnStopButton, false),
+                "focusButton", Btn("1", timer.transform, timer.OnFocusButton), "breakButton", Btn("2", timer.transform, timer.OnBreakButton),
+                "finishContent", Set(Asset<PopupContent>("S_Popup_PomodoroTimer_End"), "message", "S_Popup_PomodoroTimer_End", "type", PopupContent.PopupType.Pomodoro));
+            return Set(p, "pomodoroPrefab", timer.gameObject);
         }
 
         static UIQuickTimeEvent Qte(Transform c)
