@@ -214,6 +214,35 @@ namespace Calletix.Tests
         }
 
         [Fact]
+        public void APomodoroFocusPeriodCountsDownKeepsThePanelOpenAndTellsItsEndWhileStopResets()
+        {
+            NewUser();
+            Open("pomodoroButton");
+            var timer = UI.UIPomodoro.GetComponentInChildren<UIPomodoroTimer>();
+            var close = UI.UIPomodoro.transform.Find("Background/CloseButton").GetComponent<Button>();
+            Click(timer, "focusButton");
+            EngineLoop.DeltaTime = 1f;
+            EngineLoop.Run(60);
+            Click(close); // refused while the stop button shows
+            Assert.True(UI.UIPomodoro.gameObject.activeSelf && On(timer, "stopButton") && !On(timer, "focusButton"));
+            Assert.Equal("24:00", Text(timer, "timeText"));
+            EngineLoop.Run(25 * 60);
+            Assert.Equal("00:00", Text(timer, "timeText"));
+            Assert.True(!On(timer, "stopButton") && On(timer, "focusButton") && On(timer, "breakButton") && UI.UIPopupPanel.IsActive());
+            Assert.Equal(Loc("S_Popup_PomodoroTimer_End"), Text(UI.UIPopupPanel, "messageText"));
+
+            Click(timer, "breakButton");
+            EngineLoop.Run(10);
+            Assert.Equal("04:50", Text(timer, "timeText"));
+            Click(timer, "stopButton");
+            Assert.Equal("25:00", Text(timer, "timeText"));
+            Assert.True(!On(timer, "stopButton") && On(timer, "focusButton"));
+            Click(close);
+            EngineLoop.Run(1);
+            Assert.False(UI.UIPomodoro.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void EachHudButtonOpensItsPanelAndTheListsShowTheGamesData()
         {
             NewUser(1e5);
