@@ -363,6 +363,15 @@ namespace Play
                 Make.LeaveEmpty(mask, "maskObject", "spriteMask");
                 landscape.skinObjects.Add(skin.gameObject);
             }
+            // Trigger sensors on a strip at the piece's foot: the positive one must touch a surface of the piece's types, the
+            // negative one none of the others (bar the water, which a piece on the pondbed stands in).
+            var foot = Box("Foot", root.transform, V(0, 0.1f - size / 2), V(size / 2, 0.2f), null, trigger: true).gameObject;
+            var positive = foot.AddComponent<Micosmo.SensorToolkit.TriggerSensor2D>();
+            var negative = foot.AddComponent<Micosmo.SensorToolkit.TriggerSensor2D>();
+            var surfaces = new[] { "Ground", "Water", "Underwater" }; // by LandscapeType
+            positive.DetectsOnLayers = LayerMask.GetMask(entry.landscapeTypeList.Select(t => surfaces[(int)t]).ToArray());
+            negative.DetectsOnLayers = LayerMask.GetMask(surfaces) & ~positive.DetectsOnLayers & ~(entry.landscapeTypeList.Contains(LandscapeType.水底) ? LayerMask.GetMask("Water") : 0);
+            Make.Set(sensors, "positiveSensors", new List<Micosmo.SensorToolkit.Sensor> { positive }, "negativeSensors", new List<Micosmo.SensorToolkit.Sensor> { negative });
             if (entry.hasTreePath)
                 Path("TreePath", root.transform, CreatureType.树栖, V(-size / 3, -size / 2 + 0.2f), V(0, 0), V(size / 3, size / 2), V(size / 3, size / 2 + 0.8f));
             if (entry.isLighting)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.ootii.Messages;
-using Micosmo.SensorToolkit;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
@@ -109,7 +108,9 @@ namespace Calletix.Tests
         {
             Buy(101, 2);
             var other = Place(101);
+            Press(other.transform.position, new Vector3(-2f, -2f, 0f));
             var piece = Place(101);
+            Press(piece.transform.position, new Vector3(-2f, -2f, 0f));
             var group = piece.GetComponent<SortingGroup>();
             var order = group.sortingOrder;
             Click(Layers, "frontLayerButton");
@@ -145,12 +146,13 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void OverlappingOrUnsupportedPiecesShowAsInvalidAndKeepTheEditorOpen()
+        public void OverlappingPiecesShowAsInvalidAndKeepTheEditorOpen()
         {
             Buy(101, 2);
             var a = Place(101);
+            Press(a.transform.position, new Vector3(-2f, -2f, 0f));
             var b = Place(101);
-            EngineLoop.Run(2);
+            Press(b.transform.position, new Vector3(-2f, -2f, 0f));
             Assert.False(Valid(a) || Valid(b));
             var color = b.sensorSpriteRenderers[0].color;
             Assert.Equal(RM.instance.sensorFalseColor, new Color(color.r, color.g, color.b, RM.instance.sensorFalseColor.a));
@@ -159,18 +161,35 @@ namespace Calletix.Tests
             Assert.True(Editor.gameObject.activeSelf);
             Assert.Equal(LocHelper.GetTranslation("S_UILandscape_Invalid"), Hint);
 
-            Press(b.transform.position, new Vector3(2f, 3f, 0f));
-            Assert.True(At(b, 2f, 3f) && Valid(a) && Valid(b));
-            // A sensor that must touch the ground, under the piece's root as in a prefab.
-            var sensor = Add<TriggerSensor2D>(b.transform);
-            sensor.DetectsOnLayers = LayerMask.GetMask("Ground");
-            sensor.gameObject.AddComponent<BoxCollider2D>();
-            sensor.transform.localPosition = new Vector3(0f, -3f, 0f);
-            Set(b.GetComponent<LandscapeSensors>(), "positiveSensors", new List<Sensor> { sensor });
-            EngineLoop.Run(2);
-            Assert.False(Valid(b));
-            Press(b.transform.position, new Vector3(2f, -1f, 0f));
-            Assert.True(Valid(b));
+            Press(b.transform.position, new Vector3(1f, -2f, 0f));
+            Assert.True(At(b, 1f, -2f) && Valid(a) && Valid(b));
+            Click(Editor, "closeButton");
+            EngineLoop.Run(30);
+            Assert.False(Editor.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void APieceIsValidOnlyOnTheSurfacesOfItsTypes()
+        {
+            Buy(103);
+            Buy(101);
+            var lily = Place(103); // on the water
+            Press(lily.transform.position, new Vector3(6f, -2f, 0f));
+            Assert.True(Valid(lily));
+            Press(lily.transform.position, new Vector3(6f, 2f, 0f));
+            Assert.False(Valid(lily));
+            Click(Editor, "closeButton");
+            EngineLoop.Run(30);
+            Assert.True(Editor.gameObject.activeSelf);
+            Assert.Equal(LocHelper.GetTranslation("S_UILandscape_Invalid"), Hint);
+            Press(lily.transform.position, new Vector3(6f, -2f, 0f));
+
+            var pebble = Place(101); // on the ground, not in the air nor in the water
+            Assert.False(Valid(pebble));
+            Press(pebble.transform.position, new Vector3(4f, -2f, 0f));
+            Assert.False(Valid(pebble));
+            Press(pebble.transform.position, new Vector3(-2f, -2f, 0f));
+            Assert.True(Valid(pebble) && Valid(lily));
             Click(Editor, "closeButton");
             EngineLoop.Run(30);
             Assert.False(Editor.gameObject.activeSelf);
@@ -197,7 +216,7 @@ namespace Calletix.Tests
         {
             Buy(101, 2);
             var piece = Place(101);
-            Press(piece.transform.position, new Vector3(3f, 0f, 0f));
+            Press(piece.transform.position, new Vector3(1f, -2f, 0f));
             Click(Layers, "frontLayerButton");
             Click(Tools.mirrorButton);
             Click(Editor, "closeButton");
@@ -205,7 +224,7 @@ namespace Calletix.Tests
             Restart();
             PassTitle();
             var back = Decor.GetLandscapesOfActiveBox().Single();
-            Assert.Equal((101, true, -1f, "Front"), (back.id, At(back, 3f, 0f), back.transform.localScale.x, back.GetComponent<SortingGroup>().sortingLayerName));
+            Assert.Equal((101, true, -1f, "Front"), (back.id, At(back, 1f, -2f), back.transform.localScale.x, back.GetComponent<SortingGroup>().sortingLayerName));
             Assert.Equal(1, Stock.GetLandscapeStoreData(101).number);
             Assert.Empty(Errors);
         }
