@@ -25,9 +25,6 @@ namespace Calletix
         public static SaveManager instance;
 
         public const string SaveFile = "SaveFile.es3";
-        public const string SettingsFile = "SettingsFile.es3";
-        private const string SavingFile = "SaveFile.saving.es3";
-        private const string DamagedFile = "SaveFile.damaged.es3";
         private const int SaveVersion = 1;
         private const int GuideId = 3;
 
@@ -46,9 +43,6 @@ namespace Calletix
         private float autoSaveTimer;
         private bool isAutoSaveStopped;
         private bool isResetting;
-
-        /// <summary>A saved game was loaded at start (false: new game).</summary>
-        public bool IsLoaded { get; private set; }
 
         #region Save data
 
@@ -80,7 +74,6 @@ namespace Calletix
             public List<int> newUnlockedInsectIndexList = new List<int>();
             public int activeBoxIndex;
             public List<int> lockedLandscapeIndexes = new List<int>();
-            public bool isLandscapeRefreshed;
             public int landscapeRefreshLevel, landscapeRefreshItemCount;
             public float landscapeRefreshTimer;
             public int landscapeRefreshBoughtCount;
@@ -187,31 +180,15 @@ namespace Calletix
 
         #region Settings
 
-        /// <summary>ES3.Save wrapper; an error is logged, never thrown.</summary>
         public static void SaveData<T>(string key, T value, string file)
         {
-            try
-            {
-                ES3.Save(key, value, file);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] SaveData {key} -> {file}: {e.Message}");
-            }
+            ES3.Save(key, value, file);
         }
 
-        /// <summary>ES3.Load with a default: a missing key or file, or a damaged file, gives defaultValue.</summary>
+        /// <summary>ES3.Load with a default: a missing key or file gives defaultValue.</summary>
         public static T LoadData<T>(string key, string file, T defaultValue)
         {
-            try
-            {
-                return ES3.Load(key, file, defaultValue);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] LoadData {key} <- {file}: {e.Message}");
-                return defaultValue;
-            }
+            return ES3.Load(key, file, defaultValue);
         }
 
         #endregion
@@ -231,40 +208,27 @@ namespace Calletix
         }
 
         /// <summary>
-        /// Writes the whole game to SaveFile.es3 (into a copy first, then over the file). While the autosave is
-        /// stopped the landscape keys already in the file are kept. False when nothing could be saved.
+        /// Writes the whole game to SaveFile.es3. While the autosave is stopped the landscape keys already in
+        /// the file are kept.
         /// </summary>
-        public bool SaveGame()
+        public void SaveGame()
         {
-            return Save(!isAutoSaveStopped);
+            Save(!isAutoSaveStopped);
         }
 
+        /// <summary>False before DataManager has built the game (nothing to save yet) and while resetting.</summary>
         private bool Save(bool withLandscape)
         {
             var dataManager = DataManager.instance;
-            if (isResetting || dataManager == null || !dataManager.IsInitialized) return false;
+            if (isResetting || !dataManager.IsInitialized) return false;
 
-            try
-            {
-                ES3.DeleteFile(SavingFile);
-                if (ES3.FileExists(SaveFile)) ES3.CopyFile(SaveFile, SavingFile);
-
-                ES3.Save(KeyVersion, SaveVersion, SavingFile);
-                ES3.Save(KeySaveTime, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), SavingFile);
-                ES3.Save(KeyDataManager, GetGameData(dataManager), SavingFile);
-                SaveCreatures(dataManager, SavingFile);
-                ES3.Save(KeyArchive, GetArchiveRecords(), SavingFile);
-                if (withLandscape) WriteLandscapes(SavingFile);
-
-                ES3.CopyFile(SavingFile, SaveFile);
-                ES3.DeleteFile(SavingFile);
-                return true;
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] Save failed: {e}");
-                return false;
-            }
+            ES3.Save(KeyVersion, SaveVersion, SaveFile);
+            ES3.Save(KeySaveTime, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), SaveFile);
+            ES3.Save(KeyDataManager, GetGameData(dataManager), SaveFile);
+            SaveCreatures(dataManager);
+            ES3.Save(KeyArchive, GetArchiveRecords(), SaveFile);
+            if (withLandscape) WriteLandscapes(SaveFile);
+            return true;
         }
 
         /// <summary>
@@ -273,15 +237,8 @@ namespace Calletix
         /// </summary>
         public void SaveLandscapeManager(string file)
         {
-            try
-            {
-                if (file == SaveFile && !ES3.KeyExists(KeyDataManager, SaveFile) && Save(true)) return;
-                WriteLandscapes(file);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] SaveLandscapeManager failed: {e}");
-            }
+            if (file == SaveFile && !ES3.KeyExists(KeyDataManager, SaveFile) && Save(true)) return;
+            WriteLandscapes(file);
         }
 
         private static GameData GetGameData(DataManager dataManager)
@@ -289,7 +246,7 @@ namespace Calletix
             var data = new GameData();
             CopyFields(dataManager, data);
             data.randomLandscapeIds = dataManager.GetRandomLandscapeIds();
-            data.boxStates = dataManager.boxes.Select(x => x == null ? new BoxState() : new BoxState { isUnlocked = x.isUnlocked, capacity = x.capacity }).ToList();
+            data.boxStates = dataManager.boxes.Select(x => new BoxState { isUnlocked = x.isUnlocked, capacity = x.capacity }).ToList();
             return data;
         }
 
@@ -305,30 +262,23 @@ namespace Calletix
             }
         }
 
-        private static List<MateBox> GetMateBoxes(DataManager dataManager)
-        {
-            var controller = dataManager.mateBoxController;
-            return controller != null && controller.mateBoxes != null ? new List<MateBox>(controller.mateBoxes) : new List<MateBox>();
-        }
-
         /// <summary>Every creature directly under an eco box or a mate box, the guide too, in child order.</summary>
-        private static void SaveCreatures(DataManager dataManager, string file)
+        private static void SaveCreatures(DataManager dataManager)
         {
             var refs = new List<SavedObject>();
             var idles = new List<IdleObject>();
-            var mateBoxes = GetMateBoxes(dataManager);
+            var mateBoxes = dataManager.mateBoxController.mateBoxes;
             for (int i = 0; i < dataManager.boxes.Count; i++) CollectCreatures(dataManager.boxes[i], i, -1, refs, idles);
             for (int i = 0; i < mateBoxes.Count; i++) CollectCreatures(mateBoxes[i], -1, i, refs, idles);
 
-            ES3.Save(KeyCreatureRefs, refs, file);
-            ES3.Save(KeyCreatures, idles, file);
-            ES3.Save(KeyMateBoxRefs, mateBoxes.Select(x => x == null ? null : ES3ReferenceMgr.GetOrAddId(x)).ToList(), file);
-            if (dataManager.mateBoxController != null) ES3.Save(KeyMateBoxController, dataManager.mateBoxController, file);
+            ES3.Save(KeyCreatureRefs, refs, SaveFile);
+            ES3.Save(KeyCreatures, idles, SaveFile);
+            ES3.Save(KeyMateBoxRefs, mateBoxes.Select(x => ES3ReferenceMgr.GetOrAddId(x)).ToList(), SaveFile);
+            ES3.Save(KeyMateBoxController, dataManager.mateBoxController, SaveFile);
         }
 
         private static void CollectCreatures(Component parent, int box, int mateBox, List<SavedObject> refs, List<IdleObject> idles)
         {
-            if (parent == null) return;
             foreach (Transform child in parent.transform)
             {
                 var idle = child.GetComponent<IdleObject>();
@@ -340,7 +290,6 @@ namespace Calletix
 
         private static List<ArchiveRecord> GetArchiveRecords()
         {
-            if (ArchiveManager.instance == null) return new List<ArchiveRecord>();
             return ArchiveManager.instance.GetArchivedIdleDataListUnlocked()
                 .Select(x => new ArchiveRecord { id = x.id, isRewardCollected = x.isRewardCollected, colorDataList = x.colorDataList })
                 .ToList();
@@ -349,37 +298,29 @@ namespace Calletix
         private static void WriteLandscapes(string file)
         {
             var landscapeManager = LandscapeManager.instance;
-            if (landscapeManager != null)
-            {
-                ES3.Save(KeyLandscapeManager, landscapeManager, file);
-                ES3.Save(KeyLandscapeLayout, landscapeManager.GetSaveData(), file);
-            }
+            ES3.Save(KeyLandscapeManager, landscapeManager, file);
+            ES3.Save(KeyLandscapeLayout, landscapeManager.GetSaveData(), file);
 
             var controller = LandscapesDataController.instance;
-            if (controller != null)
-            {
-                var records = controller.GetComponentsInChildren<LandscapeStoreData>(true).ToList();
-                ES3.Save(KeyLandscapeStoreRefs, records.Select(x => new SavedObject { refId = ES3ReferenceMgr.GetOrAddId(x), id = x.id }).ToList(), file);
-                ES3.Save(KeyLandscapesDataController, controller, file);
-                ES3.Save(KeyLandscapeStoreData, records, file);
-            }
+            var records = controller.GetComponentsInChildren<LandscapeStoreData>(true).ToList();
+            ES3.Save(KeyLandscapeStoreRefs, records.Select(x => new SavedObject { refId = ES3ReferenceMgr.GetOrAddId(x), id = x.id }).ToList(), file);
+            ES3.Save(KeyLandscapesDataController, controller, file);
+            ES3.Save(KeyLandscapeStoreData, records, file);
         }
 
         #endregion
 
         #region Load
 
-        /// <summary>Loads SaveFile.es3 into the scene; returns the seconds since it was saved (0: new game).</summary>
+        /// <summary>
+        /// Loads SaveFile.es3 into the scene; returns the seconds since it was saved (0: new game). A damaged file
+        /// is deleted and a new game starts, so the next save writes a new file.
+        /// </summary>
         private long LoadGame()
         {
             if (!ES3.FileExists(SaveFile))
             {
                 Debug.Log("[SaveManager] No save file: new game");
-                return 0L;
-            }
-            if (DataManager.instance == null)
-            {
-                Debug.LogError("[SaveManager] DataManager missing: the save is not loaded");
                 return 0L;
             }
 
@@ -397,22 +338,14 @@ namespace Calletix
                 LoadLandscapes();
                 if (DataManager.instance.IsInitialized) DataManager.instance.RefreshUnlockedBoxes();
 
-                IsLoaded = true;
                 long offlineSeconds = savedAt > 0 ? Math.Max(0L, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - savedAt) : 0L;
                 Debug.Log($"[SaveManager] Loaded: {creatureRefs.Count} creatures, money {data.totalMoney}, offline {offlineSeconds}s");
                 return offlineSeconds;
             }
             catch (Exception e)
             {
-                Debug.LogError($"[SaveManager] Save file damaged, starting a new game (kept as {DamagedFile}): {e.GetType().Name}: {e.Message}");
-                try
-                {
-                    ES3.CopyFile(SaveFile, DamagedFile);
-                }
-                catch (Exception copyError)
-                {
-                    Debug.LogError($"[SaveManager] Could not keep the damaged save: {copyError.Message}");
-                }
+                Debug.LogError($"[SaveManager] Save file damaged, starting a new game: {e.GetType().Name}: {e.Message}");
+                ES3.DeleteFile(SaveFile);
                 return 0L;
             }
         }
@@ -421,13 +354,12 @@ namespace Calletix
         {
             var dataManager = DataManager.instance;
             CopyFields(data, dataManager);
-            for (int i = 0; i < data.boxStates.Count && i < dataManager.boxes.Count; i++)
+            for (int i = 0; i < data.boxStates.Count; i++)
             {
-                if (dataManager.boxes[i] == null) continue;
                 dataManager.boxes[i].isUnlocked = data.boxStates[i].isUnlocked;
                 dataManager.boxes[i].capacity = data.boxStates[i].capacity;
             }
-            dataManager.SetRandomLandscapeIds(data.randomLandscapeIds ?? new List<int>());
+            dataManager.SetRandomLandscapeIds(data.randomLandscapeIds);
         }
 
         /// <summary>
@@ -437,11 +369,10 @@ namespace Calletix
         private static void LoadCreatures(List<SavedObject> refs)
         {
             var dataManager = DataManager.instance;
-            var mateBoxes = GetMateBoxes(dataManager);
+            var mateBoxes = dataManager.mateBoxController.mateBoxes;
 
             // 场景里原有的生物让位给存档
-            var parents = dataManager.boxes.Where(x => x != null).Select(x => x.transform)
-                .Concat(mateBoxes.Where(x => x != null).Select(x => x.transform));
+            var parents = dataManager.boxes.Select(x => x.transform).Concat(mateBoxes.Select(x => x.transform));
             foreach (var parent in parents.ToList())
             {
                 foreach (var child in parent.Cast<Transform>().Where(x => x.GetComponent<IdleObject>() != null).ToList())
@@ -451,65 +382,35 @@ namespace Calletix
                 }
             }
 
-            var lost = new List<GameObject>();
             foreach (var saved in refs)
             {
-                var parent = saved.box >= 0 && saved.box < dataManager.boxes.Count ? dataManager.boxes[saved.box]?.transform
-                    : saved.mateBox >= 0 && saved.mateBox < mateBoxes.Count ? mateBoxes[saved.mateBox]?.transform : null;
-                var template = GetTemplate(saved.id);
-                GameObject go;
-                if (parent == null || template == null)
-                {
-                    // An inactive stand-in takes the saved data, so it cannot land on another creature.
-                    Debug.LogError($"[SaveManager] Creature {saved.id} cannot be restored (box {saved.box}, mate box {saved.mateBox})");
-                    go = new GameObject("Lost" + saved.id);
-                    go.SetActive(false);
-                    go.AddComponent<IdleObject>();
-                    lost.Add(go);
-                }
-                else
-                {
-                    go = Instantiate(template.gameObject, parent);
-                    go.name = saved.id.ToString("D4");
-                    go.SetActive(true);
-                }
+                var parent = saved.box >= 0 ? dataManager.boxes[saved.box].transform : mateBoxes[saved.mateBox].transform;
+                var go = Instantiate(GetTemplate(saved.id).gameObject, parent);
+                go.name = saved.id.ToString("D4");
+                go.SetActive(true);
                 ES3ReferenceMgr.Register(go.GetComponent<IdleObject>(), saved.refId);
             }
 
             foreach (var idle in ES3.Load(KeyCreatures, SaveFile, new List<IdleObject>()))
             {
-                if (idle != null && !lost.Contains(idle.gameObject)) RepairReferences(idle, GetTemplate(idle.id));
+                RepairReferences(idle, GetTemplate(idle.id));
             }
 
             var mateBoxIds = ES3.Load(KeyMateBoxRefs, SaveFile, new List<string>());
-            for (int i = 0; i < mateBoxIds.Count && i < mateBoxes.Count; i++)
+            for (int i = 0; i < mateBoxIds.Count; i++)
             {
-                if (mateBoxes[i] != null && mateBoxIds[i] != null) ES3ReferenceMgr.Register(mateBoxes[i], mateBoxIds[i]);
+                ES3ReferenceMgr.Register(mateBoxes[i], mateBoxIds[i]);
             }
-            var controller = dataManager.mateBoxController;
-            if (controller != null && ES3.KeyExists(KeyMateBoxController, SaveFile))
-            {
-                ES3.LoadInto(KeyMateBoxController, SaveFile, controller);
-                // A mate box the scene no longer has would come back as a new object: keep the scene's boxes.
-                var strays = (controller.mateBoxes ?? new List<MateBox>()).Where(x => x != null && !mateBoxes.Contains(x)).ToList();
-                if (controller.mateBoxes == null || strays.Count > 0)
-                {
-                    Debug.LogError($"[SaveManager] {strays.Count} saved mate boxes are not in the scene");
-                    strays.ForEach(x => Destroy(x.gameObject));
-                    controller.mateBoxes = mateBoxes;
-                }
-            }
-
-            lost.ForEach(Destroy);
+            ES3.LoadInto(KeyMateBoxController, SaveFile, dataManager.mateBoxController);
         }
 
         private static IdleObject GetTemplate(int id)
         {
             if (id == GuideId)
             {
-                return RM.instance != null && RM.instance.guideGameObject != null ? RM.instance.guideGameObject.GetComponent<IdleObject>() : null;
+                return RM.instance.guideGameObject.GetComponent<IdleObject>();
             }
-            return IdleDatabase.instance != null ? IdleDatabase.instance.GetIdleObjectById(id) : null;
+            return IdleDatabase.instance.GetIdleObjectById(id);
         }
 
         /// <summary>
@@ -518,8 +419,6 @@ namespace Calletix
         /// </summary>
         private static void RepairReferences(IdleObject idle, IdleObject template)
         {
-            if (template == null) return;
-
             if (idle.icons == null || idle.icons.Count == 0 || idle.icons.Contains(null)) idle.icons = template.icons?.ToList() ?? new List<Sprite>();
             if (idle.prefabs == null || idle.prefabs.Count == 0 || idle.prefabs.Contains(null)) idle.prefabs = template.prefabs?.ToList() ?? new List<GameObject>();
             if (idle.id == GuideId && (idle.icons.Count == 0 || idle.prefabs.Count == 0))
@@ -536,7 +435,8 @@ namespace Calletix
             if (idle.nextStageIdleObject == null) idle.nextStageIdleObject = template.nextStageIdleObject;
             if (idle.babyIdleObject == null) idle.babyIdleObject = template.babyIdleObject;
 
-            var stages = idle.nextStagesList ?? (idle.nextStagesList = new List<NextStage>());
+            if (idle.nextStagesList == null) idle.nextStagesList = new List<NextStage>();
+            var stages = idle.nextStagesList;
             var templateStages = template.nextStagesList ?? new List<NextStage>();
             for (int i = 0; i < stages.Count; i++)
             {
@@ -554,7 +454,6 @@ namespace Calletix
 
         private static void LoadArchive(List<ArchiveRecord> records)
         {
-            if (ArchiveManager.instance == null) return;
             foreach (var record in records)
             {
                 var data = ArchiveManager.instance.GetArchivedIdleData(record.id);
@@ -570,14 +469,14 @@ namespace Calletix
         private static void LoadLandscapes()
         {
             var landscapeManager = LandscapeManager.instance;
-            if (landscapeManager != null && ES3.KeyExists(KeyLandscapeManager, SaveFile))
+            if (ES3.KeyExists(KeyLandscapeManager, SaveFile))
             {
                 ES3.LoadInto(KeyLandscapeManager, SaveFile, landscapeManager);
                 landscapeManager.LoadSaveData(ES3.Load<LandscapeManager.SaveData>(KeyLandscapeLayout, SaveFile, null));
             }
 
             var controller = LandscapesDataController.instance;
-            if (controller != null && ES3.KeyExists(KeyLandscapeStoreData, SaveFile))
+            if (ES3.KeyExists(KeyLandscapeStoreData, SaveFile))
             {
                 // Records are children named by id: make them first, under the saved reference ids.
                 foreach (var saved in ES3.Load(KeyLandscapeStoreRefs, SaveFile, new List<SavedObject>()))
@@ -596,26 +495,18 @@ namespace Calletix
         /// <summary>Saves now (file = SaveFile.es3), then copies the file to persistentDataPath/Exports with a time stamp.</summary>
         public bool ExportSaveFile(string file)
         {
-            try
+            if (file == SaveFile && !isAutoSaveStopped) SaveGame();
+            if (!ES3.FileExists(file))
             {
-                if (file == SaveFile && !isAutoSaveStopped) SaveGame();
-                if (!ES3.FileExists(file))
-                {
-                    Debug.LogError($"[SaveManager] Export: no save file {file}");
-                    return false;
-                }
-
-                var target = Path.Combine(Application.persistentDataPath, exportFolder,
-                    $"{Path.GetFileNameWithoutExtension(file)}_{DateTime.Now:yyyyMMdd_HHmmss}{Path.GetExtension(file)}");
-                ES3.CopyFile(file, target);
-                Debug.Log($"[SaveManager] Save exported to {target}");
-                return true;
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] Export failed: {e.Message}");
+                Debug.LogError($"[SaveManager] Export: no save file {file}");
                 return false;
             }
+
+            var target = Path.Combine(Application.persistentDataPath, exportFolder,
+                $"{Path.GetFileNameWithoutExtension(file)}_{DateTime.Now:yyyyMMdd_HHmmss}{Path.GetExtension(file)}");
+            ES3.CopyFile(file, target);
+            Debug.Log($"[SaveManager] Save exported to {target}");
+            return true;
         }
 
         public void OpenSaveFolder()
@@ -628,27 +519,9 @@ namespace Calletix
         {
             isResetting = true;
             StopAutoSaveOnInterval();
-            try
-            {
-                ES3.DeleteFile(SaveFile);
-                ES3.DeleteFile(SavingFile);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] Could not delete the save: {e.Message}");
-            }
+            ES3.DeleteFile(SaveFile);
             Debug.Log("[SaveManager] Save deleted, restarting");
-
-            try
-            {
-                if (RestartManager.Instance == null) throw new InvalidOperationException("RestartManager missing");
-                RestartManager.Instance.RestartGame();
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] Restart failed, quitting: {e.Message}");
-                Application.Quit();
-            }
+            RestartManager.Instance.RestartGame();
         }
 
         public bool HasDemoSaveFile()
@@ -656,34 +529,17 @@ namespace Calletix
             return ES3.FileExists(demoSaveFile);
         }
 
-        /// <summary>Archive entries (species colours) unlocked in the demo save; 0 when it cannot be read.</summary>
+        /// <summary>Archive entries (species colours) unlocked in the demo save.</summary>
         public int GetDemoUnlockedNumbers()
         {
-            try
-            {
-                return ES3.Load(KeyArchive, demoSaveFile, new List<ArchiveRecord>())
-                    .Where(x => x?.colorDataList != null)
-                    .Sum(x => x.colorDataList.Count(c => c != null && c.hasBeenRaised));
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] Demo save unreadable: {e.Message}");
-                return 0;
-            }
+            return ES3.Load(KeyArchive, demoSaveFile, new List<ArchiveRecord>())
+                .Sum(x => x.colorDataList.Count(c => c.hasBeenRaised));
         }
 
-        /// <summary>The demo save's money; 0 when it cannot be read.</summary>
+        /// <summary>The demo save's money; 0 when it has none.</summary>
         public double GetDemoTotalMoney()
         {
-            try
-            {
-                return ES3.KeyExists(KeyDataManager, demoSaveFile) ? ES3.Load<GameData>(KeyDataManager, demoSaveFile).totalMoney : 0d;
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"[SaveManager] Demo save unreadable: {e.Message}");
-                return 0d;
-            }
+            return ES3.Load(KeyDataManager, demoSaveFile, new GameData()).totalMoney;
         }
 
         #endregion

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.Rendering;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,7 +21,7 @@ namespace Calletix.Tests
             string.Join(" | ", Data.boxes.Select(b => string.Join(",", b.GetIdleObjects().Select(i => $"{i.id}/{i.growthStage}/{i.colorType}/{i.size:0.000}/{i.customBioName}"))))
             + " mate " + string.Join(" | ", Data.mateBoxController.mateBoxes.Select(m =>
                 $"{m.isUnlocked}/{m.level}/{m.style}/{m.FirstIdle?.id}/{m.SecondIdle?.id}/{m.EggIdle?.id}/{m.FirstIdle?.transform.parent == m.transform}"))
-            + $" decor {Piece.localPosition} stock {LandscapesDataController.instance.GetLandscapeStoreData(301).number}"
+            + $" decor {Piece.localPosition}/{Piece.localScale.x}/{Piece.GetComponent<SortingGroup>().sortingLayerName} stock {LandscapesDataController.instance.GetLandscapeStoreData(301).number}"
             + $" skins {LandscapeManager.instance.GetGroundTypeOfActiveBox()}/{LandscapeManager.instance.GetWallpaperTypeOfActiveBox()}"
             + $" boxes {Data.unlockedBoxes.Count} archive {ArchiveManager.instance.GetArchiveCompletionRatio()}";
 
@@ -46,6 +47,8 @@ namespace Calletix.Tests
             LandscapesDataController.instance.BuyLandscapeStoreData(301);
             LandscapeManager.instance.PlaceLandscapeObject(301);
             Piece.localPosition = new Vector3(1.5f, -2f, 0);
+            Piece.localScale = new Vector3(-1f, 1f, 1f);
+            Piece.GetComponent<SortingGroup>().sortingLayerName = "Front";
             LandscapeManager.instance.UnlockArchiveRewardSkins(1013);
             LandscapeManager.instance.ChangeSkin(SkinType.Ground, 1);
             EngineLoop.Run(5);
@@ -53,7 +56,6 @@ namespace Calletix.Tests
 
             Restart();
 
-            Assert.True(SaveManager.instance.IsLoaded);
             Assert.InRange(Data.GetTotalMoney(), money, money + 1);
             Assert.Equal(game, Game());
             Assert.All(exp.Zip(Creatures, (e, i) => i.exp - e), d => Assert.InRange(d, 0f, 5f));
@@ -62,16 +64,21 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void TimeAwayPaysItsIncomeAndAClockSetBackPaysNothing()
+        public void TimeAwayPaysItsIncomeGrowsTheEggsAndAClockSetBackPaysNothing()
         {
             Data.AddMoney(1e6);
             Assert.True(Data.TryBuyCardPack(UIShopCard.CardType.Gold, 100).success);
+            var egg = Data.GetShopIdleObjects()[0];
+            Assert.True(Data.TryBuyIdleObject(egg).success);
+            Data.TryBuyLandscapeRefresh(); // the refresh price grows until the next automatic refresh
             EngineLoop.Run(1);
             double income = Data.GetIncomePerDay(), money = Data.GetTotalMoney();
             Assert.True(income > 0);
 
             Restart(whileClosed: () => ES3.Save("SaveTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 6 * 3600, "SaveFile.es3"));
             Assert.InRange(Data.GetTotalMoney() - money, income / 4, income / 4 + income / 8640);
+            Assert.DoesNotContain(Creatures, i => i.id == egg.id);
+            Assert.Equal(50d, Data.GetLandscapeRefreshCost()); // the offer's automatic refresh came in the time away
 
             money = Data.GetTotalMoney();
             Restart(whileClosed: () => ES3.Save("SaveTime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 6 * 3600, "SaveFile.es3"));
@@ -141,26 +148,20 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void ResetDialogDeletesTheSaveKeepsSettingsAndQuitsWhenNoRestartCanBeLaunched()
+        public void ResetDialogDeletesTheSaveKeepsSettingsAndRestarts()
         {
-            var path = Environment.GetEnvironmentVariable("PATH");
-            try
-            {
-                Environment.SetEnvironmentVariable("PATH", dataPath); // no powershell here: nothing can be launched
-                Restart();
-                OpenOptions("function");
-                Click(UI.UIOptions, "resetButton");
-                Click(UI.UIModalPanel, "confirmButton");
-                EngineLoop.RunSeconds(1.5f);
+            Data.AddMoney(5000);
+            Restart();
+            OpenOptions("function");
+            Click(UI.UIOptions, "resetButton");
+            Click(UI.UIModalPanel, "confirmButton");
+            EngineLoop.RunSeconds(1.5f);
 
-                Assert.True(EngineLoop.QuitRequested);
-                Assert.False(File.Exists(SaveFile)); // deleted, and not written again on the way out
-                Assert.True(File.Exists(Path.Combine(dataPath, "SettingsFile.es3")));
-                Assert.Contains(Errors, e => e.Contains("[SaveManager] Restart failed, quitting"));
-                Restart(quit: false);
-                Assert.False(SaveManager.instance.IsLoaded);
-            }
-            finally { Environment.SetEnvironmentVariable("PATH", path); }
+            Assert.True(EngineLoop.QuitRequested);
+            Assert.False(File.Exists(SaveFile)); // deleted, and not written again on the way out
+            Assert.True(File.Exists(Path.Combine(dataPath, "SettingsFile.es3")));
+            Restart(quit: false);
+            Assert.Equal(200d, Math.Round(Data.GetTotalMoney()));
         }
 
         [Fact]
@@ -190,18 +191,17 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void MissingOrDamagedSaveStartsANewGame()
+        public void ADamagedSaveStartsANewGameThatTheNextSaveReplaces()
         {
             Data.AddMoney(5000);
             Restart(whileClosed: () => File.WriteAllText(SaveFile, "{\"DataManager\": {\"value\": [1, 2"));
-            Assert.Equal((false, 200d), (SaveManager.instance.IsLoaded, Math.Round(Data.GetTotalMoney())));
-            Assert.Contains(Errors, e => e.Contains("Save file damaged"));
-            Assert.True(File.Exists(Path.Combine(dataPath, "SaveFile.damaged.es3")));
+            Assert.Equal(200d, Math.Round(Data.GetTotalMoney()));
             EngineLoop.Run(30);
-            Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
+            Assert.Contains("Save file damaged", Assert.Single(Errors));
 
-            Restart(whileClosed: () => File.Delete(SaveFile));
-            Assert.Equal((false, 200d), (SaveManager.instance.IsLoaded, Math.Round(Data.GetTotalMoney())));
+            Data.AddMoney(1000);
+            Restart();
+            Assert.Equal(1200d, Math.Round(Data.GetTotalMoney()));
             Assert.Empty(Errors);
         }
     }
