@@ -22,7 +22,7 @@ public class DataManager : MonoBehaviour
     #region Boxes
 
     [Header("生态箱")]
-    [Tooltip("场景里的生态箱，按顺序；为空时查找场景中全部BoxData")] public List<BoxData> boxes = new List<BoxData>();
+    [Tooltip("场景里的生态箱，按顺序")] public List<BoxData> boxes = new List<BoxData>();
     [Tooltip("已解锁的生态箱，顺序同boxes")] public List<BoxData> unlockedBoxes = new List<BoxData>();
     [Tooltip("当前显示的生态箱，unlockedBoxes的索引")] public int activeBoxIndex;
     [Tooltip("配对箱")] public MateBoxController mateBoxController;
@@ -126,16 +126,6 @@ public class DataManager : MonoBehaviour
         else if (instance != this)
         {
             Destroy(gameObject);
-            return;
-        }
-
-        if (boxes == null || boxes.Count == 0)
-        {
-            boxes = FindObjectsOfType<BoxData>(true).ToList();
-        }
-        if (mateBoxController == null)
-        {
-            mateBoxController = FindObjectOfType<MateBoxController>();
         }
     }
 
@@ -191,7 +181,6 @@ public class DataManager : MonoBehaviour
         if (boxes.Count > 0 && !boxes.Any(x => x.isUnlocked)) boxes[0].isUnlocked = true;
         RebuildUnlockedBoxes();
 
-        EnsureToolLevels();
         maxTotalMoney = Math.Max(maxTotalMoney, totalMoney);
         if (unlockedShopLevel < startShopLevel) UnlockShopLevel(startShopLevel);
         if (randomLandscapeObjects.Count == 0 || landscapeRefreshTimer <= 0f)
@@ -209,22 +198,6 @@ public class DataManager : MonoBehaviour
             AddOfflineTime(_pendingOfflineSeconds);
             _pendingOfflineSeconds = 0;
         }
-    }
-
-    /// <summary>
-    /// Every ToolModel under ToolManager needs a level slot; UIHud reads index 10.
-    /// </summary>
-    private void EnsureToolLevels()
-    {
-        int need = 11;
-        if (ToolManager.Instance != null)
-        {
-            foreach (var toolModel in ToolManager.Instance.GetComponentsInChildren<ToolModel>(true))
-            {
-                need = Math.Max(need, toolModel.toolIndex + 1);
-            }
-        }
-        while (toolLevels.Count < need) toolLevels.Add(0);
     }
 
     /// <summary>
@@ -256,11 +229,6 @@ public class DataManager : MonoBehaviour
     /// <param name="index">unlockedBoxes的索引</param>
     public void ChangeActiveBox(int index)
     {
-        if (index < 0 || index >= unlockedBoxes.Count)
-        {
-            Debug.LogError($"[DataManager] ChangeActiveBox: index {index} out of range");
-            return;
-        }
         activeBoxIndex = index;
         MessageDispatcher.SendMessage("OnBoxChanged", 0f);
     }
@@ -268,11 +236,6 @@ public class DataManager : MonoBehaviour
     /// <param name="boxIndex">boxes的索引</param>
     public void UnlockEcoBox(int boxIndex)
     {
-        if (boxIndex < 0 || boxIndex >= boxes.Count)
-        {
-            Debug.LogError($"[DataManager] UnlockEcoBox: index {boxIndex} out of range");
-            return;
-        }
         boxes[boxIndex].isUnlocked = true;
         RefreshUnlockedBoxes();
     }
@@ -280,11 +243,6 @@ public class DataManager : MonoBehaviour
     /// <param name="ecoBoxIndex">boxes的索引</param>
     public void AddEcoBoxCapacity(int ecoBoxIndex, int capacity)
     {
-        if (ecoBoxIndex < 0 || ecoBoxIndex >= boxes.Count)
-        {
-            Debug.LogError($"[DataManager] AddEcoBoxCapacity: index {ecoBoxIndex} out of range");
-            return;
-        }
         boxes[ecoBoxIndex].IncreaseCapacity(capacity);
     }
 
@@ -330,7 +288,6 @@ public class DataManager : MonoBehaviour
     public void SpentMoney(double amount)
     {
         totalMoney -= amount;
-        MessageDispatcher.SendMessageData("OnSpendMoney", amount);
     }
 
     /// <summary>
@@ -376,10 +333,10 @@ public class DataManager : MonoBehaviour
         {
             idle.AddOfflineExp(seconds);
         }
-        if (mateBoxController != null) mateBoxController.AddOfflineExp(seconds);
+        mateBoxController.AddOfflineExp(seconds);
 
         UpdateLandscapeRefresh(seconds);
-        if (seconds >= longOfflineSeconds && SteamAchievements.Instance != null) SteamAchievements.Instance.CheckLongOffline();
+        if (seconds >= longOfflineSeconds) SteamAchievements.Instance.CheckLongOffline();
         Debug.Log($"[DataManager] Offline {seconds}s: income {income}");
     }
 
@@ -437,7 +394,7 @@ public class DataManager : MonoBehaviour
             return;
         }
         mateBoxWhiteCount++;
-        if (mateBoxWhiteCount >= mateBoxBadLuckCount && SteamAchievements.Instance != null)
+        if (mateBoxWhiteCount >= mateBoxBadLuckCount)
         {
             SteamAchievements.Instance.CheckMateBoxBadLuck();
         }
@@ -453,19 +410,19 @@ public class DataManager : MonoBehaviour
         if (idle == null) return false;
         if (!idle.canSell)
         {
-            if (!isBatch) ShowHint(Loc("S_DataManager_Sell_Locked"), false);
+            if (!isBatch) UIManager.instance.UIHint.ShowHint(LocHelper.GetTranslation("S_DataManager_Sell_Locked"), false);
             return false;
         }
         if (idle.transform.parent != null && idle.transform.parent.GetComponent<MateBox>() != null)
         {
-            if (!isBatch) ShowHint(Loc("S_DataManager_Sell_InMateBox"), false);
+            if (!isBatch) UIManager.instance.UIHint.ShowHint(LocHelper.GetTranslation("S_DataManager_Sell_InMateBox"), false);
             return false;
         }
 
         double money = SellIdle(idle);
         if (!isBatch)
         {
-            ShowHint(Loc("S_DataManager_Sell_Success", NumberFormatter.NumberFormatThreeDigits(money, true, true, true)), true);
+            UIManager.instance.UIHint.ShowHint(LocHelper.GetTranslation("S_DataManager_Sell_Success", NumberFormatter.NumberFormatThreeDigits(money, true, true, true)), true);
             MessageDispatcher.SendMessageData("OnIdle2DSelected", null);
         }
         return true;
@@ -483,7 +440,7 @@ public class DataManager : MonoBehaviour
         double money = totalMoney - moneyBefore;
         if (count == 0) return;
         MessageDispatcher.SendMessageData("OnIdle2DSelected", null);
-        if (!isBatch) ShowHint(Loc("S_DataManager_SellIdleObjects_Success", count, NumberFormatter.NumberFormatThreeDigits(money, true, true, true)), true);
+        if (!isBatch) UIManager.instance.UIHint.ShowHint(LocHelper.GetTranslation("S_DataManager_SellIdleObjects_Success", count, NumberFormatter.NumberFormatThreeDigits(money, true, true, true)), true);
     }
 
     /// <summary>
@@ -494,7 +451,7 @@ public class DataManager : MonoBehaviour
     {
         double money = idle.price * RM.instance.sellPriceRate;
         AddMoney(money);
-        if (IsGuide(idle) && SteamAchievements.Instance != null) SteamAchievements.Instance.SellGuide();
+        if (IsGuide(idle)) SteamAchievements.Instance.SellGuide();
 
         pendingCardIdleObjects.Remove(idle);
         idle.transform.SetParent(null);
@@ -508,22 +465,22 @@ public class DataManager : MonoBehaviour
     {
         if (idle == null || boxIndex < 0 || boxIndex >= unlockedBoxes.Count)
         {
-            return (false, Loc("S_DataManager_MoveIdleObjectToBox_Fail1"));
+            return (false, LocHelper.GetTranslation("S_DataManager_MoveIdleObjectToBox_Fail1"));
         }
         var box = unlockedBoxes[boxIndex];
         if (idle.transform.parent == box.transform)
         {
-            return (true, Loc("S_DataManager_MoveIdleObjectToBox_Success", LocHelper.GetTranslation(box.boxName) ?? box.boxName));
+            return (true, LocHelper.GetTranslation("S_DataManager_MoveIdleObjectToBox_Success", LocHelper.GetTranslation(box.boxName)));
         }
         if (box.IsFull() && !IsGuide(idle))
         {
-            return (false, Loc("S_DataManager_MoveIdleObjectToBox_Fail1"));
+            return (false, LocHelper.GetTranslation("S_DataManager_MoveIdleObjectToBox_Fail1"));
         }
 
         idle.transform.SetParent(box.transform);
         MessageDispatcher.SendMessage("OnIdleObjectMoved", 0f);
         MessageDispatcher.SendMessageData("OnIdle2DSelected", null);
-        return (true, Loc("S_DataManager_MoveIdleObjectToBox_Success", LocHelper.GetTranslation(box.boxName) ?? box.boxName));
+        return (true, LocHelper.GetTranslation("S_DataManager_MoveIdleObjectToBox_Success", LocHelper.GetTranslation(box.boxName)));
     }
 
     /// <summary>
@@ -565,7 +522,6 @@ public class DataManager : MonoBehaviour
     /// </summary>
     public List<IdleObject> GetShopIdleObjects()
     {
-        if (IdleDatabase.instance == null) return new List<IdleObject>();
         return IdleDatabase.instance.idleObjects
             .Where(x => x != null && x.id % 10 == shopStageDigit && x.adultIdleID != 0 && x.level <= unlockedShopLevel)
             .ToList();
@@ -600,16 +556,16 @@ public class DataManager : MonoBehaviour
     public (bool success, string hintMsg) TryBuyIdleObject(IdleObject shopIdle)
     {
         var box = GetActiveBox();
-        if (shopIdle == null || box == null) return (false, Loc("S_DataManager_BoxFull"));
-        if (box.IsFull()) return (false, Loc("S_DataManager_BoxFull"));
-        if (GetTotalMoney() < shopIdle.price) return (false, Loc("S_DataManager_NotEnoughMoney"));
+        if (shopIdle == null || box == null) return (false, LocHelper.GetTranslation("S_DataManager_BoxFull"));
+        if (box.IsFull()) return (false, LocHelper.GetTranslation("S_DataManager_BoxFull"));
+        if (GetTotalMoney() < shopIdle.price) return (false, LocHelper.GetTranslation("S_DataManager_NotEnoughMoney"));
 
         SpentMoney(shopIdle.price);
         var color = UnityEngine.Random.value < 0.5f ? ColorType.A : ColorType.B;
         var idle = BornIdleObject(shopIdle, box, color, false);
         newUnlockedInsectIndexList.Remove(shopIdle.id);
         MessageDispatcher.SendMessage("OnIdleObjectMoved", 0f);
-        return (true, Loc("S_DataManager_TryBuyIdleObject_Success", idle.GetBioName()));
+        return (true, LocHelper.GetTranslation("S_DataManager_TryBuyIdleObject_Success", idle.GetBioName()));
     }
 
     /// <summary>
@@ -639,10 +595,10 @@ public class DataManager : MonoBehaviour
     public (bool success, string hintMsg) TryBuyCardPack(UIShopCard.CardType cardType, double price)
     {
         var box = GetActiveBox();
-        if (box == null || box.IsFullByCard()) return (false, Loc("S_DataManager_CardBoxFull"));
+        if (box == null || box.IsFullByCard()) return (false, LocHelper.GetTranslation("S_DataManager_CardBoxFull"));
         var candidates = GetCardCandidates(cardType);
-        if (candidates.Count == 0 || IdleDatabase.instance == null) return (false, Loc("S_DataManager_CardBoxFull"));
-        if (GetTotalMoney() < price) return (false, Loc("S_DataManager_NotEnoughMoney"));
+        if (candidates.Count == 0) return (false, LocHelper.GetTranslation("S_DataManager_CardBoxFull"));
+        if (GetTotalMoney() < price) return (false, LocHelper.GetTranslation("S_DataManager_NotEnoughMoney"));
 
         SpentMoney(price);
         pendingCardIdleObjects.Clear();
@@ -651,16 +607,15 @@ public class DataManager : MonoBehaviour
             var template = PickWeighted(candidates, x => x.cardRate);
             bool isMutated = UnityEngine.Random.value < RM.instance.mutationRate;
             var idle = BornIdleObject(template, box, GetCardColor(cardType), isMutated);
-            if (isMutated && SteamAchievements.Instance != null) SteamAchievements.Instance.CheckMutation();
+            if (isMutated) SteamAchievements.Instance.CheckMutation();
             pendingCardIdleObjects.Add(idle);
         }
         MessageDispatcher.SendMessage("OnIdleObjectMoved", 0f);
-        return (true, Loc("S_DataManager_TryBuyCardPack_Success"));
+        return (true, LocHelper.GetTranslation("S_DataManager_TryBuyCardPack_Success"));
     }
 
     private List<IdleObject> GetCardCandidates(UIShopCard.CardType cardType)
     {
-        if (IdleDatabase.instance == null) return new List<IdleObject>();
         var adults = IdleDatabase.instance.GetAdultIdleObjects();
         switch (cardType)
         {
@@ -811,7 +766,6 @@ public class DataManager : MonoBehaviour
 
     private LandscapeObject DrawLandscapeObject()
     {
-        if (LandscapeDatabase.instance == null) return null;
         var pool = LandscapeDatabase.instance.GetShopLandscapeObjects();
         var fresh = pool.Where(x => !randomLandscapeObjects.Contains(x)).ToList();
         if (fresh.Count > 0) pool = fresh;
@@ -823,13 +777,13 @@ public class DataManager : MonoBehaviour
         double cost = GetLandscapeRefreshCost();
         if (GetTotalMoney() < cost)
         {
-            ShowHint(Loc("S_DataManager_NotEnoughMoney"), false);
+            UIManager.instance.UIHint.ShowHint(LocHelper.GetTranslation("S_DataManager_NotEnoughMoney"), false);
             return false;
         }
         SpentMoney(cost);
         landscapeRefreshBoughtCount++;
         RollLandscapeSlots(true);
-        ShowHint(Loc("S_DataManager_Landscape_Refreshed"), true);
+        UIManager.instance.UIHint.ShowHint(LocHelper.GetTranslation("S_DataManager_Landscape_Refreshed"), true);
         return true;
     }
 
@@ -859,14 +813,14 @@ public class DataManager : MonoBehaviour
         if (landscapeObject == null || slotIndex < 0 || slotIndex >= randomLandscapeObjects.Count ||
             randomLandscapeObjects[slotIndex] != landscapeObject)
         {
-            return (false, Loc("S_DataManager_Landscape_SoldOut"));
+            return (false, LocHelper.GetTranslation("S_DataManager_Landscape_SoldOut"));
         }
         if (GetTotalMoney() < landscapeObject.basicPrice)
         {
-            return (false, Loc("S_DataManager_NotEnoughMoney"));
+            return (false, LocHelper.GetTranslation("S_DataManager_NotEnoughMoney"));
         }
         BuyLandscapeSlot(slotIndex);
-        return (true, Loc("S_DataManager_Landscape_Success", LocHelper.GetTranslation(landscapeObject.itemName) ?? landscapeObject.itemName));
+        return (true, LocHelper.GetTranslation("S_DataManager_Landscape_Success", LocHelper.GetTranslation(landscapeObject.itemName)));
     }
 
     /// <summary>
@@ -876,7 +830,7 @@ public class DataManager : MonoBehaviour
     {
         if (!randomLandscapeObjects.Any(x => x != null))
         {
-            return (false, Loc("S_DataManager_Landscape_Empty"));
+            return (false, LocHelper.GetTranslation("S_DataManager_Landscape_Empty"));
         }
         int count = 0;
         for (int i = 0; i < randomLandscapeObjects.Count; i++)
@@ -887,8 +841,8 @@ public class DataManager : MonoBehaviour
             count++;
         }
         return count == 0
-            ? (false, Loc("S_DataManager_NotEnoughMoney"))
-            : (true, Loc("S_DataManager_Landscape_BuyAll_Success", count));
+            ? (false, LocHelper.GetTranslation("S_DataManager_NotEnoughMoney"))
+            : (true, LocHelper.GetTranslation("S_DataManager_Landscape_BuyAll_Success", count));
     }
 
     private void BuyLandscapeSlot(int slotIndex)
@@ -898,7 +852,7 @@ public class DataManager : MonoBehaviour
         LandscapesDataController.instance.BuyLandscapeStoreData(landscapeObject.id);
         randomLandscapeObjects[slotIndex] = null;
         RemoveLockedLandscapeIndex(slotIndex);
-        if (SteamAchievements.Instance != null) SteamAchievements.Instance.BuyLandscape();
+        SteamAchievements.Instance.BuyLandscape();
     }
 
     /// <summary>
@@ -911,13 +865,13 @@ public class DataManager : MonoBehaviour
 
     public void SetRandomLandscapeIds(List<int> ids)
     {
-        randomLandscapeObjects = ids.Select(id => id < 0 || LandscapeDatabase.instance == null ? null : LandscapeDatabase.instance.GetLandscapeObjectByID(id)).ToList();
+        randomLandscapeObjects = ids.Select(id => id < 0 ? null : LandscapeDatabase.instance.GetLandscapeObjectByID(id)).ToList();
         MessageDispatcher.SendMessage("OnLandscapeRefreshed", 0f);
     }
 
     #endregion
 
-    #region Achievements and hints
+    #region Achievement checks
 
     /// <summary>
     /// Periodic checks of the running game: income, and two-sided side effects in the active box.
@@ -925,30 +879,13 @@ public class DataManager : MonoBehaviour
     /// </summary>
     private void CheckAchievements()
     {
-        var steam = SteamAchievements.Instance;
-        if (steam == null) return;
-
-        steam.CheckIncome(GetIncomePerDay());
+        SteamAchievements.Instance.CheckIncome(GetIncomePerDay());
 
         var box = GetActiveBox();
         if (box != null)
         {
-            if (GetIdleObjectsIn(new[] { box }).Any(x => x.sideEffectConfigs != null && x.HasBothActiveSideEffect())) steam.CheckTwoSide();
+            if (GetIdleObjectsIn(new[] { box }).Any(x => x.sideEffectConfigs != null && x.HasBothActiveSideEffect())) SteamAchievements.Instance.CheckTwoSide();
         }
-    }
-
-    /// <summary>
-    /// A term missing from the translations shows as its key instead of failing.
-    /// </summary>
-    private static string Loc(string key, params object[] args)
-    {
-        return LocHelper.GetTranslation(key) == null ? key : LocHelper.GetTranslation(key, args);
-    }
-
-    private static void ShowHint(string message, bool isPositive)
-    {
-        if (UIManager.instance == null || UIManager.instance.UIHint == null) return;
-        UIManager.instance.UIHint.ShowHint(message, isPositive, UIHint.HintPosition.Normal);
     }
 
     #endregion
