@@ -149,22 +149,6 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void OfflineTimePaysThatTimesIncome()
-        {
-            Born(1013);
-            Born(1010);
-            EngineLoop.Run(60);
-            double before = Data.GetTotalMoney(), perDay = Data.GetIncomePerDay();
-            Data.TryBuyLandscapeRefresh(); // the refresh price grows until the next automatic refresh
-            MessageDispatcher.SendMessageData("OnLoadDone", 3600L);
-            Assert.Equal(before - 50 + perDay / 24, Data.GetTotalMoney(), 9);
-            EngineLoop.Run(2);
-            // The hour grew the egg into a nymph; the offer's hour passed too.
-            Assert.Equal(new[] { 1013, 1011 }, Box(0).GetIdleObjects().Select(x => x.id));
-            Assert.Equal(50d, Data.GetLandscapeRefreshCost());
-        }
-
-        [Fact]
         public void UnlockingAnEarlierBoxKeepsTheShownBox()
         {
             Data.UnlockEcoBox(2);

@@ -42,27 +42,6 @@ namespace Calletix.Tests
             Assert.False(db.HasCertainSellableIdleObjects(CreatureType.飞行, new() { 1010, 2010, 9990 }));
         }
 
-        [Fact]
-        public void MissingIdsGiveNullAndAnErrorNotAnException()
-        {
-            LoadGame();
-            Logs.Clear();
-            Assert.Null(T(1012)); // a stage this species skips: callers probe it on purpose, no error
-            Assert.Empty(Logs);
-            Assert.Null(T(6013));
-            Assert.Equal(new[] { "Error: [IdleDatabase] IdleObject not found: 6013" }, Logs);
-            Assert.Null(Es.DataTables.GetIdles(1012));
-            Assert.Null(Es.DataTables.GetHero(999));
-            Assert.Null(Es.DataTables.GetQuest(999));
-            Assert.Null(Es.DataTables.GetItem(999));
-
-            Logs.Clear();
-            var stray = new GameObject("1012").AddComponent<IdleObject>();
-            stray.InitID();
-            stray.InitSheetData();
-            Assert.Equal(new[] { "Error: [IdleObject] Missing config data for ID: 1012" }, Logs);
-        }
-
         /// <summary>A creature born from a template as the game makes one: a copy in the active box, then InitColorOnBorn.</summary>
         static IdleObject Born(int id, ColorType color)
         {

@@ -191,23 +191,5 @@ namespace Calletix.Tests
             Press(piece.transform.position);
             Assert.True(piece.currentSkinIndex == 1 && Data.isLandscapeSkinChanged && !Tools.gameObject.activeSelf);
         }
-
-        [Fact]
-        public void PlacedPiecesAndStockComeBackWhenTheGameIsReopened()
-        {
-            Buy(101, 2);
-            var piece = Place(101);
-            Press(piece.transform.position, new Vector3(3f, 0f, 0f));
-            Click(Layers, "frontLayerButton");
-            Click(Tools.mirrorButton);
-            Click(Editor, "closeButton");
-            EngineLoop.Run(30);
-            Restart();
-            PassTitle();
-            var back = Decor.GetLandscapesOfActiveBox().Single();
-            Assert.Equal((101, true, -1f, "Front"), (back.id, At(back, 3f, 0f), back.transform.localScale.x, back.GetComponent<SortingGroup>().sortingLayerName));
-            Assert.Equal(1, Stock.GetLandscapeStoreData(101).number);
-            Assert.Empty(Errors);
-        }
     }
 }

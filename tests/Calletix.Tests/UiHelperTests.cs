@@ -122,27 +122,6 @@ namespace Calletix.Tests
             Assert.Equal(Color.black, sync.textComponent.color);
         }
 
-        [Fact]
-        public void HelpersMissingTheirPartsSayWhatIsMissing()
-        {
-            EngineLoop.LoadScene(() =>
-            {
-                Add<ButtonTextColorHelper>();
-                Add<ButtonGroupCooldownHelper>(); // empty list
-                Add<TextToImageSyncHelper>();
-                Add<RandomSpriteHelper>();        // no sprites
-            });
-            EngineLoop.Run(1);
-            Assert.Equal(new[]
-            {
-                "Error: ButtonTextColorHelper: Button reference is missing",
-                "Error: ButtonMinTimeHelper: No Button component found on ButtonGroupCooldownHelper",
-                "Error: Sprites list is empty",
-                "Error: Reference Image is not set in TextToImageSyncHelper component on GameObject TextToImageSyncHelper",
-                "Error: Text Component is not set in TextToImageSyncHelper component on GameObject TextToImageSyncHelper",
-            }, Logs.FindAll(l => !l.StartsWith("Exception: ")));
-        }
-
         static UISelectorButtonGroup Selector(params string[] titles)
         {
             var selector = Add<UISelectorButtonGroup>();

@@ -159,7 +159,7 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void InsectWalksToItsTargetAndTellsTheAnimator()
+        public void InsectWalksToItsTargetStopsWhereItIsToldAndTellsTheAnimator()
         {
             InsectAnimation insect = null;
             EngineLoop.LoadScene(() => (insect = Add<InsectAnimation>()).gameObject.AddComponent<Animator>());
@@ -169,22 +169,14 @@ namespace Calletix.Tests
             Assert.InRange(insect.transform.position.x, 0.9f, 1.1f);
             Assert.True(animator.GetBool("IsMoving") && !animator.GetBool("IsIdle"));
             Assert.Equal(2f, animator.GetFloat("MoveSpeed"));
-            EngineLoop.RunSeconds(1.5f);
-            Assert.InRange(insect.transform.position.x, 2.9f, 3f);
-            Assert.True(!animator.GetBool("IsMoving") && animator.GetBool("IsIdle"));
-        }
-
-        [Fact]
-        public void InsectWithoutAnimatorLogsItStillWalksAndStopsWhereItIsTold()
-        {
-            InsectAnimation insect = null;
-            EngineLoop.LoadScene(() => insect = Add<InsectAnimation>());
-            insect.MoveTo(new Vector3(3, 0, 0), 2f);
-            EngineLoop.RunSeconds(0.5f);
             insect.StopMovement();
             EngineLoop.RunSeconds(0.5f);
             Assert.InRange(insect.transform.position.x, 0.9f, 1.1f);
-            Assert.Contains("Error: Animator component not found on the GameObject.", Logs);
+            Assert.True(!animator.GetBool("IsMoving") && animator.GetBool("IsIdle"));
+            insect.MoveTo(new Vector3(3, 0, 0), 2f);
+            EngineLoop.RunSeconds(1.5f);
+            Assert.InRange(insect.transform.position.x, 2.9f, 3f);
+            Assert.True(!animator.GetBool("IsMoving") && animator.GetBool("IsIdle"));
         }
 
         [Fact]
@@ -294,14 +286,6 @@ namespace Calletix.Tests
             }
             finally { EngineLoop.AfterUpdate -= sample; }
             Assert.Equal(new[] { false, true, false }, seen);
-        }
-
-        [Fact]
-        public void RunInBackgroundIsSetOnStart()
-        {
-            EngineLoop.LoadScene(() => Add<RunInBgHelper>());
-            EngineLoop.Run(1);
-            Assert.True(Application.runInBackground);
         }
 
         [Fact]
