@@ -105,7 +105,7 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void TheLayerButtonsMoveTheSelectedPieceToAnotherLayer()
+        public void TheLayerButtonsMoveTheSelectedPieceToAnotherLayerAndTheMirrorFlipsIt()
         {
             Buy(101, 2);
             var other = Place(101);
@@ -120,6 +120,8 @@ namespace Calletix.Tests
             // Pieces on different layers may overlap; those off the edited layer show faded.
             Assert.True(Valid(piece) && Valid(other));
             Assert.Equal((1f, 0.5f), (piece.sensorSpriteRenderers[0].color.a, other.sensorSpriteRenderers[0].color.a));
+            Click(Tools.mirrorButton);
+            Assert.Equal(-1f, piece.transform.localScale.x);
         }
 
         [Fact]
