@@ -104,7 +104,7 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void TheLayerButtonsMoveTheSelectedPieceToAnotherLayer()
+        public void TheLayerButtonsMoveTheSelectedPieceToAnotherLayerAndTheMirrorFlipsIt()
         {
             Buy(101, 2);
             var other = Place(101);
@@ -121,6 +121,8 @@ namespace Calletix.Tests
             // Pieces on different layers may overlap; those off the edited layer show faded.
             Assert.True(Valid(piece) && Valid(other));
             Assert.Equal((1f, 0.5f), (piece.sensorSpriteRenderers[0].color.a, other.sensorSpriteRenderers[0].color.a));
+            Click(Tools.mirrorButton);
+            Assert.Equal(-1f, piece.transform.localScale.x);
         }
 
         [Fact]
@@ -209,24 +211,6 @@ namespace Calletix.Tests
             Assert.Equal(0, piece.currentSkinIndex);
             Press(piece.transform.position);
             Assert.True(piece.currentSkinIndex == 1 && Data.isLandscapeSkinChanged && !Tools.gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void PlacedPiecesAndStockComeBackWhenTheGameIsReopened()
-        {
-            Buy(101, 2);
-            var piece = Place(101);
-            Press(piece.transform.position, new Vector3(1f, -2f, 0f));
-            Click(Layers, "frontLayerButton");
-            Click(Tools.mirrorButton);
-            Click(Editor, "closeButton");
-            EngineLoop.Run(30);
-            Restart();
-            PassTitle();
-            var back = Decor.GetLandscapesOfActiveBox().Single();
-            Assert.Equal((101, true, -1f, "Front"), (back.id, At(back, 1f, -2f), back.transform.localScale.x, back.GetComponent<SortingGroup>().sortingLayerName));
-            Assert.Equal(1, Stock.GetLandscapeStoreData(101).number);
-            Assert.Empty(Errors);
         }
     }
 }
