@@ -33,7 +33,7 @@ namespace Calletix
 
         private void InitArchivedIdleData()
         {
-            if (archivedIdleDataList.Count > 0 || IdleDatabase.instance == null) return;
+            if (archivedIdleDataList.Count > 0) return;
 
             foreach (var adult in IdleDatabase.instance.GetAdultIdleObjects())
             {

@@ -27,8 +27,6 @@ namespace Calletix
 
         private void Update()
         {
-            if (LandscapeManager.instance == null) return;
-
             var activeIndex = LandscapeManager.instance.GetActiveBoxIndex();
             var changed = false;
             for (var i = 0; i < boxBases.Count; i++)
@@ -43,7 +41,7 @@ namespace Calletix
 
             // A base shown (unlocked by its tool, or on a box change) brings its decor's paths, which NavManager
             // only finds in the active hierarchy: register them now rather than at the next refresh.
-            if (changed && NavManager.instance != null && NavManager.instance.isInitialized)
+            if (changed && NavManager.instance.isInitialized)
             {
                 NavManager.instance.RefreshPaths();
             }

@@ -95,10 +95,7 @@ namespace Calletix
             Screen.SetResolution(desktop.width, desktop.height, false);
             isWallpaperMode = true;
 
-            if (UIManager.instance != null && UIManager.instance.UIHud != null)
-            {
-                UIManager.instance.UIHud.WallpaperBottomUI();
-            }
+            UIManager.instance.UIHud.WallpaperBottomUI();
             Debug.Log($"[BorderlessWindow] Wallpaper mode {desktop.width}x{desktop.height}");
         }
     }

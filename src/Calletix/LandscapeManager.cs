@@ -214,22 +214,7 @@ namespace Calletix
         public void PlaceLandscapeObject(int id)
         {
             var storeData = LandscapesDataController.instance.GetLandscapeStoreData(id);
-            if (storeData.number <= 0)
-            {
-                Debug.LogError($"[LandscapeManager] No landscape in stock: {id}");
-                return;
-            }
-
-            var boxIndex = GetActiveBoxIndex();
-            if (boxIndex < 0)
-            {
-                Debug.LogError("[LandscapeManager] No active box");
-                return;
-            }
-
-            var landscape = SpawnLandscape(id, boxIndex);
-            if (landscape == null) return;
-
+            var landscape = SpawnLandscape(id, GetActiveBoxIndex());
             landscape.transform.localPosition = spawnPosition;
             // The newest unlocked skin, as LandscapeStoreData applies after offline time.
             landscape.ChangeSkin(Mathf.Max(0, storeData.GetUnlockedCount() - 1));
@@ -244,35 +229,17 @@ namespace Calletix
             storeData.number -= 1;
 
             UIManager.instance.UILandscape.OpenPositionTools(landscape);
-
-            if (SteamAchievements.Instance != null)
-            {
-                SteamAchievements.Instance.CheckLandscapeCountOfActiveBox();
-            }
+            SteamAchievements.Instance.CheckLandscapeCountOfActiveBox();
         }
 
         private Landscape SpawnLandscape(int id, int boxIndex)
         {
-            var landscapeObject = LandscapeDatabase.instance.GetLandscapeObjectByID(id);
-            var prefab = landscapeObject != null ? landscapeObject.GetPrefab() : null;
-            if (prefab == null)
-            {
-                Debug.LogError($"[LandscapeManager] Landscape prefab not found: {id}");
-                return null;
-            }
-
+            var prefab = LandscapeDatabase.instance.GetLandscapeObjectByID(id).GetPrefab();
             var newObject = Instantiate(prefab, GetHolder(boxIndex));
             newObject.name = id.ToString();
             newObject.SetActive(true);
 
             var landscape = newObject.GetComponent<Landscape>();
-            if (landscape == null)
-            {
-                Debug.LogError($"[LandscapeManager] No Landscape on prefab: {id}");
-                Destroy(newObject);
-                return null;
-            }
-
             landscape.id = id;
             return landscape;
         }
@@ -314,8 +281,6 @@ namespace Calletix
         /// </summary>
         private void OnUILandscapeClose(IMessage message)
         {
-            if (SteamAchievements.Instance == null) return;
-
             if (GetLandscapeCountOfActiveBox() > 0)
             {
                 SteamAchievements.Instance.FirstTimeSaveLandscape();
@@ -405,18 +370,6 @@ namespace Calletix
         public void ChangeSkin(SkinType skinType, int skinIndex)
         {
             var boxIndex = GetActiveBoxIndex();
-            if (boxIndex < 0)
-            {
-                Debug.LogError("[LandscapeManager] No active box");
-                return;
-            }
-
-            if (!GetUnlockedIndexes(skinType).Contains(skinIndex))
-            {
-                Debug.LogError($"[LandscapeManager] Skin not unlocked: {skinType} {skinIndex}");
-                return;
-            }
-
             var skins = GetBoxSkins(skinType);
             while (skins.Count <= boxIndex)
             {
@@ -501,8 +454,6 @@ namespace Calletix
             foreach (var placed in data.landscapes)
             {
                 var landscape = SpawnLandscape(placed.id, placed.boxIndex);
-                if (landscape == null) continue;
-
                 landscape.transform.localPosition = new Vector3(placed.x, placed.y, placed.z);
                 landscape.transform.localScale = new Vector3(placed.scaleX, placed.scaleY, 1f);
                 landscape.transform.localEulerAngles = new Vector3(0f, 0f, placed.rotationZ);

@@ -120,8 +120,6 @@ namespace Calletix
 
             yield return new WaitForSeconds(1.5f);
 
-            if (SteamAchievements.Instance == null) yield break;
-
             var records = GetComponentsInChildren<LandscapeStoreData>(true)
                 .Where(x => LandscapeDatabase.instance.GetLandscapeObjectByID(x.id) != null).ToList();
             SteamAchievements.Instance.CheckHasLandscapeCount(records.Count(x => x.HasLandscape()));

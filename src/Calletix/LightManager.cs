@@ -63,7 +63,6 @@ namespace Calletix
         private void CheckInsects()
         {
             if (DataManager.instance == null || !DataManager.instance.IsInitialized) return;
-            if (SteamAchievements.Instance == null) return;
 
             foreach (var box in DataManager.instance.unlockedBoxes)
             {

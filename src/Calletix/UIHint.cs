@@ -135,7 +135,7 @@ namespace Calletix
       {
         this.hintPanel.transform.position = hintPosition.position;
       }
-      else if (hintPosType == HintPosition.TopLeft && topLeftPosition != null)
+      else if (hintPosType == HintPosition.TopLeft)
       {
         this.hintPanel.transform.position = topLeftPosition.position;
       }
@@ -179,7 +179,7 @@ namespace Calletix
       {
         this.hintPanel.transform.position = hintPosition.position;
       }
-      else if (hintPosType == HintPosition.TopLeft && topLeftPosition != null)
+      else if (hintPosType == HintPosition.TopLeft)
       {
         this.hintPanel.transform.position = topLeftPosition.position;
       }

@@ -40,7 +40,7 @@ namespace Calletix
             closeButton.onClick.AddListener(OnCloseButton);
 
             // Like the other panels, the editor does not open before the data is ready.
-            if (DataManager.instance == null || !DataManager.instance.IsInitialized)
+            if (!DataManager.instance.IsInitialized)
             {
                 gameObject.SetActive(false);
                 return;
@@ -57,7 +57,7 @@ namespace Calletix
             closeButton.onClick.RemoveListener(OnCloseButton);
 
             ClosePositionTools();
-            if (CursorManager.instance != null && CursorManager.instance.isSkinMode)
+            if (CursorManager.instance.isSkinMode)
             {
                 CursorManager.instance.DisableSpecialCursorMode();
             }
@@ -73,7 +73,7 @@ namespace Calletix
                 OnCloseButton();
             }
 
-            var isSkinMode = CursorManager.instance != null && CursorManager.instance.isSkinMode;
+            var isSkinMode = CursorManager.instance.isSkinMode;
             landscapePanel.SetActive(!isSkinMode);
             skinPanel.SetActive(isSkinMode);
             skinButtonSelected.SetActive(isSkinMode);

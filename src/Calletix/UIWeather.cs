@@ -48,7 +48,6 @@ namespace Calletix
 
         private void UpdateSelectedGOs()
         {
-            if (WeatherManager.instance == null || selectedGOs == null || selectedGOs.Count < 4) return;
             bool fog = WeatherManager.instance.IsWeatherActive(WeatherManager.WeatherType.Fog);
             bool rain = WeatherManager.instance.IsWeatherActive(WeatherManager.WeatherType.Rain);
             bool snow = WeatherManager.instance.IsWeatherActive(WeatherManager.WeatherType.Snow);
