@@ -375,10 +375,11 @@ namespace Play
             int tools = Object.FindObjectsOfType<ToolOrderModel>(true).Length;
             for (int i = 0; i < tools; i++) Add<UIShopItemTool>("UIShopItemTool" + i, toolHolder);
 
-            // Card packs.
+            // Card packs, one per type, each with its price.
             var cardPanel = Go("CardPanel", t);
+            var cardPrices = new[] { 1e9, 5e8, 2e8, 3e8, 3e8, 3e8 };
             foreach (UIShopCard.CardType type in Enum.GetValues(typeof(UIShopCard.CardType)))
-                Set(Add<UIShopCard>("UIShopCard_" + type, cardPanel.transform), "cardType", type);
+                Set(Add<UIShopCard>("UIShopCard_" + type, cardPanel.transform), "cardType", type, "price", cardPrices[(int)type]);
             var unpack = CardUnpack(t);
             var select = CardSelect(t);
             Set(shop, "idleItemHolder", idleHolder, "landscapeItemHolder", landscapeHolder, "toolItemHolder", toolHolder,

@@ -427,8 +427,7 @@ namespace Play
         /// </summary>
         static void BuildCreatureViews()
         {
-            var levelManager = Make.Add<LevelManager>("LevelManager");
-            Make.Set(levelManager, "viewRoot", levelManager.transform);
+            Make.Add<LevelManager>("LevelManager");
             View("Egg", SfxType.无, moves: false);
             View("Pupa", SfxType.无, moves: false);
             View("Mating", SfxType.无, moves: false);

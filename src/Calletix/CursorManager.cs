@@ -33,10 +33,6 @@ namespace Calletix
                 return;
             }
 
-            if (skinLayerHelper == null)
-            {
-                skinLayerHelper = FindObjectOfType<SkinLayerHelper>();
-            }
             _mainCamera = Camera.main;
             if (sellCursor != null) sellCursor.SetActive(false);
             if (skinCursor != null) skinCursor.SetActive(false);

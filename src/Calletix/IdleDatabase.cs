@@ -8,9 +8,7 @@ namespace Calletix
     /// <summary>
     /// 生物数据库: one template IdleObject per row of the Idles sheet, as a child named by its
     /// four-digit id. Templates never grow (IdleObject.InitIsActive); new creatures are copies.
-    /// Runs its Awake after RM's and before DataManager's, so the templates are ready for them.
     /// </summary>
-    [DefaultExecutionOrder(-90)]
     public class IdleDatabase : MonoBehaviour
     {
         /// <summary>
@@ -50,35 +48,21 @@ namespace Calletix
             else if (instance != this)
             {
                 Destroy(gameObject);
-                return;
             }
-
-            Build();
         }
 
         /// <summary>
-        /// Builds the templates once: first every row gets its object and sheet data, then Init
-        /// links the stages, since it looks up the neighbouring ids. Needs RM and the loaded sheet.
+        /// Builds the templates on first use (the first caller is a Start, after InitializeEasySpreadsheet
+        /// loaded the sheet in its Awake): first every row gets its object and sheet data, then Init
+        /// links the stages, since it looks up the neighbouring ids.
         /// </summary>
         private void Build()
         {
             if (_isBuilt) return;
-            // The sheet is normally loaded by InitializeEasySpreadsheet; it is loaded here when that
-            // has not run yet.
-            if (Es.DataTables.GetIdlesList().Count == 0)
-            {
-                new Es.DataTables().Load(new EasySpreadsheet.EsDataLoaderResources());
-            }
-            var rows = Es.DataTables.GetIdlesList();
-            if (rows.Count == 0 || RM.instance == null)
-            {
-                Debug.LogError("[IdleDatabase] Idles sheet not loaded or RM missing");
-                return;
-            }
             _isBuilt = true;
 
             // The guide (id 3) is not a species and has no template.
-            foreach (var row in rows.Where(x => x.Id >= 1000 && x.Id <= 9999).OrderBy(x => x.Id))
+            foreach (var row in Es.DataTables.GetIdlesList().Where(x => x.Id >= 1000 && x.Id <= 9999).OrderBy(x => x.Id))
             {
                 var go = new GameObject(row.Id.ToString());
                 go.transform.SetParent(transform, false);

@@ -16,7 +16,6 @@ namespace Calletix
     {
         public static LevelManager instance;
 
-        [Tooltip("生物显示对象的父物体，为空时为本物体")] [SerializeField] private Transform viewRoot;
         [Tooltip("定期重新对齐的间隔(秒)")] [SerializeField] private float refreshInterval = 1f;
 
         public IdleObject2D selectedObject { get; private set; }
@@ -37,10 +36,7 @@ namespace Calletix
             else if (instance != this)
             {
                 Destroy(gameObject);
-                return;
             }
-
-            if (viewRoot == null) viewRoot = transform;
         }
 
         private void OnEnable()
@@ -123,7 +119,7 @@ namespace Calletix
             // A creature without a prefab (data still missing) gets no view.
             if (idle.prefab == null) return null;
 
-            var go = Instantiate(idle.prefab, viewRoot);
+            var go = Instantiate(idle.prefab, transform);
             var view = go.GetComponent<IdleObject2D>();
             if (view == null)
             {

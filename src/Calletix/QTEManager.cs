@@ -17,9 +17,6 @@ namespace Calletix
         [SerializeField] private float maxInterval = 600f;
         [SerializeField] private float retryDelay = 10f;
 
-        [Header("类型权重: Normal, Chain, Storm, Move")]
-        [SerializeField] private float[] qteWeights = { 4f, 2f, 1f, 3f };
-
         [Header("奖励")]
         [Tooltip("每次点击奖励几秒的收益, 按QTEType排列")] [SerializeField] private float[] rewardSeconds = { 600f, 60f, 60f, 900f };
         [Tooltip("最少奖励")] [SerializeField] private double minReward = 10d;
@@ -60,27 +57,16 @@ namespace Calletix
 
         private bool CanShowQTE()
         {
-            if (DataManager.instance == null || !DataManager.instance.IsInitialized) return false;
+            if (!DataManager.instance.IsInitialized) return false;
             var ui = UIManager.instance;
-            if (ui == null || ui.UIQuickTimeEvent == null) return false;
             if (ui.IsUpperUIActive() || ui.IsTitleActive() || ui.IsFadeActive()) return false;
             if (ui.UIQuickTimeEvent.IsAnyQteActive()) return false;
-            return UITutorialMask.Instance == null || !UITutorialMask.Instance.IsMaskActive();
+            return !UITutorialMask.Instance.IsMaskActive();
         }
 
         private QTEType GetRandomQTEType()
         {
-            float total = 0f;
-            foreach (var weight in qteWeights) total += Mathf.Max(0f, weight);
-            if (total <= 0f) return QTEType.Normal;
-
-            float roll = Random.Range(0f, total);
-            for (int i = 0; i < qteWeights.Length; i++)
-            {
-                roll -= Mathf.Max(0f, qteWeights[i]);
-                if (roll < 0f) return (QTEType)i;
-            }
-            return (QTEType)(qteWeights.Length - 1);
+            return (QTEType)Random.Range(0, 4);
         }
 
         /// <summary>
@@ -88,24 +74,15 @@ namespace Calletix
         /// </summary>
         public void ReactQTE(QTEType type)
         {
-            if (DataManager.instance == null) return;
-
             int index = (int)type;
             float seconds = index < rewardSeconds.Length ? rewardSeconds[index] : 0f;
             double reward = System.Math.Max(minReward, DataManager.instance.GetIncomePerDay() * seconds / 86400d);
             DataManager.instance.AddMoney(reward);
 
             DataManager.instance.qteSolvedCount++;
-            if (SteamAchievements.Instance != null)
-            {
-                SteamAchievements.Instance.CheckQteClick(DataManager.instance.qteSolvedCount);
-            }
-
-            if (UIManager.instance != null && UIManager.instance.UIHint != null)
-            {
-                UIManager.instance.UIHint.ShowHint("+$" + NumberFormatter.NumberFormatThreeDigits(reward, true, true, true),
-                    UIHint.ImageType.Money);
-            }
+            SteamAchievements.Instance.CheckQteClick(DataManager.instance.qteSolvedCount);
+            UIManager.instance.UIHint.ShowHint("+$" + NumberFormatter.NumberFormatThreeDigits(reward, true, true, true),
+                UIHint.ImageType.Money);
         }
     }
 }

@@ -13,19 +13,16 @@ namespace Calletix
         public enum CardType { Gold, Purple, Green, Ground, Water, Air }
 
         [SerializeField] private CardType cardType;
-        [Tooltip("按CardType排列的价格")]
-        [SerializeField] private double[] prices = { 1e9, 5e8, 2e8, 3e8, 3e8, 3e8 };
+        [SerializeField] private double price;
         [SerializeField] private TextMeshProUGUI nameText;
         [SerializeField] private TextMeshProUGUI priceText;
         [SerializeField] private Button buyButton;
-
-        private double Price => prices[(int)cardType];
 
         private void OnEnable()
         {
             buyButton.onClick.AddListener(OnBuyButtonClick);
             nameText.text = LocHelper.GetTranslation("UIShopCard_" + cardType);
-            priceText.text = "$ " + NumberFormatter.NumberFormatThreeDigits(Price, true, true, true);
+            priceText.text = "$ " + NumberFormatter.NumberFormatThreeDigits(price, true, true, true);
         }
 
         private void OnDisable()
@@ -35,7 +32,7 @@ namespace Calletix
 
         private void OnBuyButtonClick()
         {
-            var (success, hintMsg) = DataManager.instance.TryBuyCardPack(cardType, Price);
+            var (success, hintMsg) = DataManager.instance.TryBuyCardPack(cardType, price);
             UIManager.instance.UIHint.ShowHint(hintMsg, success, UIHint.HintPosition.Normal);
             if (!success) return;
             SFXManager.Main.Play(RM.instance.spendSfx);

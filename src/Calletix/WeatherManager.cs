@@ -28,7 +28,6 @@ namespace Calletix
         [SerializeField] private bool autoWeather = true;
         [Tooltip("晴天最短持续时间(秒)")] [SerializeField] private float minInterval = 600f;
         [Tooltip("晴天最长持续时间(秒)")] [SerializeField] private float maxInterval = 1200f;
-        [Tooltip("雾, 雨, 雪的权重")] [SerializeField] private float[] weatherWeights = { 1f, 1f, 1f };
 
         [Header("动态数据")]
         [SerializeField] private bool hasWeather;
@@ -47,9 +46,6 @@ namespace Calletix
                 return;
             }
 
-            if (fogController == null) fogController = FindObjectOfType<FogController>(true);
-            if (rainController == null) rainController = FindObjectOfType<RainController>(true);
-            if (snowController == null) snowController = FindObjectOfType<SnowController>(true);
             ScheduleNext();
         }
 
@@ -60,7 +56,6 @@ namespace Calletix
             clearTimer -= Time.deltaTime;
             if (clearTimer <= 0f)
             {
-                // A weather without its controller is skipped until the next turn.
                 ScheduleNext();
                 StartWeather(GetRandomWeather());
             }
@@ -73,17 +68,7 @@ namespace Calletix
 
         private WeatherType GetRandomWeather()
         {
-            float total = 0f;
-            for (int i = 0; i < 3; i++) total += i < weatherWeights.Length ? Mathf.Max(0f, weatherWeights[i]) : 0f;
-            if (total <= 0f) return (WeatherType)Random.Range(0, 3);
-
-            float roll = Random.Range(0f, total);
-            for (int i = 0; i < 3; i++)
-            {
-                roll -= i < weatherWeights.Length ? Mathf.Max(0f, weatherWeights[i]) : 0f;
-                if (roll < 0f) return (WeatherType)i;
-            }
-            return WeatherType.Snow;
+            return (WeatherType)Random.Range(0, 3);
         }
 
         /// <summary>
@@ -97,15 +82,12 @@ namespace Calletix
             switch (type)
             {
                 case WeatherType.Fog:
-                    if (fogController == null) { Debug.LogError("[WeatherManager] FogController not found."); return; }
                     fogController.StartFog();
                     break;
                 case WeatherType.Rain:
-                    if (rainController == null) { Debug.LogError("[WeatherManager] RainController not found."); return; }
                     rainController.StartRain();
                     break;
                 case WeatherType.Snow:
-                    if (snowController == null) { Debug.LogError("[WeatherManager] SnowController not found."); return; }
                     snowController.StartSnow();
                     break;
             }
@@ -146,13 +128,13 @@ namespace Calletix
             switch (type)
             {
                 case WeatherType.Fog:
-                    if (fogController != null) fogController.ForceStopFog();
+                    fogController.ForceStopFog();
                     break;
                 case WeatherType.Rain:
-                    if (rainController != null) rainController.ForceStopRain();
+                    rainController.ForceStopRain();
                     break;
                 case WeatherType.Snow:
-                    if (snowController != null) snowController.ForceStopSnow();
+                    snowController.ForceStopSnow();
                     break;
             }
         }

@@ -47,7 +47,6 @@ namespace Es
 		public static Hero GetHero(int id) => _Hero.TryGetValue(id, out var row) ? row : null;
 		public static List<Hero> GetHeroList() => _HeroList;
 		public static Item GetItem(int id) => _Item.TryGetValue(id, out var row) ? row : null;
-		public static List<Item> GetItemList() => _ItemList;
 		public static Quest GetQuest(int id) => _Quest.TryGetValue(id, out var row) ? row : null;
 		public static List<Quest> GetQuestList() => _QuestList;
 	}

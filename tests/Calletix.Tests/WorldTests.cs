@@ -180,8 +180,7 @@ namespace Calletix.Tests
         public void ReactingToAQteCountsItAndPaysItsReward()
         {
             Buy(3013);
-            Set(QTEManager.instance, "qteWeights", new[] { 1f, 0f, 0f, 0f });
-            Set(QTEManager.instance, "timer", 0f);
+            UI.UIQuickTimeEvent.ShowQTE(QTEType.Normal);
             EngineLoop.Run(1);
             var panel = Get<UINormalQTEPanel>(UI.UIQuickTimeEvent, "normalQTEPanel");
             double money = Data.GetTotalMoney() + Data.GetIncomePerDay() * 600 / 86400;
