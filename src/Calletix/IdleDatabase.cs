@@ -8,7 +8,10 @@ namespace Calletix
     /// <summary>
     /// 生物数据库: one template IdleObject per row of the Idles sheet, as a child named by its
     /// four-digit id. Templates never grow (IdleObject.InitIsActive); new creatures are copies.
+    /// Builds them in its Start, after InitializeEasySpreadsheet loaded the sheet in its Awake and
+    /// before the Starts of SaveManager and DataManager, which read them.
     /// </summary>
+    [DefaultExecutionOrder(-90)]
     public class IdleDatabase : MonoBehaviour
     {
         /// <summary>
@@ -37,7 +40,6 @@ namespace Calletix
         };
 
         private readonly Dictionary<int, IdleObject> _idleObjectDict = new Dictionary<int, IdleObject>();
-        private bool _isBuilt;
 
         private void Awake()
         {
@@ -52,15 +54,11 @@ namespace Calletix
         }
 
         /// <summary>
-        /// Builds the templates on first use (the first caller is a Start, after InitializeEasySpreadsheet
-        /// loaded the sheet in its Awake): first every row gets its object and sheet data, then Init
-        /// links the stages, since it looks up the neighbouring ids.
+        /// First every row gets its object and sheet data, then Init links the stages, since it
+        /// looks up the neighbouring ids.
         /// </summary>
-        private void Build()
+        private void Start()
         {
-            if (_isBuilt) return;
-            _isBuilt = true;
-
             // The guide (id 3) is not a species and has no template.
             foreach (var row in Es.DataTables.GetIdlesList().Where(x => x.Id >= 1000 && x.Id <= 9999).OrderBy(x => x.Id))
             {
@@ -88,7 +86,6 @@ namespace Calletix
         /// </summary>
         public IdleObject GetIdleObjectById(int id)
         {
-            Build();
             if (_idleObjectDict.TryGetValue(id, out var idle) && idle != null)
             {
                 return idle;
@@ -105,7 +102,6 @@ namespace Calletix
         /// </summary>
         public List<IdleObject> GetAdultIdleObjects()
         {
-            Build();
             return idleObjects.Where(x => x.growthStage == GrowthStage.成虫).ToList();
         }
 
@@ -115,7 +111,6 @@ namespace Calletix
         /// </summary>
         public bool HasCertainSellableIdleObjects(CreatureType type, List<int> ids)
         {
-            Build();
             return ids.Any(id => _idleObjectDict.TryGetValue(id, out var idle)
                 && _idleObjectDict.TryGetValue(idle.adultIdleID, out var adult) && adult.creatureType == type);
         }
