@@ -100,11 +100,30 @@ namespace Calletix
             return archivedIdleDataList.ToList();
         }
 
-        public List<ArchivedIdleData> GetLandArchivedIdleDataList() => GetArchivedIdleDataList(CreatureType.陆行);
-        public List<ArchivedIdleData> GetTreeArchivedIdleDataList() => GetArchivedIdleDataList(CreatureType.树栖);
-        public List<ArchivedIdleData> GetAirArchivedIdleDataList() => GetArchivedIdleDataList(CreatureType.飞行);
-        public List<ArchivedIdleData> GetWaterArchivedIdleDataList() => GetArchivedIdleDataList(CreatureType.游动);
-        public List<ArchivedIdleData> GetBottomArchivedIdleDataList() => GetArchivedIdleDataList(CreatureType.底栖);
+        public List<ArchivedIdleData> GetLandArchivedIdleDataList()
+        {
+            return GetArchivedIdleDataList(CreatureType.陆行);
+        }
+
+        public List<ArchivedIdleData> GetTreeArchivedIdleDataList()
+        {
+            return GetArchivedIdleDataList(CreatureType.树栖);
+        }
+
+        public List<ArchivedIdleData> GetAirArchivedIdleDataList()
+        {
+            return GetArchivedIdleDataList(CreatureType.飞行);
+        }
+
+        public List<ArchivedIdleData> GetWaterArchivedIdleDataList()
+        {
+            return GetArchivedIdleDataList(CreatureType.游动);
+        }
+
+        public List<ArchivedIdleData> GetBottomArchivedIdleDataList()
+        {
+            return GetArchivedIdleDataList(CreatureType.底栖);
+        }
 
         /// <summary>
         /// The category is the adult's creature type.
@@ -118,11 +137,39 @@ namespace Calletix
         /// <summary>
         /// 红点: a record shows one while a first raise is unseen or its completion reward waits.
         /// </summary>
-        public bool AnyHasBeenRaisedDirty() => GetArchivedIdleDataListUnlocked().Any(x => x.HasRedDot());
-        public bool AnyLandHasBeenRaisedDirty() => GetLandArchivedIdleDataList().Any(x => x.HasRedDot());
-        public bool AnyTreeHasBeenRaisedDirty() => GetTreeArchivedIdleDataList().Any(x => x.HasRedDot());
-        public bool AnyAirHasBeenRaisedDirty() => GetAirArchivedIdleDataList().Any(x => x.HasRedDot());
-        public bool AnyWaterHasBeenRaisedDirty() => GetWaterArchivedIdleDataList().Any(x => x.HasRedDot());
-        public bool AnyBottomHasBeenRaisedDirty() => GetBottomArchivedIdleDataList().Any(x => x.HasRedDot());
+        public bool AnyHasBeenRaisedDirty()
+        {
+            return GetArchivedIdleDataListUnlocked().Any(x => x.HasRedDot());
+        }
+
+        private bool AnyHasRedDot(CreatureType creatureType)
+        {
+            return GetArchivedIdleDataList(creatureType).Any(x => x.HasRedDot());
+        }
+
+        public bool AnyLandHasBeenRaisedDirty()
+        {
+            return AnyHasRedDot(CreatureType.陆行);
+        }
+
+        public bool AnyTreeHasBeenRaisedDirty()
+        {
+            return AnyHasRedDot(CreatureType.树栖);
+        }
+
+        public bool AnyAirHasBeenRaisedDirty()
+        {
+            return AnyHasRedDot(CreatureType.飞行);
+        }
+
+        public bool AnyWaterHasBeenRaisedDirty()
+        {
+            return AnyHasRedDot(CreatureType.游动);
+        }
+
+        public bool AnyBottomHasBeenRaisedDirty()
+        {
+            return AnyHasRedDot(CreatureType.底栖);
+        }
     }
 }

@@ -76,21 +76,62 @@ namespace Calletix
             Apply(masterParameter, masterVolume);
         }
 
-        #region Sliders
+        #region 音量
 
-        public float GetMasterVolumeSlider() => masterVolume;
-        public float GetMusicVolumeSlider() => musicVolume;
-        public float GetUIVolumeSlider() => uiVolume;
-        public float GetInsectVolumeSlider() => insectVolume;
-        public float GetEnvVolumeSlider() => envVolume;
+        public float GetMasterVolumeSlider()
+        {
+            return masterVolume;
+        }
 
-        public void SetMasterVolumeBySlider(float value) => Apply(masterParameter, masterVolume = Mathf.Clamp01(value));
-        public void SetMusicVolumeBySlider(float value) => Apply(musicParameter, musicVolume = Mathf.Clamp01(value));
-        public void SetUIVolumeBySlider(float value) => Apply(uiParameter, uiVolume = Mathf.Clamp01(value));
-        public void SetInsectVolumeBySlider(float value) => Apply(insectParameter, insectVolume = Mathf.Clamp01(value));
-        public void SetEnvVolumeBySlider(float value) => Apply(envParameter, envVolume = Mathf.Clamp01(value));
+        public float GetMusicVolumeSlider()
+        {
+            return musicVolume;
+        }
 
-        public bool GetIsMuteOnFocusLost() => isMuteOnFocusLost;
+        public float GetUIVolumeSlider()
+        {
+            return uiVolume;
+        }
+
+        public float GetInsectVolumeSlider()
+        {
+            return insectVolume;
+        }
+
+        public float GetEnvVolumeSlider()
+        {
+            return envVolume;
+        }
+
+        public void SetMasterVolumeBySlider(float value)
+        {
+            masterVolume = ApplySlider(masterParameter, value);
+        }
+
+        public void SetMusicVolumeBySlider(float value)
+        {
+            musicVolume = ApplySlider(musicParameter, value);
+        }
+
+        public void SetUIVolumeBySlider(float value)
+        {
+            uiVolume = ApplySlider(uiParameter, value);
+        }
+
+        public void SetInsectVolumeBySlider(float value)
+        {
+            insectVolume = ApplySlider(insectParameter, value);
+        }
+
+        public void SetEnvVolumeBySlider(float value)
+        {
+            envVolume = ApplySlider(envParameter, value);
+        }
+
+        public bool GetIsMuteOnFocusLost()
+        {
+            return isMuteOnFocusLost;
+        }
 
         public void SetIsMuteOnFocusLost(bool value)
         {
@@ -119,6 +160,16 @@ namespace Calletix
             audioMixer.SetFloat(parameter, muted ? MinDecibel : SliderToDecibel(value));
         }
 
+        /// <summary>
+        /// The slider value clamped to 0..1 and applied; the caller keeps it.
+        /// </summary>
+        private float ApplySlider(string parameter, float value)
+        {
+            value = Mathf.Clamp01(value);
+            Apply(parameter, value);
+            return value;
+        }
+
         private void ApplyAll()
         {
             Apply(masterParameter, masterVolume);
@@ -128,7 +179,7 @@ namespace Calletix
             Apply(envParameter, envVolume);
         }
 
-        #region Save
+        #region 存档
 
         private void Save(IMessage message)
         {

@@ -154,7 +154,7 @@ namespace Calletix
             }
         }
 
-        #region Boxes
+        #region 生态箱
 
         /// <summary>
         /// Index of the active box in DataManager.boxes, or -1 before the data is ready.
@@ -205,7 +205,7 @@ namespace Calletix
 
         #endregion
 
-        #region Landscapes
+        #region 造景
 
         /// <summary>
         /// Takes one piece out of stock and places it in the active box, on top of its layer, then
@@ -291,7 +291,7 @@ namespace Calletix
 
         #endregion
 
-        #region Skins
+        #region 皮肤
 
         private List<int> GetUnlockedIndexes(SkinType skinType)
         {
@@ -321,11 +321,20 @@ namespace Calletix
             return materialConfigs.Where(x => x.skinType == skinType && unlocked.Contains(x.skinIndex)).ToList();
         }
 
-        public List<MaterialConfig> GetUnlockedGroundMaterials() => GetUnlockedMaterials(SkinType.Ground);
+        public List<MaterialConfig> GetUnlockedGroundMaterials()
+        {
+            return GetUnlockedMaterials(SkinType.Ground);
+        }
 
-        public List<MaterialConfig> GetUnlockedWaterMaterials() => GetUnlockedMaterials(SkinType.Water);
+        public List<MaterialConfig> GetUnlockedWaterMaterials()
+        {
+            return GetUnlockedMaterials(SkinType.Water);
+        }
 
-        public List<MaterialConfig> GetUnlockedWallpaperMaterials() => GetUnlockedMaterials(SkinType.Wallpaper);
+        public List<MaterialConfig> GetUnlockedWallpaperMaterials()
+        {
+            return GetUnlockedMaterials(SkinType.Wallpaper);
+        }
 
         /// <summary>
         /// Unlocks every skin rewarded by this archive entry; calling it again unlocks nothing new
@@ -361,11 +370,20 @@ namespace Calletix
             return boxIndex < 0 ? -1 : GetSkinOfBox(skinType, boxIndex);
         }
 
-        public int GetGroundTypeOfActiveBox() => GetSkinOfActiveBox(SkinType.Ground);
+        public int GetGroundTypeOfActiveBox()
+        {
+            return GetSkinOfActiveBox(SkinType.Ground);
+        }
 
-        public int GetWaterTypeOfActiveBox() => GetSkinOfActiveBox(SkinType.Water);
+        public int GetWaterTypeOfActiveBox()
+        {
+            return GetSkinOfActiveBox(SkinType.Water);
+        }
 
-        public int GetWallpaperTypeOfActiveBox() => GetSkinOfActiveBox(SkinType.Wallpaper);
+        public int GetWallpaperTypeOfActiveBox()
+        {
+            return GetSkinOfActiveBox(SkinType.Wallpaper);
+        }
 
         public void ChangeSkin(SkinType skinType, int skinIndex)
         {
@@ -398,7 +416,7 @@ namespace Calletix
 
         #endregion
 
-        #region Save
+        #region 存档
 
         public SaveData GetSaveData()
         {

@@ -74,7 +74,7 @@ namespace Calletix
             RefreshIdleObject2Ds();
         }
 
-        #region Views
+        #region 显示
 
         /// <summary>
         /// One view per creature directly under the active box.
@@ -179,7 +179,7 @@ namespace Calletix
 
         #endregion
 
-        #region Selection
+        #region 选中
 
         /// <summary>
         /// Called by the clicked view after it sent "OnIdle2DSelected".

@@ -85,7 +85,7 @@ namespace Calletix
             }
         }
 
-        #region Panels
+        #region 面板
 
         /// <summary>
         /// Rebuilds both lists from the store data: one item per piece type in stock, one per
@@ -164,7 +164,7 @@ namespace Calletix
 
         #endregion
 
-        #region Tools
+        #region 工具
 
         /// <summary>
         /// Selects a placed piece: the position tools follow it and the layer buttons move it.

@@ -42,12 +42,39 @@ namespace Es
 			return dict;
 		}
 
-		public static Idles GetIdles(int id) => _Idles.TryGetValue(id, out var row) ? row : null;
-		public static List<Idles> GetIdlesList() => _IdlesList;
-		public static Hero GetHero(int id) => _Hero.TryGetValue(id, out var row) ? row : null;
-		public static List<Hero> GetHeroList() => _HeroList;
-		public static Item GetItem(int id) => _Item.TryGetValue(id, out var row) ? row : null;
-		public static Quest GetQuest(int id) => _Quest.TryGetValue(id, out var row) ? row : null;
-		public static List<Quest> GetQuestList() => _QuestList;
+		public static Idles GetIdles(int id)
+		{
+			return _Idles.TryGetValue(id, out var row) ? row : null;
+		}
+
+		public static List<Idles> GetIdlesList()
+		{
+			return _IdlesList;
+		}
+
+		public static Hero GetHero(int id)
+		{
+			return _Hero.TryGetValue(id, out var row) ? row : null;
+		}
+
+		public static List<Hero> GetHeroList()
+		{
+			return _HeroList;
+		}
+
+		public static Item GetItem(int id)
+		{
+			return _Item.TryGetValue(id, out var row) ? row : null;
+		}
+
+		public static Quest GetQuest(int id)
+		{
+			return _Quest.TryGetValue(id, out var row) ? row : null;
+		}
+
+		public static List<Quest> GetQuestList()
+		{
+			return _QuestList;
+		}
 	}
 }
