@@ -8,7 +8,8 @@ namespace Calletix
     /// <summary>
     /// 生物数据库: one template IdleObject per row of the Idles sheet, as a child named by its
     /// four-digit id. Templates never grow (IdleObject.InitIsActive); new creatures are copies.
-    /// Runs its Awake after RM's and before DataManager's, so the templates are ready for them.
+    /// Builds them in its Start, after InitializeEasySpreadsheet loaded the sheet in its Awake and
+    /// before the Starts of SaveManager and DataManager, which read them.
     /// </summary>
     [DefaultExecutionOrder(-90)]
     public class IdleDatabase : MonoBehaviour
@@ -39,7 +40,6 @@ namespace Calletix
         };
 
         private readonly Dictionary<int, IdleObject> _idleObjectDict = new Dictionary<int, IdleObject>();
-        private bool _isBuilt;
 
         private void Awake()
         {
@@ -50,35 +50,17 @@ namespace Calletix
             else if (instance != this)
             {
                 Destroy(gameObject);
-                return;
             }
-
-            Build();
         }
 
         /// <summary>
-        /// Builds the templates once: first every row gets its object and sheet data, then Init
-        /// links the stages, since it looks up the neighbouring ids. Needs RM and the loaded sheet.
+        /// First every row gets its object and sheet data, then Init links the stages, since it
+        /// looks up the neighbouring ids.
         /// </summary>
-        private void Build()
+        private void Start()
         {
-            if (_isBuilt) return;
-            // The sheet is normally loaded by InitializeEasySpreadsheet; it is loaded here when that
-            // has not run yet.
-            if (Es.DataTables.GetIdlesList().Count == 0)
-            {
-                new Es.DataTables().Load(new EasySpreadsheet.EsDataLoaderResources());
-            }
-            var rows = Es.DataTables.GetIdlesList();
-            if (rows.Count == 0 || RM.instance == null)
-            {
-                Debug.LogError("[IdleDatabase] Idles sheet not loaded or RM missing");
-                return;
-            }
-            _isBuilt = true;
-
             // The guide (id 3) is not a species and has no template.
-            foreach (var row in rows.Where(x => x.Id >= 1000 && x.Id <= 9999).OrderBy(x => x.Id))
+            foreach (var row in Es.DataTables.GetIdlesList().Where(x => x.Id >= 1000 && x.Id <= 9999).OrderBy(x => x.Id))
             {
                 var go = new GameObject(row.Id.ToString());
                 go.transform.SetParent(transform, false);
@@ -104,7 +86,6 @@ namespace Calletix
         /// </summary>
         public IdleObject GetIdleObjectById(int id)
         {
-            Build();
             if (_idleObjectDict.TryGetValue(id, out var idle) && idle != null)
             {
                 return idle;
@@ -121,7 +102,6 @@ namespace Calletix
         /// </summary>
         public List<IdleObject> GetAdultIdleObjects()
         {
-            Build();
             return idleObjects.Where(x => x.growthStage == GrowthStage.成虫).ToList();
         }
 
@@ -131,7 +111,6 @@ namespace Calletix
         /// </summary>
         public bool HasCertainSellableIdleObjects(CreatureType type, List<int> ids)
         {
-            Build();
             return ids.Any(id => _idleObjectDict.TryGetValue(id, out var idle)
                 && _idleObjectDict.TryGetValue(idle.adultIdleID, out var adult) && adult.creatureType == type);
         }

@@ -154,7 +154,7 @@ namespace Calletix
             }
         }
 
-        #region Boxes
+        #region 生态箱
 
         /// <summary>
         /// Index of the active box in DataManager.boxes, or -1 before the data is ready.
@@ -205,7 +205,7 @@ namespace Calletix
 
         #endregion
 
-        #region Landscapes
+        #region 造景
 
         /// <summary>
         /// Takes one piece out of stock and places it in the active box, on top of its layer, then
@@ -214,22 +214,7 @@ namespace Calletix
         public void PlaceLandscapeObject(int id)
         {
             var storeData = LandscapesDataController.instance.GetLandscapeStoreData(id);
-            if (storeData.number <= 0)
-            {
-                Debug.LogError($"[LandscapeManager] No landscape in stock: {id}");
-                return;
-            }
-
-            var boxIndex = GetActiveBoxIndex();
-            if (boxIndex < 0)
-            {
-                Debug.LogError("[LandscapeManager] No active box");
-                return;
-            }
-
-            var landscape = SpawnLandscape(id, boxIndex);
-            if (landscape == null) return;
-
+            var landscape = SpawnLandscape(id, GetActiveBoxIndex());
             landscape.transform.localPosition = spawnPosition;
             // The newest unlocked skin, as LandscapeStoreData applies after offline time.
             landscape.ChangeSkin(Mathf.Max(0, storeData.GetUnlockedCount() - 1));
@@ -244,35 +229,17 @@ namespace Calletix
             storeData.number -= 1;
 
             UIManager.instance.UILandscape.OpenPositionTools(landscape);
-
-            if (SteamAchievements.Instance != null)
-            {
-                SteamAchievements.Instance.CheckLandscapeCountOfActiveBox();
-            }
+            SteamAchievements.Instance.CheckLandscapeCountOfActiveBox();
         }
 
         private Landscape SpawnLandscape(int id, int boxIndex)
         {
-            var landscapeObject = LandscapeDatabase.instance.GetLandscapeObjectByID(id);
-            var prefab = landscapeObject != null ? landscapeObject.GetPrefab() : null;
-            if (prefab == null)
-            {
-                Debug.LogError($"[LandscapeManager] Landscape prefab not found: {id}");
-                return null;
-            }
-
+            var prefab = LandscapeDatabase.instance.GetLandscapeObjectByID(id).GetPrefab();
             var newObject = Instantiate(prefab, GetHolder(boxIndex));
             newObject.name = id.ToString();
             newObject.SetActive(true);
 
             var landscape = newObject.GetComponent<Landscape>();
-            if (landscape == null)
-            {
-                Debug.LogError($"[LandscapeManager] No Landscape on prefab: {id}");
-                Destroy(newObject);
-                return null;
-            }
-
             landscape.id = id;
             return landscape;
         }
@@ -314,8 +281,6 @@ namespace Calletix
         /// </summary>
         private void OnUILandscapeClose(IMessage message)
         {
-            if (SteamAchievements.Instance == null) return;
-
             if (GetLandscapeCountOfActiveBox() > 0)
             {
                 SteamAchievements.Instance.FirstTimeSaveLandscape();
@@ -326,7 +291,7 @@ namespace Calletix
 
         #endregion
 
-        #region Skins
+        #region 皮肤
 
         private List<int> GetUnlockedIndexes(SkinType skinType)
         {
@@ -356,11 +321,20 @@ namespace Calletix
             return materialConfigs.Where(x => x.skinType == skinType && unlocked.Contains(x.skinIndex)).ToList();
         }
 
-        public List<MaterialConfig> GetUnlockedGroundMaterials() => GetUnlockedMaterials(SkinType.Ground);
+        public List<MaterialConfig> GetUnlockedGroundMaterials()
+        {
+            return GetUnlockedMaterials(SkinType.Ground);
+        }
 
-        public List<MaterialConfig> GetUnlockedWaterMaterials() => GetUnlockedMaterials(SkinType.Water);
+        public List<MaterialConfig> GetUnlockedWaterMaterials()
+        {
+            return GetUnlockedMaterials(SkinType.Water);
+        }
 
-        public List<MaterialConfig> GetUnlockedWallpaperMaterials() => GetUnlockedMaterials(SkinType.Wallpaper);
+        public List<MaterialConfig> GetUnlockedWallpaperMaterials()
+        {
+            return GetUnlockedMaterials(SkinType.Wallpaper);
+        }
 
         /// <summary>
         /// Unlocks every skin rewarded by this archive entry; calling it again unlocks nothing new
@@ -396,27 +370,24 @@ namespace Calletix
             return boxIndex < 0 ? -1 : GetSkinOfBox(skinType, boxIndex);
         }
 
-        public int GetGroundTypeOfActiveBox() => GetSkinOfActiveBox(SkinType.Ground);
+        public int GetGroundTypeOfActiveBox()
+        {
+            return GetSkinOfActiveBox(SkinType.Ground);
+        }
 
-        public int GetWaterTypeOfActiveBox() => GetSkinOfActiveBox(SkinType.Water);
+        public int GetWaterTypeOfActiveBox()
+        {
+            return GetSkinOfActiveBox(SkinType.Water);
+        }
 
-        public int GetWallpaperTypeOfActiveBox() => GetSkinOfActiveBox(SkinType.Wallpaper);
+        public int GetWallpaperTypeOfActiveBox()
+        {
+            return GetSkinOfActiveBox(SkinType.Wallpaper);
+        }
 
         public void ChangeSkin(SkinType skinType, int skinIndex)
         {
             var boxIndex = GetActiveBoxIndex();
-            if (boxIndex < 0)
-            {
-                Debug.LogError("[LandscapeManager] No active box");
-                return;
-            }
-
-            if (!GetUnlockedIndexes(skinType).Contains(skinIndex))
-            {
-                Debug.LogError($"[LandscapeManager] Skin not unlocked: {skinType} {skinIndex}");
-                return;
-            }
-
             var skins = GetBoxSkins(skinType);
             while (skins.Count <= boxIndex)
             {
@@ -445,7 +416,7 @@ namespace Calletix
 
         #endregion
 
-        #region Save
+        #region 存档
 
         public SaveData GetSaveData()
         {
@@ -501,8 +472,6 @@ namespace Calletix
             foreach (var placed in data.landscapes)
             {
                 var landscape = SpawnLandscape(placed.id, placed.boxIndex);
-                if (landscape == null) continue;
-
                 landscape.transform.localPosition = new Vector3(placed.x, placed.y, placed.z);
                 landscape.transform.localScale = new Vector3(placed.scaleX, placed.scaleY, 1f);
                 landscape.transform.localEulerAngles = new Vector3(0f, 0f, placed.rotationZ);

@@ -40,7 +40,7 @@ namespace Calletix
             closeButton.onClick.AddListener(OnCloseButton);
 
             // Like the other panels, the editor does not open before the data is ready.
-            if (DataManager.instance == null || !DataManager.instance.IsInitialized)
+            if (!DataManager.instance.IsInitialized)
             {
                 gameObject.SetActive(false);
                 return;
@@ -57,7 +57,7 @@ namespace Calletix
             closeButton.onClick.RemoveListener(OnCloseButton);
 
             ClosePositionTools();
-            if (CursorManager.instance != null && CursorManager.instance.isSkinMode)
+            if (CursorManager.instance.isSkinMode)
             {
                 CursorManager.instance.DisableSpecialCursorMode();
             }
@@ -73,7 +73,7 @@ namespace Calletix
                 OnCloseButton();
             }
 
-            var isSkinMode = CursorManager.instance != null && CursorManager.instance.isSkinMode;
+            var isSkinMode = CursorManager.instance.isSkinMode;
             landscapePanel.SetActive(!isSkinMode);
             skinPanel.SetActive(isSkinMode);
             skinButtonSelected.SetActive(isSkinMode);
@@ -85,7 +85,7 @@ namespace Calletix
             }
         }
 
-        #region Panels
+        #region 面板
 
         /// <summary>
         /// Rebuilds both lists from the store data: one item per piece type in stock, one per
@@ -164,7 +164,7 @@ namespace Calletix
 
         #endregion
 
-        #region Tools
+        #region 工具
 
         /// <summary>
         /// Selects a placed piece: the position tools follow it and the layer buttons move it.
