@@ -187,7 +187,8 @@ namespace Calletix.Tests
         public void ReactingToAQteCountsItAndPaysItsReward()
         {
             Buy(3013);
-            UI.UIQuickTimeEvent.ShowQTE(QTEType.Normal);
+            UnityEngine.Random.InitState(1); // the manager's pick is Normal
+            Set(QTEManager.instance, "timer", 0f);
             EngineLoop.Run(1);
             var panel = Get<UINormalQTEPanel>(UI.UIQuickTimeEvent, "normalQTEPanel");
             double money = Data.GetTotalMoney() + Data.GetIncomePerDay() * 600 / 86400;
