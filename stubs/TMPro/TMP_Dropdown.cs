@@ -28,6 +28,8 @@ namespace TMPro
 
         public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
         public List<OptionData> options { get => m_Options ?? (m_Options = new List<OptionData>()); set { m_Options = value; RefreshShownValue(); } }
+        // Setting it picks that option (clamped to the list) and fires onValueChanged on a change.
+        public int value { get => m_Value; set => SetValue(value); }
         public DropdownEvent onValueChanged { get => m_OnValueChanged ?? (m_OnValueChanged = new DropdownEvent()); set => m_OnValueChanged = value; }
 
         public void SetValueWithoutNotify(int input) => SetValue(input, false);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Names = Calletix.UIManager.UINames;
@@ -161,6 +162,10 @@ namespace Calletix.Tests
             Assert.Equal((adult.GetBioName(), "1"), (Text(info, "bioNameText"), Text(info, "countText")));
             EngineLoop.Run(1);
             Assert.False(Get<List<GameObject>>(cells[0], "colorRedDots")[(int)adult.colorType].activeSelf);
+            Assert.True(On(info, "maxLengthRedDot")); // a new longest, until the pointer passes over the info
+            ExecuteEvents.Execute(info.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+            EngineLoop.Run(1);
+            Assert.False(On(info, "maxLengthRedDot"));
         }
 
         [Fact]
