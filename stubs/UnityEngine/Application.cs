@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Application, RuntimePlatform): paths, platform, Quit stops the EngineLoop, OpenURL is recorded.
+// Stand-in for the Unity engine (UnityEngine.Application, RuntimePlatform): paths, platform, Quit stops the EngineLoop, OpenURL is recorded, focus.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +51,10 @@ namespace UnityEngine
 
         // Stops the EngineLoop after the current frame and sends OnApplicationQuit to every MonoBehaviour.
         public static void Quit() => EngineLoop.RequestQuit();
+
+        // Extra (not Unity): the window loses (false) or gets back (true) the focus, as switching to another window does;
+        // the next frame sends OnApplicationFocus to every active MonoBehaviour.
+        public static void SetFocus(bool hasFocus) => EngineLoop.RequestFocus(hasFocus);
 
         internal static void ResetState()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (the player loop): lifecycle messages, frames, coroutines, Invoke, deferred Destroy. Extra, not Unity API.
+// Stand-in for the Unity engine (the player loop): lifecycle messages, frames, coroutines, Invoke, deferred Destroy, focus. Extra, not Unity API.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +17,7 @@ namespace UnityEngine
         static int s_FrameCount;
         static int s_Suspend;
         static bool s_InEndOfFrame;
+        static bool s_Focused, s_FocusWanted = true;
         internal static GameObject s_Constructing;
 
         static readonly List<GameObject> s_GameObjects = new List<GameObject>();
@@ -34,7 +35,7 @@ namespace UnityEngine
 
         sealed class Messages
         {
-            public MethodInfo Awake, OnEnable, OnDisable, OnDestroy, Start, Update, FixedUpdate, LateUpdate, OnApplicationQuit;
+            public MethodInfo Awake, OnEnable, OnDisable, OnDestroy, Start, Update, FixedUpdate, LateUpdate, OnApplicationQuit, OnApplicationFocus;
             public int Order;
         }
 
@@ -69,6 +70,7 @@ namespace UnityEngine
             s_Time += s_DeltaTime;
             Input.BeginFrame();
             RunStarts();
+            SendFocus();
             RunPhase(m => m.FixedUpdate);
             Raise(AfterFixedUpdate);
             RunPhase(m => m.Update);
@@ -102,6 +104,7 @@ namespace UnityEngine
             s_PendingDestroy.Clear(); s_TimedDestroy.Clear();
             s_Time = 0; s_FrameCount = 0; s_Suspend = 0; s_DeltaTime = DefaultDeltaTime;
             QuitRequested = false;
+            s_Focused = false; s_FocusWanted = true;
             Input.ResetState(); Application.ResetState(); Screen.ResetState(); Resources.ResetState();
             Raise(OnReset);
         }
@@ -359,6 +362,21 @@ namespace UnityEngine
                 if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Call(mb, GetMessages(mb.GetType()).OnApplicationQuit);
         }
 
+        // ---- focus ----
+
+        internal static void RequestFocus(bool hasFocus) => s_FocusWanted = hasFocus;
+
+        // The window gets the focus in the first frame, then as Application.SetFocus asks: each change sends
+        // OnApplicationFocus to every active MonoBehaviour.
+        static void SendFocus()
+        {
+            if (s_Focused == s_FocusWanted) return;
+            s_Focused = s_FocusWanted;
+            var args = new object[] { s_Focused };
+            foreach (MonoBehaviour mb in s_Scripts.ToArray())
+                if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Call(mb, GetMessages(mb.GetType()).OnApplicationFocus, args);
+        }
+
         // ---- frame phases ----
 
         static void RunStarts()
@@ -532,7 +550,7 @@ namespace UnityEngine
                 Awake = FindMessage(t, "Awake"), OnEnable = FindMessage(t, "OnEnable"), OnDisable = FindMessage(t, "OnDisable"),
                 OnDestroy = FindMessage(t, "OnDestroy"), Start = FindMessage(t, "Start"), Update = FindMessage(t, "Update"),
                 FixedUpdate = FindMessage(t, "FixedUpdate"), LateUpdate = FindMessage(t, "LateUpdate"),
-                OnApplicationQuit = FindMessage(t, "OnApplicationQuit"),
+                OnApplicationQuit = FindMessage(t, "OnApplicationQuit"), OnApplicationFocus = FindMessage(t, "OnApplicationFocus", typeof(bool)),
             };
             var order = (DefaultExecutionOrder)Attribute.GetCustomAttribute(t, typeof(DefaultExecutionOrder), true);
             m.Order = order?.order ?? 0;
@@ -540,11 +558,11 @@ namespace UnityEngine
             return m;
         }
 
-        static MethodInfo FindMessage(Type t, string name)
+        static MethodInfo FindMessage(Type t, string name, Type parameter = null)
         {
             for (Type k = t; k != null && k != typeof(MonoBehaviour) && k != typeof(ScriptableObject); k = k.BaseType)
             {
-                MethodInfo m = k.GetMethod(name, AnyInstance, null, Type.EmptyTypes, null);
+                MethodInfo m = k.GetMethod(name, AnyInstance, null, parameter == null ? Type.EmptyTypes : new[] { parameter }, null);
                 if (m != null) return m;
             }
             return null;

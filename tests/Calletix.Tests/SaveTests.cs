@@ -125,6 +125,24 @@ namespace Calletix.Tests
         }
 
         [Fact]
+        public void LosingFocusMutesTheMixerWhileTheOptionIsOn()
+        {
+            OpenOptions("sound");
+            var mixer = Get<AudioMixer>(AudioMixerController.Instance, "audioMixer");
+            float Master() { mixer.GetFloat("MasterVolume", out float db); return db; }
+            void Focus(bool on) { Application.SetFocus(on); EngineLoop.Run(1); }
+            Focus(false);
+            Assert.Equal(0f, Master());
+            Focus(true);
+
+            Get<Toggle>(UI.UIOptions, "muteOnLostFocusToggle").isOn = true;
+            Focus(false);
+            Assert.Equal(-80f, Master());
+            Focus(true);
+            Assert.Equal(0f, Master());
+        }
+
+        [Fact]
         public void ExportButtonWritesACopyOfTheGameAsItIsNow()
         {
             Restart(); // a save from the last session is there
