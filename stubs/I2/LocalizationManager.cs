@@ -1,4 +1,5 @@
-// Stand-in for I2 Localization (I2.Loc): terms read from Resources/I2Languages.json, translated into the current language.
+// Stand-in for I2 Localization (I2.Loc): terms read from Resources/I2Languages.json, translated into the current language;
+// like I2, the chosen language is remembered between runs (in the player's preferences) and set again at start.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -30,7 +31,8 @@ namespace I2.Loc
             foreach (var l in (JArray)root["Languages"]) languages.Add((string)l);
             foreach (var p in (JObject)root["Terms"])
                 terms[p.Key] = ((JArray)p.Value).Select(v => (string)v);
-            current = languages.Count > 0 ? languages[0] : null;
+            string saved = PlayerPrefsFile.Get<string>("I2 Language", null);
+            current = languages.Contains(saved) ? saved : languages.Count > 0 ? languages[0] : null;
         }
 
         static string[] Select(this JArray a, System.Func<JToken, string> f)
@@ -47,7 +49,11 @@ namespace I2.Loc
             set
             {
                 Load();
-                if (languages.Contains(value)) current = value;
+                if (languages.Contains(value))
+                {
+                    current = value;
+                    PlayerPrefsFile.Set("I2 Language", value);
+                }
                 else Debug.LogWarning("I2 Localization: unknown language " + value);
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -122,6 +123,27 @@ namespace Calletix.Tests
             Assert.True(Get<AudioMixer>(AudioMixerController.Instance, "audioMixer").GetFloat("MusicVolume", out float db));
             Assert.Equal((0.5f, true, true, -6.02), (AudioMixerController.Instance.GetMusicVolumeSlider(), AudioMixerController.Instance.GetIsMuteOnFocusLost(),
                 SettingsManager.Instance.GetInsectFear(2), Math.Round(db, 2)));
+        }
+
+        [Fact]
+        public void LanguageAndWindowModeComeBackAfterRestart()
+        {
+            OpenOptions("language");
+            Get<Toggle>(UI.UIOptions, "chineseToggle").isOn = true;
+            Click(UI.UIOptions, "graphicPanelButton");
+            Click(UI.UIOptions, "windowedButton");
+            EngineLoop.Run(2);
+            Get<TMP_Dropdown>(UI.UIOptions, "resolutionDropdown").value = 0;
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+
+            Restart();
+
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+            OpenOptions("language");
+            Assert.True(Get<Toggle>(UI.UIOptions, "chineseToggle").isOn);
+            Click(UI.UIOptions, "returnButton");
+            Click(UI.UIOptions, "quitButton");
+            Assert.Equal("退出游戏吗？", Text(UI.UIModalPanel, "messageText"));
         }
 
         [Fact]
