@@ -623,7 +623,12 @@ namespace Play
                 return b;
             }
             foreach (var n in new[] { "exportButton", "openSaveFolderButton", "resetButton", "importDemoButton" }) Set(o, n, Greyed(Btn(n, pages["function"])));
-            Set(o, "fearPanel", Go("FearPanel", pages["function"]));
+            // Insect fear: a page the function page's button opens, a toggle per fear type and one for all.
+            var fear = Go("FearPanel", pages["function"], false);
+            UnityEventTools.AddBoolPersistentListener(Btn("FearButton", pages["function"]).onClick, fear.SetActive, true);
+            Set(On<UIFearPanel>(fear), "fearToggles", Many(Find<SettingsManager>().insectFears.Count, i => Tgl("FearToggle" + (i + 1), fear.transform)),
+                "allFearToggle", Tgl("AllFearToggle", fear.transform));
+            Set(o, "fearPanel", fear);
 
             // Languages: a toggle per language; its button carries I2's SetLanguage, wired as the button's inspector listener.
             var group = Add<ToggleGroup>("LanguageToggles", pages["language"]);

@@ -169,6 +169,36 @@ namespace Calletix.Tests
         }
 
         [Fact]
+        public void AFearToggleGivesItsCreaturesTheFearLookWhenTheOptionsClose()
+        {
+            NewUser(1000);
+            Open("shopButton");
+            BuyEggs(0, 1); // fear type 1
+            Close(UI.UIShop);
+            var look = Get<SpriteRenderer>(Object.FindObjectsOfType<IdleObject2D>().Single(v => v.idleObject == Box.Single()), "sr");
+            var fear = Get<GameObject>(UI.UIOptions, "fearPanel").GetComponent<UIFearPanel>();
+            var toggles = Get<List<Toggle>>(fear, "fearToggles");
+            void OpenFear()
+            {
+                Open("optionsButton");
+                Click(UI.UIOptions, "functionPanelButton");
+                Click(Get<GameObject>(UI.UIOptions, "functionPanel").transform.Find("FearButton").GetComponent<Button>());
+            }
+            OpenFear();
+            toggles[0].isOn = true;
+            Assert.Equal((true, RM.instance.defaultMaterial), (SettingsManager.Instance.GetInsectFear(0), look.material));
+            Close(UI.UIOptions);
+            Assert.Equal((true, RM.instance.fearDefaultMaterial), (SaveManager.LoadData("InsectFear1", "SettingsFile.es3", false), look.material));
+
+            OpenFear();
+            Assert.True(toggles[0].isOn && !Get<Toggle>(fear, "allFearToggle").isOn);
+            Get<Toggle>(fear, "allFearToggle").isOn = true;
+            Assert.True(toggles.All(t => t.isOn) && SettingsManager.Instance.AreAllInsectFearsEnabled());
+            toggles[7].isOn = false;
+            Assert.False(Get<Toggle>(fear, "allFearToggle").isOn);
+        }
+
+        [Fact]
         public void ACardPackPaysAndOpensTheUnpackPanelOfItsKind()
         {
             NewUser();
