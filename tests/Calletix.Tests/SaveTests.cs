@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Rendering;
@@ -129,6 +130,45 @@ namespace Calletix.Tests
             Assert.True(Get<AudioMixer>(AudioMixerController.Instance, "audioMixer").GetFloat("MusicVolume", out float db));
             Assert.Equal((0.5f, true, true, -6.02), (AudioMixerController.Instance.GetMusicVolumeSlider(), AudioMixerController.Instance.GetIsMuteOnFocusLost(),
                 SettingsManager.Instance.GetInsectFear(2), Math.Round(db, 2)));
+        }
+
+        [Fact]
+        public void LanguageAndWindowModeComeBackAfterRestart()
+        {
+            OpenOptions("language");
+            Get<Toggle>(UI.UIOptions, "chineseToggle").isOn = true;
+            Click(UI.UIOptions, "graphicPanelButton");
+            Click(UI.UIOptions, "windowedButton");
+            EngineLoop.Run(2);
+            Get<TMP_Dropdown>(UI.UIOptions, "resolutionDropdown").value = 0;
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+
+            Restart();
+
+            Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+            OpenOptions("language");
+            Assert.True(Get<Toggle>(UI.UIOptions, "chineseToggle").isOn);
+            Click(UI.UIOptions, "returnButton");
+            Click(UI.UIOptions, "quitButton");
+            Assert.Equal("退出游戏吗？", Text(UI.UIModalPanel, "messageText"));
+        }
+
+        [Fact]
+        public void LosingFocusMutesTheMixerWhileTheOptionIsOn()
+        {
+            OpenOptions("sound");
+            var mixer = Get<AudioMixer>(AudioMixerController.Instance, "audioMixer");
+            float Master() { mixer.GetFloat("MasterVolume", out float db); return db; }
+            void Focus(bool on) { Application.SetFocus(on); EngineLoop.Run(1); }
+            Focus(false);
+            Assert.Equal(0f, Master());
+            Focus(true);
+
+            Get<Toggle>(UI.UIOptions, "muteOnLostFocusToggle").isOn = true;
+            Focus(false);
+            Assert.Equal(-80f, Master());
+            Focus(true);
+            Assert.Equal(0f, Master());
         }
 
         [Fact]
