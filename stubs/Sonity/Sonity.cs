@@ -1,4 +1,4 @@
-// Stand-in for Sonity (SoundEvent, SoundManager): no sound device, so playing records what was played, where and when.
+// Stand-in for Sonity (SoundEvent, SoundManager): no sound device, so playing records what was played.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,20 +7,12 @@ namespace Sonity
     /// <summary>A sound asset. Play(owner) hands it to the SoundManager.</summary>
     public class SoundEvent : ScriptableObject
     {
-        [SerializeField] private float volume = 1f;
-
-        public float Volume { get => volume; set => volume = value; }
     }
 
     /// <summary>One recorded play.</summary>
     public struct PlayedSoundEvent
     {
         public SoundEvent SoundEvent;
-        public string Name;
-        public Transform Owner;
-        public Vector3 Position;
-        public float Time;
-        public float Volume;
     }
 
     /// <summary>The scene's sound manager (one is made on first use if the scene has none). Records every play in History.</summary>
@@ -28,9 +20,6 @@ namespace Sonity
     {
         private static SoundManager instance;
         public static readonly List<PlayedSoundEvent> History = new List<PlayedSoundEvent>();
-
-        [SerializeField] private float globalVolume = 1f;
-        [SerializeField] private bool mute;
 
         static SoundManager()
         {
@@ -51,19 +40,11 @@ namespace Sonity
             if (instance == null) instance = this;
         }
 
-        /// <summary>Plays soundEvent at owner's position (records it with the volume it would have); a null event plays nothing.</summary>
+        /// <summary>Plays soundEvent at owner's position (records it); a null event plays nothing.</summary>
         public void Play(SoundEvent soundEvent, Transform owner)
         {
             if (soundEvent == null) return;
-            History.Add(new PlayedSoundEvent
-            {
-                SoundEvent = soundEvent,
-                Name = soundEvent.name,
-                Owner = owner,
-                Position = owner != null ? owner.position : Vector3.zero,
-                Time = UnityEngine.Time.time,
-                Volume = mute ? 0f : soundEvent.Volume * globalVolume,
-            });
+            History.Add(new PlayedSoundEvent { SoundEvent = soundEvent });
         }
     }
 }
