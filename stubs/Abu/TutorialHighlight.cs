@@ -1,4 +1,4 @@
-// Stand-in for Abu tutorial highlight (Abu.TutorialHighlight): while enabled, its object is cut out of the linked fade so it stands out.
+// Stand-in for Abu tutorial highlight (Abu.TutorialHighlight): its object is cut out of the linked fade so it stands out; keeps the link, draws nothing.
 using UnityEngine;
 
 namespace Abu
@@ -9,19 +9,7 @@ namespace Abu
 
         public void SetTutorialFade(TutorialFadeImage fade)
         {
-            if (tutorialFade != null) tutorialFade.Remove(this);
             tutorialFade = fade;
-            if (fade != null && isActiveAndEnabled) fade.Add(this);
-        }
-
-        private void OnEnable()
-        {
-            if (tutorialFade != null) tutorialFade.Add(this);
-        }
-
-        private void OnDisable()
-        {
-            if (tutorialFade != null) tutorialFade.Remove(this);
         }
     }
 }

@@ -69,7 +69,6 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        public static float timeScale = 1f;
         static readonly List<Tween> tweens = new List<Tween>();
 
         static DOTween() => Hook();
@@ -85,7 +84,6 @@ namespace DG.Tweening
         {
             foreach (var t in tweens) t.active = false;
             tweens.Clear();
-            timeScale = 1f;
         }
 
         public static void SetTweensCapacity(int tweenersCapacity, int sequencesCapacity)
@@ -120,7 +118,7 @@ namespace DG.Tweening
         static void Update()
         {
             if (tweens.Count == 0) return;
-            float dt = Time.deltaTime * timeScale;
+            float dt = Time.deltaTime;
             foreach (var t in tweens.ToArray())
             {
                 if (!t.active || t.paused) continue;

@@ -1,12 +1,11 @@
-// Stand-in for ModelShark ProTips (ModelShark.TooltipTrigger): keeps the tooltip's named texts and shows it while the pointer is over its object.
+// Stand-in for ModelShark ProTips (ModelShark.TooltipTrigger): keeps the tooltip's named texts; no tooltip is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace ModelShark
 {
-    public class TooltipTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+    public class TooltipTrigger : MonoBehaviour
     {
         [Serializable]
         public class ParameterizedTextField
@@ -16,9 +15,6 @@ namespace ModelShark
         }
 
         public List<ParameterizedTextField> parameterizedTextFields = new List<ParameterizedTextField>();
-
-        /// <summary>True while the tooltip is shown.</summary>
-        public bool IsShowing { get; private set; }
 
         /// <summary>Fills the tooltip style's text field of that name, e.g. "BodyText".</summary>
         public void SetText(string parameterName, string text)
@@ -31,15 +27,6 @@ namespace ModelShark
         /// <summary>The text last set for that field, or null.</summary>
         public string GetText(string parameterName) => parameterizedTextFields.Find(f => f.name == parameterName)?.value;
 
-        public void ForceHideTooltip() => IsShowing = false;
-
-        public void OnPointerEnter(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled) IsShowing = true;
-        }
-
-        public void OnPointerExit(PointerEventData eventData) => IsShowing = false;
-
-        private void OnDisable() => IsShowing = false;
+        public void ForceHideTooltip() { }
     }
 }

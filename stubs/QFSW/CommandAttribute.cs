@@ -1,4 +1,4 @@
-// Stand-in for Quantum Console (QFSW.QC): the [Command] attribute that marks console commands; no console runs here.
+// Stand-in for Quantum Console (QFSW.QC): the game only imports the namespace (it marks no commands), so the one type keeps the using valid.
 using System;
 
 namespace QFSW.QC
@@ -6,7 +6,5 @@ namespace QFSW.QC
     [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true)]
     public sealed class CommandAttribute : Attribute
     {
-        public readonly string Alias;
-        public CommandAttribute(string alias = null) { Alias = alias; }
     }
 }

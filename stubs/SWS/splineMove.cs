@@ -1,4 +1,4 @@
-// Stand-in for Simple Waypoint System (SWS.splineMove): moves its object along a PathManager's curved path at a speed, with waypoint events, looping, pause and speed changes.
+// Stand-in for Simple Waypoint System (SWS.splineMove): moves its object along a PathManager's curved path at a speed, with waypoint events, ping-pong, pause and speed changes.
 using System;
 using DG.Tweening;
 using UnityEngine;
@@ -7,7 +7,7 @@ namespace SWS
 {
     public class splineMove : MonoBehaviour
     {
-        public enum LoopType { none, loop, pingPong }
+        public enum LoopType { none, pingPong }
 
         public PathManager pathContainer;
         public int startPoint;
@@ -142,21 +142,14 @@ namespace SWS
             movementEndEvent?.Invoke();
             if (r != run || !IsMoving()) return;
             if (pts.Length < 2) { tween.Kill(); return; } // a one-point path has nowhere to go
-            switch (loopType)
+            if (loopType == LoopType.pingPong)
             {
-                case LoopType.loop:
-                    cur = dir > 0 ? 0 : pts.Length - 1;
-                    transform.position = pts[cur];
-                    movementChangeEvent?.Invoke(cur);
-                    if (r == run) NextSegment();
-                    break;
-                case LoopType.pingPong:
-                    dir = -dir;
-                    Segment(cur, next = cur + dir);
-                    break;
-                default:
-                    tween.Kill();
-                    break;
+                dir = -dir;
+                Segment(cur, next = cur + dir);
+            }
+            else
+            {
+                tween.Kill();
             }
         }
 
@@ -191,7 +184,7 @@ namespace SWS
                 if (pauseTimer > 0f && (pauseTimer -= Time.deltaTime) <= 0f) Resume();
                 return;
             }
-            float left = originSpeed * tween.timeScale * DOTween.timeScale * Time.deltaTime;
+            float left = originSpeed * tween.timeScale * Time.deltaTime;
             int r = run, guard = pts.Length * 2 + 4;
             Vector3 before = transform.position;
             while (left > 0f && r == run && IsMoving() && !tween.paused && guard-- > 0)

@@ -26,7 +26,6 @@ namespace UnityEngine.EventSystems
                 if (a.sortingLayer != b.sortingLayer)
                     return SortingLayer.GetLayerValueFromID(b.sortingLayer).CompareTo(SortingLayer.GetLayerValueFromID(a.sortingLayer));
                 if (a.sortingOrder != b.sortingOrder) return b.sortingOrder.CompareTo(a.sortingOrder);
-                if (a.depth != b.depth) return b.depth.CompareTo(a.depth);
                 if (a.distance != b.distance) return a.distance.CompareTo(b.distance);
                 return a.index.CompareTo(b.index);
             });
@@ -46,7 +45,6 @@ namespace UnityEngine.EventSystems
         public LayerMask eventMask { get => m_EventMask; set => m_EventMask = value; }
         /// <summary>The Camera on this object, else Camera.main.</summary>
         public override Camera eventCamera { get { var c = GetComponent<Camera>(); return c != null ? c : Camera.main; } }
-        public int finalEventMask { get { var c = eventCamera; return c != null ? c.cullingMask & m_EventMask : -1; } }
 
         /// <summary>No 3D physics here: finds nothing.</summary>
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
@@ -54,23 +52,21 @@ namespace UnityEngine.EventSystems
 
     public class Physics2DRaycaster : PhysicsRaycaster
     {
-        /// <summary>The 2D colliders (on layers in finalEventMask) under the pointer's screen position. Sorting comes from the
+        /// <summary>The 2D colliders (on layers in eventMask) under the pointer's screen position. Sorting comes from the
         /// nearest SortingGroup above the hit object, else its SpriteRenderer.</summary>
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             var cam = eventCamera;
             if (cam == null) return;
             Vector2 world = cam.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, cam.nearClipPlane));
-            var hits = Physics2D.OverlapPointAll(world, finalEventMask);
+            var hits = Physics2D.OverlapPointAll(world, m_EventMask);
             for (var i = 0; i < hits.Length; i++)
             {
                 var go = hits[i].gameObject;
                 var result = new RaycastResult
                 {
-                    gameObject = go, module = this, index = resultAppendList.Count,
+                    gameObject = go, index = resultAppendList.Count,
                     distance = go.transform.position.z - cam.transform.position.z,
-                    worldPosition = new Vector3(world.x, world.y, go.transform.position.z),
-                    worldNormal = new Vector3(0f, 0f, -1f), screenPosition = eventData.position,
                 };
                 var group = go.GetComponentInParent<SortingGroup>();
                 var sr = go.GetComponent<SpriteRenderer>();

@@ -1,36 +1,29 @@
-// Stand-in for Unity UI's EventTrigger (UnityEngine.EventSystems): runs the callbacks of its entries when their pointer event reaches its object.
+// Stand-in for Unity UI's EventTrigger (UnityEngine.EventSystems): runs the callbacks of its entries when the pointer enters its object (the one event the game wires).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4 }
+    public enum EventTriggerType { PointerEnter = 0 }
 
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
 
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
         [SerializeField] private List<Entry> m_Delegates = new List<Entry>();
         public List<Entry> triggers { get => m_Delegates; set => m_Delegates = value; }
 
-        void Execute(EventTriggerType id, BaseEventData eventData)
+        public virtual void OnPointerEnter(PointerEventData eventData)
         {
-            foreach (var entry in m_Delegates)
-                if (entry.eventID == id) entry.callback?.Invoke(eventData);
+            foreach (var entry in m_Delegates) entry.callback?.Invoke(eventData);
         }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
-        public virtual void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
-        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
-        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
     }
 }

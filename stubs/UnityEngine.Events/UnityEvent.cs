@@ -8,19 +8,17 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
+    public enum PersistentListenerMode { Void, Int, Float, Bool }
 
-    /// <summary>An inspector listener: a method of a target object, called by name with the event's or a stored argument.</summary>
+    /// <summary>An inspector listener: a method of a target object, called by name with no or a stored argument.</summary>
     [Serializable]
     internal class PersistentCall
     {
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_MethodName;
         [SerializeField] internal PersistentListenerMode m_Mode;
-        [SerializeField] internal Object m_ObjectArgument;
         [SerializeField] internal int m_IntArgument;
         [SerializeField] internal float m_FloatArgument;
-        [SerializeField] internal string m_StringArgument;
         [SerializeField] internal bool m_BoolArgument;
     }
 
@@ -47,7 +45,7 @@ namespace UnityEngine.Events
         internal void AddPersistent(PersistentCall call) => (m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>())).Add(call);
 
         /// <summary>Calls each persistent listener whose target is alive, by name, on the target.</summary>
-        protected void InvokePersistent(Type[] eventTypes, object[] eventArgs)
+        protected void InvokePersistent()
         {
             if (m_PersistentCalls == null) return;
             foreach (var call in m_PersistentCalls.ToArray())
@@ -56,15 +54,10 @@ namespace UnityEngine.Events
                 Type[] types; object[] args;
                 switch (call.m_Mode)
                 {
-                    case PersistentListenerMode.EventDefined: types = eventTypes; args = eventArgs; break;
                     case PersistentListenerMode.Void: types = Type.EmptyTypes; args = Array.Empty<object>(); break;
                     case PersistentListenerMode.Bool: types = new[] { typeof(bool) }; args = new object[] { call.m_BoolArgument }; break;
                     case PersistentListenerMode.Int: types = new[] { typeof(int) }; args = new object[] { call.m_IntArgument }; break;
-                    case PersistentListenerMode.Float: types = new[] { typeof(float) }; args = new object[] { call.m_FloatArgument }; break;
-                    case PersistentListenerMode.String: types = new[] { typeof(string) }; args = new object[] { call.m_StringArgument }; break;
-                    default:
-                        var arg = call.m_ObjectArgument;
-                        types = new[] { arg is null ? typeof(Object) : arg.GetType() }; args = new object[] { arg }; break;
+                    default: types = new[] { typeof(float) }; args = new object[] { call.m_FloatArgument }; break;
                 }
                 var method = FindMethod(call.m_Target.GetType(), call.m_MethodName, types);
                 if (method == null)
@@ -106,7 +99,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke()
         {
-            InvokePersistent(Type.EmptyTypes, Array.Empty<object>());
+            InvokePersistent();
             foreach (var c in PrepareInvoke()) ((UnityAction)c)();
         }
     }
@@ -118,7 +111,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0)
         {
-            InvokePersistent(new[] { typeof(T0) }, new object[] { arg0 });
+            InvokePersistent();
             foreach (var c in PrepareInvoke()) ((UnityAction<T0>)c)(arg0);
         }
     }

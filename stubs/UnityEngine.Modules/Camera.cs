@@ -9,12 +9,10 @@ namespace UnityEngine
         [SerializeField] private float m_OrthographicSize = 5f;
         [SerializeField] private float m_FieldOfView = 60f;
         [SerializeField] private float m_NearClipPlane = 0.3f;
-        [SerializeField] private int m_CullingMask = -1;
 
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
         public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public int cullingMask { get => m_CullingMask; set => m_CullingMask = value; }
         public int pixelWidth => Math.Max(1, Screen.width);
         public int pixelHeight => Math.Max(1, Screen.height);
         public float aspect => (float)pixelWidth / pixelHeight;

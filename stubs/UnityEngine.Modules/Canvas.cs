@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Canvas, CanvasGroup, RenderMode): stored settings only; nothing is drawn.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0 }
 
     public class Canvas : Behaviour
     {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Collider2D, BoxCollider2D, CircleCollider2D, PolygonCollider2D): shapes placed by the transform for overlap tests.
+// Stand-in for the Unity engine (UnityEngine.Collider2D, BoxCollider2D, CircleCollider2D): shapes placed by the transform for overlap tests.
 using System;
 using System.Collections.Generic;
 
@@ -78,13 +78,6 @@ namespace UnityEngine
             var s = transform.lossyScale;
             return Shape2D.Circle(c, m_Radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)));
         }
-    }
-
-    /// <summary>The shape is the bounding box of the points.</summary>
-    public class PolygonCollider2D : Collider2D
-    {
-        [SerializeField] private Vector2[] m_Points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-        internal override Shape2D GetShape() => BoxOf(m_Points);
     }
 
     /// <summary>A circle or an axis-aligned box in world space (x, y).</summary>

@@ -3,8 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
-
     public sealed class ParticleSystem : Component
     {
         [SerializeField] private float m_Duration = 5f;
@@ -18,12 +16,11 @@ namespace UnityEngine
         [Serializable]
         public struct MinMaxCurve
         {
-            [SerializeField] private ParticleSystemCurveMode m_Mode;
             [SerializeField] private float m_ConstantMin;
             [SerializeField] private float m_ConstantMax;
 
-            public MinMaxCurve(float constant) { m_Mode = ParticleSystemCurveMode.Constant; m_ConstantMin = 0f; m_ConstantMax = constant; }
-            public MinMaxCurve(float min, float max) { m_Mode = ParticleSystemCurveMode.TwoConstants; m_ConstantMin = min; m_ConstantMax = max; }
+            public MinMaxCurve(float constant) { m_ConstantMin = 0f; m_ConstantMax = constant; }
+            public MinMaxCurve(float min, float max) { m_ConstantMin = min; m_ConstantMax = max; }
 
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
             public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }

@@ -10,8 +10,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = ~0;
 
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-        public static bool queriesHitTriggers { get; set; } = true;
+        internal static readonly Vector2 gravity = new Vector2(0f, -9.81f);
 
         // Trigger contacts seen at the last step, each pair once.
         private static readonly HashSet<(Collider2D, Collider2D)> s_Contacts = new HashSet<(Collider2D, Collider2D)>();
@@ -26,11 +25,11 @@ namespace UnityEngine
         }
 
         private static void Step() => Simulate(Time.deltaTime);
-        private static void ResetState() { s_Contacts.Clear(); gravity = new Vector2(0f, -9.81f); queriesHitTriggers = true; }
+        private static void ResetState() { s_Contacts.Clear(); }
 
-        /// <summary>One step: integrates every simulated body, then sends OnTriggerEnter2D(other) to both objects of each pair of
+        /// <summary>One step: integrates every body, then sends OnTriggerEnter2D(other) to both objects of each pair of
         /// overlapping colliders (at least one a trigger) that did not overlap at the previous step, and OnTriggerExit2D when a pair separates.</summary>
-        public static bool Simulate(float step)
+        private static void Simulate(float step)
         {
             foreach (var body in Object.FindObjectsOfType<Rigidbody2D>()) if (body != null) body.Integrate(step);
 
@@ -59,7 +58,6 @@ namespace UnityEngine
 
             foreach (var (a, b) in exited) { Send(a, b, "OnTriggerExit2D"); Send(b, a, "OnTriggerExit2D"); }
             foreach (var (a, b) in entered) { Send(a, b, "OnTriggerEnter2D"); Send(b, a, "OnTriggerEnter2D"); }
-            return true;
         }
 
         private static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) => a.GetInstanceID() <= b.GetInstanceID() ? (a, b) : (b, a);
@@ -73,7 +71,7 @@ namespace UnityEngine
             if (body != null && body.gameObject != self.gameObject) body.gameObject.SendMessage(message, other);
         }
 
-        /// <summary>Enabled colliders on active objects, not on a body with simulated off.</summary>
+        /// <summary>Enabled colliders on active objects.</summary>
         internal static List<Collider2D> Colliders()
         {
             var list = new List<Collider2D>();
@@ -81,12 +79,7 @@ namespace UnityEngine
             return list;
         }
 
-        internal static bool Participates(Collider2D c)
-        {
-            if (c == null || !c.isActiveAndEnabled) return false;
-            var body = c.attachedRigidbody;
-            return body == null || body.simulated;
-        }
+        internal static bool Participates(Collider2D c) => c != null && c.isActiveAndEnabled;
 
         public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results)
         {
@@ -117,7 +110,7 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        private static bool Hit(Collider2D c, int layerMask) => (layerMask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger);
+        private static bool Hit(Collider2D c, int layerMask) => (layerMask & (1 << c.gameObject.layer)) != 0;
     }
 
     /// <summary>default(ContactFilter2D) filters nothing (triggers included, every layer); useTriggers = false and SetLayerMask narrow it.</summary>

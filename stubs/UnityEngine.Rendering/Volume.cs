@@ -22,11 +22,9 @@ namespace UnityEngine.Rendering
             return false;
         }
 
-        public bool Has<T>() where T : VolumeComponent => TryGet<T>(out _);
-
         public T Add<T>(bool overrides = false) where T : VolumeComponent
         {
-            if (Has<T>()) throw new InvalidOperationException("Component already exists in the volume");
+            if (TryGet<T>(out _)) throw new InvalidOperationException("Component already exists in the volume");
             var c = (T)Activator.CreateInstance(typeof(T));
             c.name = typeof(T).Name;
             components.Add(c);

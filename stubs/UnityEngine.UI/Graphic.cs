@@ -1,4 +1,4 @@
-// Stand-in for Unity UI (UnityEngine.UI.Graphic, MaskableGraphic, Image, Text): stores color, material, sprite and text; draws nothing.
+// Stand-in for Unity UI (UnityEngine.UI.Graphic, Image, Text): stores color, material, sprite and text; draws nothing.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,7 +8,7 @@ namespace UnityEngine.UI
     {
         private static Material s_DefaultUI;
         /// <summary>Unity's "Default UI Material"; a material is never null.</summary>
-        public static Material defaultGraphicMaterial
+        private static Material defaultGraphicMaterial
         {
             get
             {
@@ -23,25 +23,15 @@ namespace UnityEngine.UI
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public virtual Material defaultMaterial => defaultGraphicMaterial;
-        public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
+        public virtual Material material { get => m_Material != null ? m_Material : defaultGraphicMaterial; set => m_Material = value; }
         public RectTransform rectTransform => GetComponent<RectTransform>();
         public Canvas canvas => GetComponentInParent<Canvas>();
         public virtual void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
+    public class Image : Graphic
     {
-        [SerializeField] private bool m_Maskable = true;
-    }
-
-    public class Image : MaskableGraphic
-    {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private Type m_Type = Type.Simple;
-        [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
 
@@ -59,7 +49,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] private string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }

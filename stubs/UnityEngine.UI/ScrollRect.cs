@@ -6,7 +6,6 @@ namespace UnityEngine.UI
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
-        private Vector2 m_Velocity;
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }

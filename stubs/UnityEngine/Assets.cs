@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.TextAsset, Texture, Texture2D, Sprite): asset handles with names and sizes; no pixels.
+// Stand-in for the Unity engine (UnityEngine.TextAsset, Texture, Texture2D, Sprite): asset handles with names; no pixels.
 using System.Text;
 
 namespace UnityEngine
@@ -15,17 +15,15 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        internal int m_Width, m_Height;
     }
 
     public sealed class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public sealed class Sprite : Object
     {
-        Texture2D m_Texture;
         Rect m_Rect;
         Vector2 m_Pivot;
         float m_PixelsPerUnit;
@@ -39,13 +37,11 @@ namespace UnityEngine
             new Vector3((m_Rect.width * 0.5f - m_Pivot.x) / m_PixelsPerUnit, (m_Rect.height * 0.5f - m_Pivot.y) / m_PixelsPerUnit, 0f),
             new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0.2f));
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite
         {
-            m_Texture = texture,
             m_Rect = rect,
             m_Pivot = Vector2.Scale(pivot, rect.size),
-            m_PixelsPerUnit = pixelsPerUnit,
+            m_PixelsPerUnit = 100f,
             name = texture != null ? texture.name : "",
         };
     }

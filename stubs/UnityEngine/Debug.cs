@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
@@ -12,7 +12,7 @@ namespace UnityEngine
 
         static void Write(LogType type, string text)
         {
-            string prefix = type == LogType.Error || type == LogType.Assert ? "Error: " : type == LogType.Warning ? "Warning: " : type == LogType.Exception ? "Exception: " : "";
+            string prefix = type == LogType.Error ? "Error: " : type == LogType.Warning ? "Warning: " : type == LogType.Exception ? "Exception: " : "";
             Console.Out.WriteLine(prefix + text);
             OnLog?.Invoke(type, text);
         }

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-        static readonly string[] s_TextExtensions = { ".json", ".txt", ".csv", ".bytes", ".xml" };
+        static readonly string[] s_TextExtensions = { ".json", ".csv" };
         static string s_Root;
 
         // Extra (not Unity): the folder files are loaded from: env CALLETIX_RESOURCES, else the nearest src/Resources above the program or the current directory.
