@@ -17,12 +17,12 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged { get => m_OnValueChanged ?? (m_OnValueChanged = new SliderEvent()); set => m_OnValueChanged = value; }
         public virtual float value { get => m_WholeNumbers ? (float)Math.Round(m_Value, MidpointRounding.ToEven) : m_Value; set => Set(value); }
 
-        protected virtual void Set(float input, bool sendCallback = true)
+        protected virtual void Set(float input)
         {
             var newValue = ClampValue(input);
             if (m_Value == newValue) return;
             m_Value = newValue;
-            if (sendCallback) onValueChanged.Invoke(newValue);
+            onValueChanged.Invoke(newValue);
         }
 
         private float ClampValue(float input)
