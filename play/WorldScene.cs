@@ -242,7 +242,7 @@ namespace Play
             Tool(6, 1200, 6, 2, (e, l) => Int(e, tools.SetLandscapeRefreshItemCount, 4 + l));
             Tool(7, 300, 3, 7, (e, l) => Int(e, tools.SetFoodLevel, l + 2));
             Tool(8, 50, 1, 1, (e, l) => Void(e, tools.AddGuide), noGuide: true);
-            Tool(9, 200, 5, 4, (e, l) => Float(e, tools.SetGuideOutput, new[] { 1f, 3f, 10f, 30f }[l]), preTool: 8);
+            Tool(9, 200, 5, 4, (e, l) => Float(e, tools.SetGuideOutput, new[] { 3f, 10f, 30f, 100f }[l]), preTool: 8);
             Tool(10, 5000, 1, 1, (e, l) => { });
             Tool(11, 1000, 2, 5, (e, l) => Int(e, tools.ChangeGuideColor, l + 1), preTool: 8);
             // Repeatable: the purchase is taken back, so the row stays on level 0.

@@ -49,7 +49,7 @@ public class DataManager : MonoBehaviour
     public float expPerFeed = 5f;
     [Range(1, 8)] public int foodLevel = 1;
     public float autoFeedInterval = 0.5f;
-    [Tooltip("向导进食产出")] public float guideOutput;
+    [Tooltip("向导进食产出")] public float guideOutput = 1f;
     public int guideFeedCount;
     public ColorType guideColor = ColorType.A;
     public int qteSolvedCount;
