@@ -794,7 +794,12 @@ namespace Play
             Cond<TutorialConditionMouseClick>(rightClick, false);
             Cond<TutorialConditionUIOff>(Step("TimeSkip", true, true, null), true, "upperUI", true);
             Cond<TutorialConditionCanMate>(Step("CanMate", false, false, null), false);
-            Cond<TutorialConditionUIOn>(Step("OpenMateBox", false, false, B("mateBoxButton")), false, "mateBoxUI", true);
+            // The mate box button shows only once its tool is bought (in the shop), and a button that is hidden when its step
+            // starts never hears of it: the step waits for the tool and for the HUD to be back.
+            var openMateBox = Step("OpenMateBox", false, false, B("mateBoxButton"));
+            Cond<TutorialConditionToolLevel>(openMateBox, true, "toolIndex", 10, "level", 1);
+            Cond<TutorialConditionUIOff>(openMateBox, true, "upperUI", true);
+            Cond<TutorialConditionUIOn>(openMateBox, false, "mateBoxUI", true);
             Cond<TutorialConditionMateBoxHasSpecialColor>(Step("SpecialColor", false, false, null), false);
             Cond<TutorialConditionUIOff>(Step("CloseMateBox", false, false, null), false, "mateBoxUI", true);
             Cond<TutorialConditionUIOff>(Step("End", true, true, null), true, "upperUI", true);
