@@ -94,22 +94,93 @@ namespace Calletix.Tests
         }
 
         [Fact]
-        public void ATutorialPopupClosesAfterItsDurationAndCallsBackOneWithoutWaitsForTheShop()
+        public void ANewUserWhoDoesWhatEachStepAsksReachesTheTutorialsEnd()
         {
             var steps = TutorialManager.Instance.tutorialSteps;
-            Get<PopupContent>(steps[0], "popupContent").duration = 4f; // the welcome popup's asset
             var popup = UI.UIPopupPanel;
-            PassTitle(); // 3 s: the popup shows after its step's delay
-            Assert.True(popup.IsActive() && !steps[0].IsCompleted);
-            EngineLoop.RunSeconds(4f);
-            Assert.True(steps[0].IsCompleted); // the callback counts as its click
-            Assert.Equal(0, Data.completedTutorialStepIndex);
+            void Until(System.Func<bool> done, float seconds, System.Action each = null)
+            {
+                for (float t = 0; t < seconds && !done(); t += Time.deltaTime) { each?.Invoke(); EngineLoop.Run(1); }
+                Assert.True(done(), $"at {Time.time:0} s, {steps.Count(x => x.IsCompleted)} steps done");
+            }
+            // A step's popup shows a second after the step starts; the user reads it, then does what it asks.
+            void Await(int step) { Until(() => steps[step].IsStarted, 10f); EngineLoop.RunSeconds(1.5f); }
+            void Feed(System.Func<IdleObject, bool> who, System.Func<bool> done)
+            {
+                void Aim() => Input.SetMousePosition(Camera.main.WorldToScreenPoint(Object.FindObjectsOfType<IdleObject2D>().First(v => who(v.idleObject)).transform.position + Vector3.up));
+                Aim();
+                Input.PressMouseButton(1); EngineLoop.Run(1); Input.ReleaseMouseButton(1); // food drops until the next click
+                Until(done, 600f, Aim);
+                Input.PressMouseButton(0); EngineLoop.Run(1); Input.ReleaseMouseButton(0);
+            }
+            void FeedGuide(double money) => Feed(x => x.id == 3, () => Data.GetTotalMoney() >= money);
+            void BuyTool(int index) { Open("shopButton"); Click(Tool(index), "buyButton"); Close(UI.UIShop); }
+            void MoveToMateBox(IdleObject adult) { ClickCreature(adult); EngineLoop.Run(1); Click(UI.UIHud.GetIdleInfoPanel(), "mateBoxButton"); }
 
-            EngineLoop.RunSeconds(10f); // the next step's popup has no duration
-            Assert.True(popup.IsActive() && steps[1].IsStarted);
+            Get<PopupContent>(steps[0], "popupContent").duration = 4f; // the welcome popup closes by itself, which counts as its click
+            PassTitle();
+            Await(0);
+            EngineLoop.RunSeconds(4f);
+            Await(1);
             Assert.Equal(Loc("S_Tutorial_OpenShop"), Text(popup, "messageText"));
             Open("shopButton");
-            Assert.True(steps[1].IsCompleted && !popup.IsActive());
+            Await(2);
+            Click(Tool(8), "buyButton"); // the guide
+            Close(UI.UIShop);
+            Await(3);
+            Feed(x => x.id == 3, () => steps[3].IsCompleted); // each bite pays
+            Await(5); // past EarnMoney
+            Open("shopButton");
+            BuyEggs(0, 2); // the species of the first adult, two to mate later
+            Await(6);
+            Close(UI.UIShop);
+            Await(7);
+            Feed(x => x.id != 3, () => steps[7].IsCompleted); // FirstMature
+            Await(8);
+            Open("storehouseButton");
+            Await(9);
+            Close(UI.UIStorehouse);
+            Await(10);
+            Open("landscapeButton");
+            Await(11);
+            Click(Get<Transform>(UI.UILandscape, "skinItemHolder").GetComponentsInChildren<UISkinItem>().First(), "selectButton");
+            Await(12);
+            Close(UI.UILandscape);
+            Await(13);
+            Open("archiveButton");
+            Await(14);
+            Close(UI.UIArchive);
+            Await(15);
+            Input.PressMouseButton(1); EngineLoop.Run(1); Input.ReleaseMouseButton(1); // RightClick
+            Input.PressMouseButton(0); EngineLoop.Run(1); Input.ReleaseMouseButton(0);
+            Await(16);
+            Click(popup, "confirmButton"); // TimeSkip
+            Await(17);
+            Click(UI.UIHud, "addOneHourButton"); // CanMate: the second one grows up
+            Until(() => steps[17].IsCompleted, 5f);
+
+            // OpenMateBox waits for the mate box tool, and breeding needs a mate box: the guide earns them.
+            FeedGuide(200);
+            BuyTool(9);
+            FeedGuide(1000);
+            BuyTool(9);
+            FeedGuide(7000);
+            BuyTool(10);
+            Await(18);
+            Open("mateBoxButton");
+            Await(19);
+            Click(Get<UISelectorButtonGroup>(Get<List<UIMateBoxUnit>>(UI.UIMateBox, "mateBoxUnits")[0], "buyButtonGroup"), "selectButton");
+            Click(UI.UIMateBox, "quitButton");
+            foreach (var adult in Box.Where(x => x.id == 1013).ToList()) MoveToMateBox(adult);
+            EngineLoop.Run(5); // the brood's first frames
+            Click(UI.UIHud, "addOneHourButton"); // it hatches: the first brood of two coloured parents is special
+            Until(() => steps[19].IsCompleted, 5f);
+            Await(21); // past CloseMateBox: the mate box is closed
+            Click(popup, "confirmButton"); // End
+            EngineLoop.RunSeconds(1.5f);
+            Assert.True(steps.All(x => x.IsCompleted));
+            Assert.Equal(steps.Count - 1, Data.completedTutorialStepIndex);
+            Assert.Empty(Errors);
         }
 
         [Fact]
