@@ -148,8 +148,9 @@ namespace Calletix.Tests
             Open("shopButton");
             var rows = UnityEngine.Object.FindObjectsOfType<UIShopLandscape>().OrderBy(x => x.transform.GetSiblingIndex()).ToList();
             Click(rows[1], "lockButton");
-            var offer = Data.randomLandscapeObjects.ToList();
             UnityEngine.Random.InitState(1);
+            Data.CheatRefreshLandscape(); // an offer drawn from a known seed, so that the refresh draws another
+            var offer = Data.randomLandscapeObjects.ToList();
             Click(UI.UIShop, "refreshButton");
             Assert.Equal(("Decor offers refreshed.", 150d), (Hint, Data.GetTotalMoney()));
             Assert.Same(offer[1], Data.randomLandscapeObjects[1]);
