@@ -46,7 +46,6 @@ namespace UnityEngine
             get => s_DeltaTime;
             set { if (!(value > 0f)) throw new ArgumentOutOfRangeException(nameof(value), "DeltaTime must be > 0"); s_DeltaTime = value; }
         }
-        public static int FrameCount => s_FrameCount;
         public static bool QuitRequested { get; private set; }
 
         public static event Action AfterFixedUpdate, AfterUpdate, AfterLateUpdate, OnReset;
