@@ -357,8 +357,14 @@ namespace UnityEngine
         {
             if (QuitRequested) return;
             QuitRequested = true;
+            SendToActiveScripts(m => m.OnApplicationQuit, null);
+        }
+
+        // An application message (quit, focus) goes to every active MonoBehaviour.
+        static void SendToActiveScripts(Func<Messages, MethodInfo> message, object[] args)
+        {
             foreach (MonoBehaviour mb in s_Scripts.ToArray())
-                if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Call(mb, GetMessages(mb.GetType()).OnApplicationQuit);
+                if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Call(mb, message(GetMessages(mb.GetType())), args);
         }
 
         // ---- focus ----
@@ -371,9 +377,7 @@ namespace UnityEngine
         {
             if (s_Focused == s_FocusWanted) return;
             s_Focused = s_FocusWanted;
-            var args = new object[] { s_Focused };
-            foreach (MonoBehaviour mb in s_Scripts.ToArray())
-                if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Call(mb, GetMessages(mb.GetType()).OnApplicationFocus, args);
+            SendToActiveScripts(m => m.OnApplicationFocus, new object[] { s_Focused });
         }
 
         // ---- frame phases ----
