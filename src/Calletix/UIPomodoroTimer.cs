@@ -73,7 +73,7 @@ namespace Calletix
         private void ShowTime(float seconds)
         {
             int secondsLeft = Mathf.CeilToInt(seconds);
-            timeText.text = $"{secondsLeft / 60:D2}" + ":" + $"{secondsLeft % 60:D2}";
+            timeText.text = $"{secondsLeft / 60:D2}:{secondsLeft % 60:D2}";
         }
     }
 }
