@@ -451,7 +451,11 @@ public class DataManager : MonoBehaviour
     {
         double money = idle.price * RM.instance.sellPriceRate;
         AddMoney(money);
-        if (IsGuide(idle)) SteamAchievements.Instance.SellGuide();
+        if (IsGuide(idle))
+        {
+            SteamAchievements.Instance.SellGuide();
+            toolLevels[8] = 0; // the guide tool can be bought again; the output and colour tools keep their levels
+        }
 
         pendingCardIdleObjects.Remove(idle);
         idle.transform.SetParent(transform);

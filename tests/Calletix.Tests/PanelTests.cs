@@ -67,6 +67,15 @@ namespace Calletix.Tests
             Assert.Equal((0d, 1), (Data.GetTotalMoney(), Data.toolLevels[10]));
             Assert.True(On(Tool(10), "maxLevelGO") && !On(Tool(10), "buyButton"));
             Assert.Equal(Loc("UIShop_Max"), Text(Tool(10), "levelText"));
+
+            Data.AddMoney(50);
+            Click(Tool(8), "buyButton"); // the guide has one level, but a sold guide can be bought again
+            Close(UI.UIShop);
+            ClickCreature(Data.GetGuideIdleObject());
+            Click(UI.UIHud.GetIdleInfoPanel(), "lockButton");
+            Click(UI.UIHud.GetIdleInfoPanel(), "sellButton");
+            Open("shopButton");
+            Assert.True(On(Tool(8), "buyButton"));
         }
 
         [Fact]
