@@ -179,7 +179,13 @@ namespace Play
         static List<BoxData> BuildEcoBoxes()
         {
             var root = Make.Object("EcoBoxes").transform;
-            return Enumerable.Range(1, BoxCount).Select(i => Make.Add<BoxData>("EcoBox" + i, root)).ToList();
+            return Enumerable.Range(1, BoxCount).Select(i =>
+            {
+                var box = Make.Add<BoxData>("EcoBox" + i, root);
+                box.boxName = "S_EcoBox_" + i;
+                box.capacity = 10;
+                return box;
+            }).ToList();
         }
 
         /// <summary>The breeding rooms; their creatures are their direct children. Level configs: unlock price, then upgrades.</summary>

@@ -26,7 +26,6 @@ public class DataManager : MonoBehaviour
     [Tooltip("已解锁的生态箱，顺序同boxes")] public List<BoxData> unlockedBoxes = new List<BoxData>();
     [Tooltip("当前显示的生态箱，unlockedBoxes的索引")] public int activeBoxIndex;
     [Tooltip("配对箱")] public MateBoxController mateBoxController;
-    [Tooltip("新生态箱的默认容量")] [SerializeField] private int startBoxCapacity = 10;
 
     public bool IsInitialized { get; private set; }
 
@@ -172,12 +171,6 @@ public class DataManager : MonoBehaviour
     /// </summary>
     private void Init()
     {
-        boxes.RemoveAll(x => x == null);
-        for (int i = 0; i < boxes.Count; i++)
-        {
-            if (string.IsNullOrEmpty(boxes[i].boxName)) boxes[i].boxName = "S_EcoBox_" + (i + 1);
-            if (boxes[i].capacity <= 0) boxes[i].capacity = startBoxCapacity;
-        }
         if (boxes.Count > 0 && !boxes.Any(x => x.isUnlocked)) boxes[0].isUnlocked = true;
         RebuildUnlockedBoxes();
 

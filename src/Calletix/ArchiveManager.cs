@@ -131,7 +131,7 @@ namespace Calletix
         private List<ArchivedIdleData> GetArchivedIdleDataList(CreatureType creatureType)
         {
             InitArchivedIdleData();
-            return archivedIdleDataList.Where(x => IdleDatabase.instance.GetIdleObjectById(x.id)?.creatureType == creatureType).ToList();
+            return archivedIdleDataList.Where(x => IdleDatabase.instance.GetIdleObjectById(x.id).creatureType == creatureType).ToList();
         }
 
         /// <summary>

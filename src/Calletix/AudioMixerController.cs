@@ -155,7 +155,6 @@ namespace Calletix
 
         private void Apply(string parameter, float value)
         {
-            if (audioMixer == null) return;
             bool muted = parameter == masterParameter && _isFocusMuted;
             audioMixer.SetFloat(parameter, muted ? MinDecibel : SliderToDecibel(value));
         }

@@ -34,16 +34,13 @@ namespace Calletix
             }
 
             _mainCamera = Camera.main;
-            if (sellCursor != null) sellCursor.SetActive(false);
-            if (skinCursor != null) skinCursor.SetActive(false);
+            sellCursor.SetActive(false);
+            skinCursor.SetActive(false);
         }
 
         private void Update()
         {
             // The mode cursor follows the mouse in world space.
-            if (_mainCamera == null) _mainCamera = Camera.main;
-            if (_mainCamera == null) return;
-
             var cursor = isSellMode ? sellCursor : isSkinMode ? skinCursor : null;
             if (cursor == null) return;
 
@@ -79,9 +76,9 @@ namespace Calletix
 
         private void ApplyMode()
         {
-            if (skinLayerHelper != null) skinLayerHelper.SetLayer(isSkinMode);
-            if (sellCursor != null) sellCursor.SetActive(isSellMode);
-            if (skinCursor != null) skinCursor.SetActive(isSkinMode);
+            skinLayerHelper.SetLayer(isSkinMode);
+            sellCursor.SetActive(isSellMode);
+            skinCursor.SetActive(isSkinMode);
         }
 
         /// <summary>

@@ -108,7 +108,6 @@ namespace Calletix
             var activeIndex = GetActiveBoxIndex();
             if (activeIndex < 0) return;
 
-            GetHolder(activeIndex);
             for (var i = 0; i < landscapeHolders.Count; i++)
             {
                 if (landscapeHolders[i] != null && landscapeHolders[i].gameObject.activeSelf != (i == activeIndex))
@@ -124,12 +123,6 @@ namespace Calletix
         private void LoadMaterialConfigs()
         {
             var textAsset = Resources.Load<TextAsset>(skinDataPath);
-            if (textAsset == null)
-            {
-                Debug.LogError($"[LandscapeManager] Skin data not found: {skinDataPath}");
-                return;
-            }
-
             foreach (var line in textAsset.text.Split('\n').Skip(1))
             {
                 var cells = line.Trim().Split(',');
@@ -161,33 +154,10 @@ namespace Calletix
         /// </summary>
         public int GetActiveBoxIndex()
         {
-            if (DataManager.instance == null || !DataManager.instance.IsInitialized || DataManager.instance.boxes == null)
-            {
-                return -1;
-            }
+            if (!DataManager.instance.IsInitialized) return -1;
 
             var activeBox = DataManager.instance.GetActiveBox();
             return activeBox == null ? -1 : DataManager.instance.boxes.IndexOf(activeBox);
-        }
-
-        /// <summary>
-        /// Holders missing in the scene are created as children named "Box{i}".
-        /// </summary>
-        private Transform GetHolder(int boxIndex)
-        {
-            while (landscapeHolders.Count <= boxIndex)
-            {
-                landscapeHolders.Add(null);
-            }
-
-            if (landscapeHolders[boxIndex] == null)
-            {
-                var holder = new GameObject($"Box{boxIndex}");
-                holder.transform.SetParent(transform, false);
-                landscapeHolders[boxIndex] = holder.transform;
-            }
-
-            return landscapeHolders[boxIndex];
         }
 
         public void AddUnlockedBoxBaseIndex(int boxIndex)
@@ -235,7 +205,7 @@ namespace Calletix
         private Landscape SpawnLandscape(int id, int boxIndex)
         {
             var prefab = LandscapeDatabase.instance.GetLandscapeObjectByID(id).GetPrefab();
-            var newObject = Instantiate(prefab, GetHolder(boxIndex));
+            var newObject = Instantiate(prefab, landscapeHolders[boxIndex]);
             newObject.name = id.ToString();
             newObject.SetActive(true);
 
@@ -268,7 +238,7 @@ namespace Calletix
             var boxIndex = GetActiveBoxIndex();
             if (boxIndex < 0) return new List<Landscape>();
 
-            return GetHolder(boxIndex).GetComponentsInChildren<Landscape>(true).ToList();
+            return landscapeHolders[boxIndex].GetComponentsInChildren<Landscape>(true).ToList();
         }
 
         public int GetLandscapeCountOfActiveBox()
@@ -401,8 +371,6 @@ namespace Calletix
 
         private void ApplySkin(SkinType skinType, int boxIndex)
         {
-            if (boxIndex >= boxSkinRenderers.Count || boxSkinRenderers[boxIndex] == null) return;
-
             var renderers = boxSkinRenderers[boxIndex];
             var spriteRenderer = skinType == SkinType.Ground ? renderers.ground :
                 skinType == SkinType.Water ? renderers.water : renderers.wallpaper;
@@ -461,8 +429,6 @@ namespace Calletix
         /// </summary>
         public void LoadSaveData(SaveData data)
         {
-            if (data == null) return;
-
             foreach (var landscape in GetAllLandscapes())
             {
                 landscape.transform.SetParent(null);

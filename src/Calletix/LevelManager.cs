@@ -110,24 +110,14 @@ namespace Calletix
             {
                 if (_views.ContainsKey(idle)) continue;
                 var view = CreateView(idle, false);
-                if (idle == reselect && view != null) ChangeSelectedObject(view);
+                if (idle == reselect) ChangeSelectedObject(view);
             }
         }
 
         private IdleObject2D CreateView(IdleObject idle, bool showHighlight, Vector3? position = null)
         {
-            // A creature without a prefab (data still missing) gets no view.
-            if (idle.prefab == null) return null;
-
             var go = Instantiate(idle.prefab, transform);
             var view = go.GetComponent<IdleObject2D>();
-            if (view == null)
-            {
-                Debug.LogError($"[LevelManager] IdleObject2D not found on the prefab of {idle.id}.");
-                Destroy(go);
-                return null;
-            }
-
             go.name = idle.prefab.name + "_" + idle.id;
             if (!go.activeSelf) go.SetActive(true);
             if (position.HasValue) go.transform.position = position.Value;
@@ -170,7 +160,7 @@ namespace Calletix
 
             if (_views.ContainsKey(newIdle)) RemoveView(newIdle);
             var newView = CreateView(newIdle, true, position);
-            if (wasSelected && newView != null)
+            if (wasSelected)
             {
                 ChangeSelectedObject(newView);
                 MessageDispatcher.SendMessageData("OnIdle2DSelected", newIdle);

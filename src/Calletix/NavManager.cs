@@ -101,8 +101,7 @@ namespace Calletix
         }
 
         /// <summary>
-        /// A roaming path of the creature type, picked by PathData.pathWeight. Without one, a base
-        /// path of the box is used; null only when there is no path at all.
+        /// A roaming path of the creature type, picked by PathData.pathWeight; null when there is none.
         /// </summary>
         public PathManager GetRandomPath(CreatureType creatureType)
         {
@@ -111,12 +110,6 @@ namespace Calletix
                 .ToList();
 
             var paths = roamingPaths.Where(x => x.GetComponent<PathData>().pathType == creatureType).ToList();
-            if (paths.Count == 0)
-            {
-                Debug.LogWarning($"[NavManager] No path of type {creatureType}, using a base path.");
-                paths = roamingPaths.Where(x => x.GetComponent<PathData>().isBoxBase).ToList();
-                if (paths.Count == 0) paths = roamingPaths;
-            }
             if (paths.Count == 0)
             {
                 Debug.LogError("[NavManager] No path available.");

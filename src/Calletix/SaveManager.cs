@@ -419,8 +419,8 @@ namespace Calletix
         /// </summary>
         private static void RepairReferences(IdleObject idle, IdleObject template)
         {
-            if (idle.icons == null || idle.icons.Count == 0 || idle.icons.Contains(null)) idle.icons = template.icons?.ToList() ?? new List<Sprite>();
-            if (idle.prefabs == null || idle.prefabs.Count == 0 || idle.prefabs.Contains(null)) idle.prefabs = template.prefabs?.ToList() ?? new List<GameObject>();
+            if (idle.icons == null || idle.icons.Count == 0 || idle.icons.Contains(null)) idle.icons = template.icons.ToList();
+            if (idle.prefabs == null || idle.prefabs.Count == 0 || idle.prefabs.Contains(null)) idle.prefabs = template.prefabs.ToList();
             if (idle.id == GuideId && (idle.icons.Count == 0 || idle.prefabs.Count == 0))
             {
                 // 向导的数据来自表格第3行（同DataManager.ChangeGuideColor）
@@ -437,7 +437,7 @@ namespace Calletix
 
             if (idle.nextStagesList == null) idle.nextStagesList = new List<NextStage>();
             var stages = idle.nextStagesList;
-            var templateStages = template.nextStagesList ?? new List<NextStage>();
+            var templateStages = template.nextStagesList;
             for (int i = 0; i < stages.Count; i++)
             {
                 int j = templateStages.Count - stages.Count + i;

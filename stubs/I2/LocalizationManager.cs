@@ -54,7 +54,6 @@ namespace I2.Loc
                     current = value;
                     PlayerPrefsFile.Set("I2 Language", value);
                 }
-                else Debug.LogWarning("I2 Localization: unknown language " + value);
             }
         }
 

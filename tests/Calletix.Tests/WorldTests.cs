@@ -93,8 +93,6 @@ namespace Calletix.Tests
             Data.ChangeActiveBox(1);
             EngineLoop.Run(3);
             Assert.All(Enumerable.Range(0, 20), _ => Assert.Equal("Scenery2/Paths/AirPath", Path(nav.GetRandomPath(CreatureType.飞行))));
-            Assert.NotNull(nav.GetRandomPath(CreatureType.All)); // no path of its type: another, with a warning
-            Assert.Contains(Logs, l => l.StartsWith("Warning: [NavManager] No path of type All"));
             var perches = new List<StationPoint>();
             for (PathManager p; perches.Count < 4 && (p = nav.GetRandomStationPath()) != null; perches.Last().Occupy())
                 perches.Add(p.GetComponent<StationPoint>());
