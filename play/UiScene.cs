@@ -796,7 +796,7 @@ namespace Play
             // The mate box button shows only once its tool is bought (in the shop), and a button that is hidden when its step
             // starts never hears of it: the step waits for the tool and for the HUD to be back.
             var openMateBox = Step("OpenMateBox", false, false, B("mateBoxButton"));
-            Cond<TutorialConditionToolLevel>(openMateBox, true, "toolIndex", 10, "level", 1);
+            Cond<TutorialConditionToolLevel>(openMateBox, true);
             Cond<TutorialConditionUIOff>(openMateBox, true, "upperUI", true);
             Cond<TutorialConditionUIOn>(openMateBox, false, "mateBoxUI", true);
             Cond<TutorialConditionMateBoxHasSpecialColor>(Step("SpecialColor", false, false, null), false);

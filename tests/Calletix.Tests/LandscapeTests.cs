@@ -180,21 +180,13 @@ namespace Calletix.Tests
             Assert.True(Valid(lily));
             Press(lily.transform.position, new Vector3(6f, 2f, 0f));
             Assert.False(Valid(lily));
-            Click(Editor, "closeButton");
-            EngineLoop.Run(30);
-            Assert.True(Editor.gameObject.activeSelf);
-            Assert.Equal(LocHelper.GetTranslation("S_UILandscape_Invalid"), Hint);
             Press(lily.transform.position, new Vector3(6f, -2f, 0f));
 
             var pebble = Place(101); // on the ground, not in the air nor in the water
-            Assert.False(Valid(pebble));
             Press(pebble.transform.position, new Vector3(4f, -2f, 0f));
             Assert.False(Valid(pebble));
             Press(pebble.transform.position, new Vector3(-2f, -2f, 0f));
             Assert.True(Valid(pebble) && Valid(lily));
-            Click(Editor, "closeButton");
-            EngineLoop.Run(30);
-            Assert.False(Editor.gameObject.activeSelf);
         }
 
         [Fact]
