@@ -43,11 +43,14 @@ namespace Calletix
         public List<IdleObject> GetIdleObjects()
         {
             List<IdleObject> idleObjects = new List<IdleObject>();
-            // Unlike GetCount, this includes Guide children; a child without IdleObject adds a
-            // null entry.
+            // Unlike GetCount, this includes Guide children; a child without IdleObject is skipped.
             foreach (Transform transform in transform)
             {
-                idleObjects.Add(transform.GetComponent<IdleObject>());
+                var idleObject = transform.GetComponent<IdleObject>();
+                if (idleObject != null)
+                {
+                    idleObjects.Add(idleObject);
+                }
             }
             return idleObjects;
         }
@@ -71,8 +74,9 @@ namespace Calletix
             int sum = 0;
             foreach (Transform transform in transform)
             {
-                // Assumes every child has an IdleObject; a child without one throws here.
-                if (transform.GetComponent<IdleObject>().id == id)
+                // A child without an IdleObject is not counted.
+                var idleObject = transform.GetComponent<IdleObject>();
+                if (idleObject != null && idleObject.id == id)
                 {
                     sum++;
                 }
@@ -80,7 +84,7 @@ namespace Calletix
             return sum;
         }
         /// <summary>
-        /// Calls obj.id without a null check, so every child must carry an IdleObject.
+        /// Unique ids of the children that carry an IdleObject, the guide's included.
         /// </summary>
         public int CountUniqueIDs()
         {

@@ -290,8 +290,8 @@ namespace Calletix
                 return;
             }
 
-            // Guide feeding pays guideOutput money directly and can consume the food before the
-            // normal feed below also runs.
+            // Guide feeding pays guideOutput money directly and consumes the food, so the normal
+            // feed below does not run for it.
             if (canGenerateMoney && DataManager.instance.guideOutput > 0)
             {
                 if (other.GetComponent<AutoDisable>() != null)
@@ -308,9 +308,9 @@ namespace Calletix
                 DataManager.instance.AddMoney(DataManager.instance.guideOutput);
                 damageNumberHelper.GenerateMoneyNumber(DataManager.instance.guideOutput);
                 SFXManager.Main.Play(RM.instance.eatSfx);
+                return;
             }
 
-            // Feeding can still succeed after the guide branch has already handled the same food.
             if (idleObject.TryFeed())
             {
                 if (other.GetComponent<AutoDisable>() != null)

@@ -14,11 +14,12 @@ namespace Calletix
 
         private void Awake()
         {
-            // An empty inspector list falls back to every ParticleSystem under this object,
-            // including inactive children.
+            // An empty inspector list falls back to every active ParticleSystem under this object,
+            // leaving out one on this object itself, whose hiding would stop this Update.
             if (particleSystems == null || particleSystems.Count == 0)
             {
                 particleSystems = new List<ParticleSystem>(GetComponentsInChildren<ParticleSystem>());
+                particleSystems.Remove(GetComponent<ParticleSystem>());
             }
             
             if (particleSystems == null || particleSystems.Count == 0)

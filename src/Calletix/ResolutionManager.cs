@@ -231,7 +231,12 @@ namespace Calletix
                 }
             }
 
-            // Wraps to the start. An empty list divides by zero here and throws.
+            // Wraps to the start. An empty list, with no size that fits the monitor, has nothing
+            // to change to.
+            if (_resolutions.Count == 0)
+            {
+                return;
+            }
             int nextIndex = (currentIndex + 1) % _resolutions.Count;
             Resolution nextResolution = _resolutions[nextIndex];
             BorderlessWindow.instance.SetBorderlessWindow(false, nextResolution.width, nextResolution.height);
@@ -252,6 +257,10 @@ namespace Calletix
                 }
             }
 
+            if (_resolutions.Count == 0)
+            {
+                return;
+            }
             // Count is added before the modulo so index 0 goes to the last entry instead of a
             // negative index.
             int previousIndex = (currentIndex - 1 + _resolutions.Count) % _resolutions.Count;
@@ -280,11 +289,11 @@ namespace Calletix
         /// </summary>
         public Resolution GetClosestResolution()
         {
-            // Throws on an empty list because of the index 0 default.
             Vector2Int screenResolution = new Vector2Int(Screen.width, Screen.height);
             
             // 找出列表中离当前屏幕分辨率最近的分辨率
-            Resolution closestResolution = _resolutions[0]; // 默认第一个
+            // An empty list keeps the current window size.
+            Resolution closestResolution = new Resolution() { width = Screen.width, height = Screen.height };
             int smallestDifference = int.MaxValue;
 
             foreach (Resolution resolution in _resolutions)

@@ -22,9 +22,8 @@ namespace Calletix
 
             foreach (var idle in idleObjects)
             {
-                // The count covers every object with that id, whatever its stage or colour; only
-                // the object being looped over has to meet the stage and colour test.
-                if (idle.growthStage == GrowthStage.成虫 && !idle.isSingleColor && idleObjects.Count(x => x.id == idle.id) >= number)
+                // Only objects with that id that pass the same stage and colour test are counted.
+                if (idle.growthStage == GrowthStage.成虫 && !idle.isSingleColor && idleObjects.Count(x => x.id == idle.id && x.growthStage == GrowthStage.成虫 && !x.isSingleColor) >= number)
                 {
                     return true;
                 }

@@ -263,8 +263,18 @@ namespace Calletix
                 return;
             }
 
-            // onInterrupt runs before Reset, and Reset does not close the mask or the popup.
+            // onInterrupt runs before Reset; the mask is closed and the popup, shown or still
+            // waiting, is dropped, as CompleteTutorial closes them.
             onInterrupt?.Invoke();
+            if (hasMask)
+            {
+                UITutorialMask.Instance.CloseMask();
+            }
+            if (popupContent != null)
+            {
+                StopAllCoroutines();
+                HidePopup();
+            }
             Reset();
         }
 

@@ -64,15 +64,15 @@ namespace Calletix
             icon.rectTransform.localScale = Vector3.one;
             icon.sprite = idle.icon;
             icon.SetNativeSize();
-            // Shrinks large icons to 100 units while keeping their aspect ratio. A native width of
-            // 250 gives a scale of 0.4.
+            // Shrinks large icons so their longer side is 100 units while keeping their aspect
+            // ratio. A native size of 250 x 200 gives a scale of 0.4.
             if (icon.rectTransform.sizeDelta.x > 100)
             {
                 var scaleX = 100 / icon.rectTransform.sizeDelta.x;
                 icon.rectTransform.localScale = new Vector3(scaleX, scaleX, 1f);
             }
 
-            if (icon.rectTransform.sizeDelta.y > 100)
+            if (icon.rectTransform.sizeDelta.y > 100 && icon.rectTransform.sizeDelta.y > icon.rectTransform.sizeDelta.x)
             {
                 var scaleY = 100 / icon.rectTransform.sizeDelta.y;
                 icon.rectTransform.localScale = new Vector3(scaleY, scaleY, 1f);

@@ -145,15 +145,14 @@ namespace Calletix
         }
 
         /// <summary>
-        /// The coroutine does not check isActive, so a click during the delay still turns the
-        /// highlight on afterwards.
+        /// A click during the delay deactivates the button, and the highlight then stays off.
         /// </summary>
         private IEnumerator EnableHighlightCoroutine(float delay)
         {
             Debug.Log("[TutorialButton] Waiting for " + delay + " seconds before enabling highlight.");
             yield return new WaitForSeconds(delay);
 
-            if (tutorialHighlight != null)
+            if (isActive && tutorialHighlight != null)
             {
                 tutorialHighlight.enabled = true;
             }

@@ -298,7 +298,11 @@ namespace Calletix.Tests
             Assert.All(Get<List<GameObject>>(UI.UIShop, "shopPanels"), p => Assert.False(p.activeSelf));
             Click(unpack, "goldButton"); // the pack opens onto its cards, each named gold
             EngineLoop.RunSeconds(1.1f);
-            Assert.All(Get<List<UICardItem>>(Get<UICardSelect>(UI.UIShop, "cardSelectPanelScript"), "cardItems"), c => Assert.StartsWith("Golden ", Text(c, "nameText")));
+            var items = Get<List<UICardItem>>(Get<UICardSelect>(UI.UIShop, "cardSelectPanelScript"), "cardItems");
+            Assert.All(items, c => Assert.StartsWith("Golden ", Text(c, "nameText")));
+            Box[0].icon = Sprite.Create(new Texture2D(250, 200), new Rect(0, 0, 250, 200), new Vector2(0.5f, 0.5f));
+            items[0].Init(Box[0]); // an icon larger than the card both ways shrinks by its longer side
+            Assert.Equal(0.4f, Get<Image>(items[0], "icon").rectTransform.localScale.x, 3);
         }
 
         [Fact]

@@ -85,6 +85,32 @@ namespace Calletix.Tests
         }
 
         [Fact]
+        public void ATutorialButtonClickedWithinItsStartDelayKeepsItsHighlightOff()
+        {
+            UITutorialButton tutorialButton = null;
+            EngineLoop.LoadScene(() => { tutorialButton = Add<UITutorialButton>(); Set(tutorialButton, "stepID", 7); Set(tutorialButton, "startDelay", 0.5f); });
+            EngineLoop.Run(1);
+            com.ootii.Messages.MessageDispatcher.SendMessageData("OnTutorialStart", 7);
+            Click(tutorialButton.GetComponent<Button>());
+            EngineLoop.RunSeconds(0.6f);
+            Assert.False(tutorialButton.GetComponent<Abu.TutorialHighlight>().enabled);
+        }
+
+        [Fact]
+        public void ResolutionStepsKeepTheWindowWhenNoConfiguredSizeFitsTheMonitor()
+        {
+            Screen.fullScreen = false;
+            ResolutionManager manager = null;
+            EngineLoop.LoadScene(() => Set(manager = Add<ResolutionManager>(), "customResolutions", new List<Vector2Int> { new Vector2Int(2560, 1440) }));
+            EngineLoop.Run(1);
+            Assert.Empty(manager.GetResolutions());
+            manager.ChangeResolutionToNext();
+            manager.ChangeResolutionToPrevious();
+            var closest = manager.GetClosestResolution();
+            Assert.Equal(new[] { 1920, 1080 }, new[] { closest.width, closest.height });
+        }
+
+        [Fact]
         public void ButtonTextFollowsWhetherItsButtonIsInteractable()
         {
             Button button = null; TextMeshProUGUI text = null;
