@@ -38,7 +38,8 @@ public class HeroListExample : MonoBehaviour
 
     private void AdjustScrollContentSize(int herosCount)
     {
-        // Rows are count / 5 + 1 times the padded card height. For example, 12 heroes give 3 rows.
-        herosParent.sizeDelta = new Vector2(herosParent.sizeDelta.x, (herosCount / 5 + 1) * hero.GetSize().y);
+        // Rows are count / 5 rounded up times the padded card height. For example, 12 heroes give
+        // 3 rows and 10 give 2.
+        herosParent.sizeDelta = new Vector2(herosParent.sizeDelta.x, ((herosCount + 4) / 5) * hero.GetSize().y);
     }
 }

@@ -7,8 +7,13 @@ namespace Calletix
     {
         private void Awake()
         {
-            // The listener is added on Awake and never removed in this class.
+            // The listener is added on Awake and removed on destroy.
             MessageDispatcher.AddListener("OnMateBoxIdleChanged", OnMateBoxIdleChanged, true);
+        }
+
+        private void OnDestroy()
+        {
+            MessageDispatcher.RemoveListener("OnMateBoxIdleChanged", OnMateBoxIdleChanged, true);
         }
 
         private void OnMateBoxIdleChanged(IMessage rmessage)

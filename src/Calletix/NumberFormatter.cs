@@ -198,15 +198,16 @@ namespace Calletix
             else if (number < 10000)
             {
                 formatted = number.ToString(hideZeros ? "0.##" : "0.00");
-                // Inserts after the first character, which holds only for non-negative numbers in
-                // this range, e.g. 1234.5 gives "1,234.5".
-                formatted = formatted.Insert(1, ",");
+                // Inserts before the last three whole digits, which holds only for non-negative
+                // numbers, e.g. 1234.5 gives "1,234.5" and 9999.999 rounds to "10,000".
+                formatted = formatted.Insert(formatted.Split('.')[0].Length - 3, ",");
             }
             else if (number < 100000)
             {
                 formatted = number.ToString(hideZeros ? "0.#" : "0.0");
-                // Two leading digits in this range, e.g. 12345.6 gives "12,345.6".
-                formatted = formatted.Insert(2, ",");
+                // Two leading digits in this range, e.g. 12345.6 gives "12,345.6", unless rounding
+                // gives a third, as 99999.96 gives "100,000".
+                formatted = formatted.Insert(formatted.Split('.')[0].Length - 3, ",");
             }
             else if (number < 1e+6)
             {

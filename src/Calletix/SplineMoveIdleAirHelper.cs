@@ -161,8 +161,8 @@ namespace Calletix
 			        float distanceTraveled = Vector3.Distance(transform.position, lastPosition);
 			        float deltaTime = Time.deltaTime;
 			        // Speed is measured from the actual position change, so it covers movement
-			        // driven by the spline.
-			        currentSpeed = distanceTraveled / deltaTime;
+			        // driven by the spline; a paused frame (no time passed) counts as standing still.
+			        currentSpeed = deltaTime > 0 ? distanceTraveled / deltaTime : 0;
 			        _animator.SetFloat(SpeedAnim, currentSpeed);
 
 			        // Only Move unlocks; Click sets the lock in EnterState.
@@ -274,6 +274,11 @@ namespace Calletix
 							{
 								_splineMove.pathContainer = pathManager;
 
+								// A perch still held after a failed Move lookup is released first.
+								if (stationPoint != null)
+								{
+									stationPoint.Release();
+								}
 								// 获取组件StationPoint
 								stationPoint = pathManager.GetComponent<StationPoint>();
 								if (stationPoint != null)

@@ -56,6 +56,8 @@ namespace Calletix
 
         private void OnDisable()
         {
+            // Invokes outlive disabling, so the repeat is cancelled here and OnEnable starts it again.
+            CancelInvoke(nameof(UpdateMask));
             if (maskObject != null)
             {
                 // The mask lives under Holder, not under this object, so it must be destroyed here

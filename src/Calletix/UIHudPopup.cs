@@ -104,6 +104,9 @@ namespace Calletix
         
         private void Close()
         {
+            // Kills the show tweens, so their completion cannot kill the fade below.
+            panel.transform.DOKill();
+            canvasGroup.DOKill();
             // 初始化位置
             panel.transform.position = endPoint.position;
             

@@ -26,7 +26,7 @@ namespace Calletix
         private Button backLayerButton;
 
         /// <summary>
-        /// Assigned from outside. Update skips the highlight while it is null.
+        /// Assigned from outside. Update and the buttons do nothing while it is null.
         /// </summary>
         public SortingGroup targetSortingGroup = null;
 
@@ -46,6 +46,10 @@ namespace Calletix
 
         private void OnFrontLayerButton()
         {
+            if (targetSortingGroup == null)
+            {
+                return;
+            }
             // These names must match the project's sorting layers and the strings compared in
             // Update.
             targetSortingGroup.sortingLayerName = "Front";
@@ -58,6 +62,10 @@ namespace Calletix
         
         private void OnMiddleLayerButton()
         {
+            if (targetSortingGroup == null)
+            {
+                return;
+            }
             targetSortingGroup.sortingLayerName = "Middle";
             DataManager.instance.sortingOrderIndex += 1;
             targetSortingGroup.sortingOrder = DataManager.instance.sortingOrderIndex;
@@ -65,6 +73,10 @@ namespace Calletix
         
         private void OnBackLayerButton()
         {
+            if (targetSortingGroup == null)
+            {
+                return;
+            }
             targetSortingGroup.sortingLayerName = "Back";
             DataManager.instance.sortingOrderIndex += 1;
             targetSortingGroup.sortingOrder = DataManager.instance.sortingOrderIndex;

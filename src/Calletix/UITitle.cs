@@ -91,6 +91,12 @@ namespace Calletix
         /// </summary>
         private IEnumerator Init()
         {
+            // Restores full opacity and clears the fade guard, which a previous fade left at 0 and
+            // true, before any click can start a new fade.
+            canvasGroup.alpha = 1;
+
+            _isFading = false;
+
             normalPanel.SetActive(true);
             firstTimePanel.SetActive(false);
 
@@ -109,12 +115,6 @@ namespace Calletix
                 normalPanel.SetActive(false);
                 firstTimePanel.SetActive(true);
             }
-
-            // Restores full opacity and clears the fade guard, which a previous fade left at 0 and
-            // true.
-            canvasGroup.alpha = 1;
-
-            _isFading = false;
         }
 
         private void PlayTitleSfx()
