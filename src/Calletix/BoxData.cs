@@ -72,11 +72,10 @@ namespace Calletix
         public int GetIdleObjectCount(int id)
         {
             int sum = 0;
-            foreach (Transform transform in transform)
+            // GetIdleObjects leaves out a child without an IdleObject.
+            foreach (IdleObject idleObject in GetIdleObjects())
             {
-                // A child without an IdleObject is not counted.
-                var idleObject = transform.GetComponent<IdleObject>();
-                if (idleObject != null && idleObject.id == id)
+                if (idleObject.id == id)
                 {
                     sum++;
                 }
