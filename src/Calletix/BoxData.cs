@@ -31,9 +31,9 @@ namespace Calletix
         {
             int sum = 0;
             // Children tagged "Guide" are not creatures and do not use up capacity.
-            foreach (Transform transform in transform)
+            foreach (Transform child in transform)
             {
-                if(!transform.CompareTag("Guide")){
+                if(!child.CompareTag("Guide")){
                     sum++;
                 }
             }
@@ -44,9 +44,9 @@ namespace Calletix
         {
             List<IdleObject> idleObjects = new List<IdleObject>();
             // Unlike GetCount, this includes Guide children; a child without IdleObject is skipped.
-            foreach (Transform transform in transform)
+            foreach (Transform child in transform)
             {
-                var idleObject = transform.GetComponent<IdleObject>();
+                var idleObject = child.GetComponent<IdleObject>();
                 if (idleObject != null)
                 {
                     idleObjects.Add(idleObject);
@@ -88,9 +88,9 @@ namespace Calletix
         public int CountUniqueIDs()
         {
             HashSet<int> uniqueIDs = new HashSet<int>();
-            foreach (IdleObject obj in GetIdleObjects())
+            foreach (IdleObject idleObject in GetIdleObjects())
             {
-                uniqueIDs.Add(obj.id);
+                uniqueIDs.Add(idleObject.id);
             }
             return uniqueIDs.Count;
         }
@@ -101,11 +101,11 @@ namespace Calletix
         public int CountUniqueIDsByCreatureType(CreatureType type)
         {
             HashSet<int> uniqueIDs = new HashSet<int>();
-            foreach (IdleObject obj in GetIdleObjects())
+            foreach (IdleObject idleObject in GetIdleObjects())
             {
-                if (obj.creatureType == type)
+                if (idleObject.creatureType == type)
                 {
-                    uniqueIDs.Add(obj.id);
+                    uniqueIDs.Add(idleObject.id);
                 }
             }
             return uniqueIDs.Count;
