@@ -476,12 +476,12 @@ namespace Calletix
                 // Uses the two IDs just after the mating ID minus ten. Example: 1209 gives 1200
                 // and 1201. The second entry's cost comes from the first target's own
                 // nextStageExp.
-                IdleObject male = IdleDatabase.instance.GetIdleObjectById(id - 9);
-                IdleObject female = IdleDatabase.instance.GetIdleObjectById(id - 8);
-                if (male != null && female != null)
+                IdleObject egg = IdleDatabase.instance.GetIdleObjectById(id - 9);
+                IdleObject nymph = IdleDatabase.instance.GetIdleObjectById(id - 8);
+                if (egg != null && nymph != null)
                 {
-                    nextStagesList.Add(new NextStage(male, nextStageExp));
-                    nextStagesList.Add(new NextStage(female, male.nextStageExp));
+                    nextStagesList.Add(new NextStage(egg, nextStageExp));
+                    nextStagesList.Add(new NextStage(nymph, egg.nextStageExp));
                 }
                 else
                 {
@@ -506,10 +506,10 @@ namespace Calletix
         private void InitAdultIdleID()
         {
             // Clears the stage digit and sets it to 3. Example: 1201 gives 1200 + 3 = 1203.
-            int formatID = (id / 10 * 10) + 3;
-            if (IdleDatabase.instance.GetIdleObjectById(formatID) != null)
+            int adultID = (id / 10 * 10) + 3;
+            if (IdleDatabase.instance.GetIdleObjectById(adultID) != null)
             {
-                adultIdleID = formatID;
+                adultIdleID = adultID;
                 return;
             }
             Debug.LogError("AdultId not found " + id);
@@ -690,21 +690,21 @@ namespace Calletix
             // creature's slot in the parent's child order. Its fields are copied before
             // InitColorOnBorn, which reads growthStage and can overwrite isMutated when the new
             // stage is a nymph.
-            GameObject newComponent = Instantiate(nextStageIdleObject.gameObject, transform.parent);
-            newComponent.transform.SetSiblingIndex(transform.GetSiblingIndex());
-            newComponent.GetComponent<IdleObject>().canSell = canSell;
-            newComponent.GetComponent<IdleObject>().isMutated = isMutated;
+            GameObject newGameObject = Instantiate(nextStageIdleObject.gameObject, transform.parent);
+            newGameObject.transform.SetSiblingIndex(transform.GetSiblingIndex());
+            newGameObject.GetComponent<IdleObject>().canSell = canSell;
+            newGameObject.GetComponent<IdleObject>().isMutated = isMutated;
 
-            newComponent.GetComponent<IdleObject>().customBioName = customBioName;
-            newComponent.GetComponent<IdleObject>().InitColorOnBorn(colorType);
+            newGameObject.GetComponent<IdleObject>().customBioName = customBioName;
+            newGameObject.GetComponent<IdleObject>().InitColorOnBorn(colorType);
 
             newExp = Mathf.Max(0f, newExp);
 
             Debug.Log($"[IdleObject] UpgradeIdleObject: newExp = {newExp}");
-            newComponent.GetComponent<IdleObject>().exp = newExp;
+            newGameObject.GetComponent<IdleObject>().exp = newExp;
 
             // 刷新关卡的相机
-            LevelManager.instance.OnUpgradeRefresh(this, newComponent.GetComponent<IdleObject>());
+            LevelManager.instance.OnUpgradeRefresh(this, newGameObject.GetComponent<IdleObject>());
 
             // The storehouse list is refreshed because this object is about to be destroyed.
             UIManager.instance.UIStorehouse.DelayedInitIdles();
@@ -730,15 +730,15 @@ namespace Calletix
             {
                 DataManager.instance.SetMateBoxWhiteCount(colorType == ColorType.A || colorType == ColorType.B);
             }
-            GameObject newComponent = Instantiate(nextStage.gameObject, transform.parent);
-            newComponent.transform.SetSiblingIndex(transform.GetSiblingIndex());
-            newComponent.GetComponent<IdleObject>().canSell = canSell;
-            newComponent.GetComponent<IdleObject>().isMutated = isMutated;
+            GameObject newGameObject = Instantiate(nextStage.gameObject, transform.parent);
+            newGameObject.transform.SetSiblingIndex(transform.GetSiblingIndex());
+            newGameObject.GetComponent<IdleObject>().canSell = canSell;
+            newGameObject.GetComponent<IdleObject>().isMutated = isMutated;
 
-            newComponent.GetComponent<IdleObject>().customBioName = customBioName;
-            newComponent.GetComponent<IdleObject>().InitColorOnBorn(colorType);
+            newGameObject.GetComponent<IdleObject>().customBioName = customBioName;
+            newGameObject.GetComponent<IdleObject>().InitColorOnBorn(colorType);
 
-            newComponent.GetComponent<IdleObject>().exp = newExp;
+            newGameObject.GetComponent<IdleObject>().exp = newExp;
             MessageDispatcher.SendMessage("OnIdleObjectDestroy", 0f);
 
             UIManager.instance.UIStorehouse.DelayedInitIdles();
@@ -804,7 +804,6 @@ namespace Calletix
         }
         public bool HasPupaStage()
         {
-            List<int> familyIDList = this.familyIDList;
             // The family list needs at least five entries to include a pupa stage.
             return familyIDList != null && familyIDList.Count >= 5; // 5是n龄蛹
         }
@@ -979,15 +978,15 @@ namespace Calletix
                 Debug.LogError("[GetFearType] IdleDatabase is null.");
                 return 0;
             }
-            var database = IdleDatabase.instance.GetIdleObjectById(id);
-            if (database == null)
+            var template = IdleDatabase.instance.GetIdleObjectById(id);
+            if (template == null)
             {
                 Debug.LogError($"[GetFearType] IdleObject with ID {id} not found in database.");
                 return 0;
             }
             else
             {
-                fearType = database.fearType;
+                fearType = template.fearType;
             }
             return fearType;
         }
