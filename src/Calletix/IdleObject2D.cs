@@ -344,16 +344,16 @@ namespace Calletix
             // Only left clicks select and play sounds.
             if (eventData.button != PointerEventData.InputButton.Left) return;
 
-            var helper1 = GetComponent<SplineMoveIdleHelper>();
-            if (helper1 != null)
+            var idleHelper = GetComponent<SplineMoveIdleHelper>();
+            if (idleHelper != null)
             {
-                helper1.EnterState(SplineMoveIdleHelper.IdleState.Click);
+                idleHelper.EnterState(SplineMoveIdleHelper.IdleState.Click);
             }
 
-            var helper2 = GetComponent<SplineMoveIdleAirHelper>();
-            if (helper2 != null)
+            var airIdleHelper = GetComponent<SplineMoveIdleAirHelper>();
+            if (airIdleHelper != null)
             {
-                helper2.EnterState(SplineMoveIdleAirHelper.IdleState.Click);
+                airIdleHelper.EnterState(SplineMoveIdleAirHelper.IdleState.Click);
             }
 
             if (sfxTypeEnum != SfxType.无)
