@@ -16,7 +16,7 @@ namespace Calletix
             MessageDispatcher.RemoveListener("OnMateBoxIdleChanged", OnMateBoxIdleChanged, true);
         }
 
-        private void OnMateBoxIdleChanged(IMessage rmessage)
+        private void OnMateBoxIdleChanged(IMessage message)
         {
             Debug.Log("MateBoxIdleChanged");
         }

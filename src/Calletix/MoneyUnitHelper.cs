@@ -16,16 +16,16 @@ namespace Calletix
 
         private void Update()
         {
-            string text = NumberFormatter.GetExplanation(moneyText.text);
+            string explanation = NumberFormatter.GetExplanation(moneyText.text);
             // An empty explanation means no short suffix was found in the text, so the tooltip is
             // switched off.
-            if (text == "")
+            if (explanation == "")
             {
                 tooltipTrigger.enabled = false;
                 return;
             }
 
-            tooltipText.text = text;
+            tooltipText.text = explanation;
             tooltipTrigger.enabled = true;
         }
     }

@@ -43,9 +43,9 @@ namespace Calletix
         private void SetRainActive(bool active)
         {
             _isActive = active;
-            foreach (var obj in rainObjects)
+            foreach (var rainObject in rainObjects)
             {
-                obj.SetActive(active);
+                rainObject.SetActive(active);
             }
         }
         
