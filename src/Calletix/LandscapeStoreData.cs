@@ -105,9 +105,7 @@ namespace Calletix
         {
             // Counts thresholds at or below exp. With thresholds {0,100,300} and exp 150, the
             // count is 2.
-            var unlocked = skinExpList.Count(skinExp => exp >= skinExp);
-
-            return unlocked;
+            return skinExpList.Count(skinExp => exp >= skinExp);
         }
 
         private float GetNextLevelExp()
