@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ScrollsBlowingProCalletix;
 using UnityEngine;
 
 namespace Calletix
@@ -209,7 +210,7 @@ namespace Calletix
             
             // Fires when the first two tool levels together reach the summed child count of both
             // tool groups minus three; e.g. 5 + 6 children needs a sum of at least 8.
-            if (DataManager.instance.toolLevels[0] + DataManager.instance.toolLevels[1] >= GetTransformChildCountNeed() - 2 - 1)
+            if (DataManager.instance.toolLevels[(int)ShopItemData.Type.ScrollsShitter] + DataManager.instance.toolLevels[(int)ShopItemData.Type.ScrollsDropper] >= GetTransformChildCountNeed() - 2 - 1)
             {
                 SteamAchievements.Instance.EfficientFeeding();
             }
