@@ -200,8 +200,6 @@ namespace Calletix
             InitEcoBoxSelector(message);
             InitIdleInfoPanel(message);
             CloseTooltips();
-
-            bool bl = DataManager.instance.isTutorialDone; // not use now
         }
 
         private void InitEcoBoxSelector(IMessage message)
