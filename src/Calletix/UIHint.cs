@@ -158,10 +158,10 @@ namespace Calletix
 
       // The fade-out is delayed until fade-in plus show time, e.g. 0.5 + 2 = 2.5 s, so the hint is
       // fully gone at 3.5 s with the default settings.
-      var tween3 = this.hintCanvasGroup.DOFade(0f, hintFadeOutDuration).SetDelay(hintFadeInDuration + hintShowDuration).OnComplete((TweenCallback) (() =>
+      var tween3 = this.hintCanvasGroup.DOFade(0f, hintFadeOutDuration).SetDelay(hintFadeInDuration + hintShowDuration).OnComplete(() =>
       {
         this.hintPanel.SetActive(false);
-      }));
+      });
       hintTweens.Add(tween3);
     }
 
@@ -202,10 +202,10 @@ namespace Calletix
       var tween2 = this.hintCanvasGroup.DOFade(1.0f, hintFadeInDuration).SetEase(Ease.Linear);
       hintTweens.Add(tween2);
 
-      var tween3 = this.hintCanvasGroup.DOFade(0f, hintFadeOutDuration).SetDelay(hintFadeInDuration + hintShowDuration).OnComplete((TweenCallback) (() =>
+      var tween3 = this.hintCanvasGroup.DOFade(0f, hintFadeOutDuration).SetDelay(hintFadeInDuration + hintShowDuration).OnComplete(() =>
       {
         this.hintPanel.SetActive(false);
-      }));
+      });
       hintTweens.Add(tween3);
     }
   }

@@ -29,7 +29,7 @@ namespace Calletix
       this.quitButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnCloseButtonClick));
       this.InitMateBoxes();
       // Opening the panel always starts with no creature selected.
-      this.InitIdleInfoPanel((IdleObject) null);
+      this.InitIdleInfoPanel(null);
       // Hides tooltips that could stay visible from the last time the panel was open.
       foreach (TooltipTrigger tooltipTrigger in this.tooltipTriggers)
         tooltipTrigger.ForceHideTooltip();
@@ -85,7 +85,7 @@ namespace Calletix
 
     public void OnBgClick()
     {
-      this.InitIdleInfoPanel((IdleObject) null);
+      this.InitIdleInfoPanel(null);
     }
   }
 }
