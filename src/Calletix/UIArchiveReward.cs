@@ -29,18 +29,18 @@ namespace Calletix
         /// Fills slots in order and hides unused ones. The dot shows when configs outnumber slots,
         /// e.g. 7 configs with 5 slots show 5 items plus the dot.
         /// </summary>
-        public void Initialize(List<MaterialConfig> config)
+        public void Initialize(List<MaterialConfig> configs)
         {
-            if (config.Count > uiArchiveSkinItems.Count)
+            if (configs.Count > uiArchiveSkinItems.Count)
                 dot.SetActive(true);
             else
                 dot.SetActive(false);
             for (int i = 0; i < uiArchiveSkinItems.Count; i++)
             {
-                if (i < config.Count)
+                if (i < configs.Count)
                 {
                     uiArchiveSkinItems[i].gameObject.SetActive(true);
-                    uiArchiveSkinItems[i].Init(config[i]);
+                    uiArchiveSkinItems[i].Init(configs[i]);
                 }
                 else
                     uiArchiveSkinItems[i].gameObject.SetActive(false);

@@ -224,9 +224,9 @@ namespace Calletix
             renameInputField.gameObject.SetActive(false);
 
             // This hides any tooltip left open from the previously shown object.
-            foreach (TooltipTrigger z in tooltipTriggers)
+            foreach (TooltipTrigger trigger in tooltipTriggers)
             {
-                z.ForceHideTooltip();
+                trigger.ForceHideTooltip();
             }
 
             InitColors();

@@ -167,15 +167,15 @@ namespace Calletix
 
       // 这个特效是依附与饲育箱Box的子物体（生态箱）上的，其显示位置会随着图片切换
       // 必须写成根据饲育箱动态调整
-      int index = (int)this._mateBox.FirstIdle.creatureType - 1;
+      int pointIndex = (int)this._mateBox.FirstIdle.creatureType - 1;
 
-      if (index < 0 || index >= this._pointGroup.effectIdlePoints.Count)
+      if (pointIndex < 0 || pointIndex >= this._pointGroup.effectIdlePoints.Count)
       {
         heartEffect.SetActive(false);
         return;
       }
 
-      UIMateBoxPoint point = this._pointGroup.effectIdlePoints[index];
+      UIMateBoxPoint point = this._pointGroup.effectIdlePoints[pointIndex];
       heartEffect.transform.position = point.transform.position;
       heartEffect.transform.rotation = point.transform.rotation;
       // Only positioned here; RefreshProgressBarAndHeartEffect turns it on while breeding is in
