@@ -155,19 +155,19 @@ namespace Calletix
 
         private void UpdateRedDots()
         {
-            var idleRedDotCount = DataManager.instance.newUnlockedInsectIndexList;
-            if (idleRedDotCount == null)
+            var newUnlockedIds = DataManager.instance.newUnlockedInsectIndexList;
+            if (newUnlockedIds == null)
             {
                 Debug.LogError("[UIShop] newUnlockedInsectIndexList is null");
                 return;
             }
-            idleRedDot.SetActive(idleRedDotCount.Count > 0);
-            allIdleRedDot.SetActive(idleRedDotCount.Count > 0);
-            landIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.陆行, idleRedDotCount));
-            treeIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.树栖, idleRedDotCount));
-            airIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.飞行, idleRedDotCount));
-            waterIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.游动, idleRedDotCount));
-            bottomIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.底栖, idleRedDotCount));
+            idleRedDot.SetActive(newUnlockedIds.Count > 0);
+            allIdleRedDot.SetActive(newUnlockedIds.Count > 0);
+            landIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.陆行, newUnlockedIds));
+            treeIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.树栖, newUnlockedIds));
+            airIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.飞行, newUnlockedIds));
+            waterIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.游动, newUnlockedIds));
+            bottomIdleRedDot.SetActive(IdleDatabase.instance.HasCertainSellableIdleObjects(CreatureType.底栖, newUnlockedIds));
             shopRedDot.SetActive(UIManager.instance.UIHud.GetShopRedDotActive());
         }
 
