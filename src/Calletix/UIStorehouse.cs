@@ -726,17 +726,17 @@ namespace Calletix
 
             {
 
-                foreach (var idleObject in DataManager.instance.idleObjectGroups)
+                foreach (var group in DataManager.instance.idleObjectGroups)
 
                 {
 
                     // A group is classified by its first creature only, so every group must hold
                     // at least one object. The code assumes all members of a group share one type.
-                    if (idleObject.idleObjects[0].creatureType == _creatureType)
+                    if (group.idleObjects[0].creatureType == _creatureType)
 
                     {
 
-                        idleObjectGroups.Add(idleObject);
+                        idleObjectGroups.Add(group);
 
                     }
 
