@@ -58,78 +58,78 @@ namespace Calletix
             }
 
             // Each of the first five icons is on when at least one creature in the active box has
-            // the matching habitat flag.
+            // the matching habitat showIcon.
             var idles = DataManager.instance.GetActiveBox().GetIdleObjects();
 
-            var flag = false;
+            var showIcon = false;
 
             foreach (var idle in idles)
             {
                 if (idle.isSingleHabitat)
                 {
-                    flag = true;
+                    showIcon = true;
                     break;
                 }
             }
 
-            shengtaidanyi.SetActive(flag);
+            shengtaidanyi.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
                 if (idle.isRichHabitat)
                 {
-                    flag = true;
+                    showIcon = true;
                     break;
                 }
             }
 
-            shengtaifengfu.SetActive(flag);
+            shengtaifengfu.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
                 if (idle.isAquaticWorld)
                 {
-                    flag = true;
+                    showIcon = true;
                     break;
                 }
             }
 
-            shuizhongshijie.SetActive(flag);
+            shuizhongshijie.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
                 if (idle.isAerialWorld)
                 {
-                    flag = true;
+                    showIcon = true;
                     break;
                 }
             }
 
-            kongzhongshijie.SetActive(flag);
+            kongzhongshijie.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
                 if (idle.isCrawlingWorld)
                 {
-                    flag = true;
+                    showIcon = true;
                     break;
                 }
             }
 
-            paxingshijie.SetActive(flag);
+            paxingshijie.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             // For the relation icons, the break leaves only the inner loop, so the outer loop
-            // still visits every creature; the result is the same, because flag is never reset
+            // still visits every creature; the result is the same, because showIcon is never reset
             // inside the loop.
             foreach (var idle in idles)
             {
@@ -137,15 +137,15 @@ namespace Calletix
                 {
                     if (sideEffect.sideEffectType == SideEffectType.Predation && sideEffect.isActivated)
                     {
-                        flag = true;
+                        showIcon = true;
                         break;
                     }
                 }
             }
 
-            lieshiguanxi.SetActive(flag);
+            lieshiguanxi.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
@@ -153,15 +153,15 @@ namespace Calletix
                 {
                     if (sideEffect.sideEffectType == SideEffectType.Cooperation && sideEffect.isActivated)
                     {
-                        flag = true;
+                        showIcon = true;
                         break;
                     }
                 }
             }
 
-            xietonggongzuo.SetActive(flag);
+            xietonggongzuo.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
@@ -169,15 +169,15 @@ namespace Calletix
                 {
                     if (sideEffect.sideEffectType == SideEffectType.Mutualism && sideEffect.isActivated)
                     {
-                        flag = true;
+                        showIcon = true;
                         break;
                     }
                 }
             }
 
-            huliguanxi.SetActive(flag);
+            huliguanxi.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
@@ -185,15 +185,15 @@ namespace Calletix
                 {
                     if (sideEffect.sideEffectType == SideEffectType.Parasitism && sideEffect.isActivated)
                     {
-                        flag = true;
+                        showIcon = true;
                         break;
                     }
                 }
             }
 
-            jishenggongsong.SetActive(flag);
+            jishenggongsong.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
@@ -201,15 +201,15 @@ namespace Calletix
                 {
                     if (sideEffect.sideEffectType == SideEffectType.Antagonism && sideEffect.isActivated)
                     {
-                        flag = true;
+                        showIcon = true;
                         break;
                     }
                 }
             }
 
-            jikangguanxi.SetActive(flag);
+            jikangguanxi.SetActive(showIcon);
 
-            flag = false;
+            showIcon = false;
 
             foreach (var idle in idles)
             {
@@ -217,13 +217,13 @@ namespace Calletix
                 {
                     if (sideEffect.sideEffectType == SideEffectType.Competition && sideEffect.isActivated)
                     {
-                        flag = true;
+                        showIcon = true;
                         break;
                     }
                 }
             }
 
-            jingzhengguanxi.SetActive(flag);
+            jingzhengguanxi.SetActive(showIcon);
 
             // Must run after every SetActive above, because the count is read back from the icons'
             // activeSelf.
