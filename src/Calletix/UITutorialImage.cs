@@ -81,16 +81,16 @@ namespace Calletix {
         
         private void OnTutorialStart(IMessage message) {
             // Message data must be a boxed int; any other type makes this cast throw.
-            int assign = (int)message.Data;
-            if (stepID != assign) {
+            int startedStepID = (int)message.Data;
+            if (stepID != startedStepID) {
                 return;
             }
             Activate();
         }
 
         private void OnTutorialComplete(IMessage message) {
-            int assign = (int)message.Data;
-            if (stepID != assign) {
+            int completedStepID = (int)message.Data;
+            if (stepID != completedStepID) {
                 return;
             }
             Deactivate();
