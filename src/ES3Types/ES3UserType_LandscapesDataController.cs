@@ -17,8 +17,6 @@ namespace ES3Types
 
         protected override void WriteComponent(object obj, ES3Writer writer)
         {
-            var instance = (Calletix.LandscapesDataController)obj;
-            
             // Every LandscapesDataController writes the same static reference, whatever obj is.
             writer.WritePropertyByRef("instance", Calletix.LandscapesDataController.instance);
 
@@ -26,7 +24,6 @@ namespace ES3Types
 
         protected override void ReadComponent<T>(ES3Reader reader, object obj)
         {
-            var instance = (Calletix.LandscapesDataController)obj;
             foreach(var propertyName in reader.Properties)
             {
                 switch(propertyName)
