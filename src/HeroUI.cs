@@ -58,8 +58,8 @@ public class HeroUI : MonoBehaviour
         int index = rect.GetSiblingIndex() - 1;
         Vector3 initialPos = rect.localPosition;
         Vector2 size = GetSize();
-        int branches = 5;
-        rect.localPosition = initialPos + new Vector3((index % branches) * size.x, -(index / branches) * size.y, 0);
+        int columns = 5;
+        rect.localPosition = initialPos + new Vector3((index % columns) * size.x, -(index / columns) * size.y, 0);
     }
 
     public Vector2 GetSize()
