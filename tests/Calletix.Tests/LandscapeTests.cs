@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Calletix.Tests
 {
-    /// <summary>Decor (issue 8): the shop's offer, the editor (place, return, layers, skins), which placed pieces are valid.</summary>
+    /// <summary>Decor: the shop's offer, the editor (place, return, layers, skins), which placed pieces are valid.</summary>
     public class LandscapeTests : GameTest
     {
         public LandscapeTests() => StartAsNewUser();
