@@ -58,7 +58,7 @@ namespace Calletix
             }
 
             // Each of the first five icons is on when at least one creature in the active box has
-            // the matching habitat showIcon.
+            // the matching habitat flag.
             var idles = DataManager.instance.GetActiveBox().GetIdleObjects();
 
             var showIcon = false;
