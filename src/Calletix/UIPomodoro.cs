@@ -57,7 +57,7 @@ namespace Calletix
             }
 
             // Closing is refused while the stop button is visible.
-            if (blockCloseGameObject.gameObject.activeSelf)
+            if (blockCloseGameObject.activeSelf)
             {
                 return;
             }

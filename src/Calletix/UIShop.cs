@@ -215,8 +215,8 @@ namespace Calletix
             {
                 shopPanel.SetActive(true);
             }
-            cardUnpackPanel.gameObject.SetActive(false);
-            cardSelectPanel.gameObject.SetActive(false);
+            cardUnpackPanel.SetActive(false);
+            cardSelectPanel.SetActive(false);
             _creatureType = CreatureType.All;
             _isAscending = true;
             InitIdleItems();
@@ -426,8 +426,8 @@ namespace Calletix
             {
                 shopPanel.SetActive(false);
             }
-            cardUnpackPanel.gameObject.SetActive(true);
-            cardSelectPanel.gameObject.SetActive(false);
+            cardUnpackPanel.SetActive(true);
+            cardSelectPanel.SetActive(false);
         }
         
         public void OpenCardSelectPanel()
@@ -438,8 +438,8 @@ namespace Calletix
             {
                 shopPanel.SetActive(false);
             }
-            cardUnpackPanel.gameObject.SetActive(false);
-            cardSelectPanel.gameObject.SetActive(true);
+            cardUnpackPanel.SetActive(false);
+            cardSelectPanel.SetActive(true);
         }
         
         public bool IsCardPanelActive()

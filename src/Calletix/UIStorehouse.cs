@@ -755,7 +755,7 @@ namespace Calletix
 
                 GameObject newIdleItem = Instantiate(idleItemPrefab, idleItemHolder);
 
-                if (newIdleItem.gameObject.activeSelf)
+                if (newIdleItem.activeSelf)
 
                 {
 
