@@ -77,7 +77,7 @@ public class SplineMover : MonoBehaviour
         if (splineRoot == null)
             return transform.position;
 
-        if (splineRoot == null || splineRoot.childCount < 2)
+        if (splineRoot.childCount < 2)
             return transform.position;
 
         // A straight line from the first to the last child. Middle children are ignored, and with
