@@ -39,7 +39,7 @@ namespace UnityEngine
             public int Order;
         }
 
-        // ---- public surface (contract extras) ----
+        // ---- public surface beyond Unity's API ----
 
         public static float DeltaTime
         {
