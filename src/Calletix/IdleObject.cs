@@ -270,8 +270,8 @@ namespace Calletix
                 }
 
                 // 检查档案是否完成
-                SteamAchievements.Instance.IsAllGoldenArchiveCompleted();
-                SteamAchievements.Instance.IsAllArchiveCompleted();
+                SteamAchievements.Instance.CheckAllGoldenArchiveCompleted();
+                SteamAchievements.Instance.CheckAllArchiveCompleted();
                 // 卡包提示
                 if (ArchiveManager.instance.IsAllArchiveCompleted() && !DataManager.instance.isCardHintShown)
                 {

@@ -288,7 +288,7 @@ namespace Calletix
         /// achievement is owned. Without Steam, the lookup returns false and the query still runs,
         /// but SetAchievement then does nothing.
         /// </summary>
-        public void IsAllGoldenArchiveCompleted()
+        public void CheckAllGoldenArchiveCompleted()
         {
             if (GetAchievement("23")) return;
             if (ArchiveManager.instance.IsAllGoldenArchiveCompleted())
@@ -297,7 +297,7 @@ namespace Calletix
             }
         }
 
-        public void IsAllArchiveCompleted()
+        public void CheckAllArchiveCompleted()
         {
             if (GetAchievement("24")) return;
             if (ArchiveManager.instance.IsAllArchiveCompleted())
